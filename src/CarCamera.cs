@@ -1,0 +1,17 @@
+using UnityEngine;
+
+/// <summary>
+/// Both Unity callbacks are empty, so attaching this component has no runtime effect.
+/// </summary>
+public class CarCamera : MonoBehaviour
+{
+    // Start is called before the first frame update
+    void Start()
+    {
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+    }
+}

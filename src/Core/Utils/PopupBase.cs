@@ -1,0 +1,67 @@
+using UnityEngine;
+using UI;
+using Core.Audio;
+using Core.Events;
+
+namespace Core.Utils
+{
+	public class PopupBase : RequestBaseBehaviour
+	{
+		private static int s_popupsActive = 0;
+		private static bool s_popupPending = false;
+		public static void LogPendingPopup () { s_popupPending = true; }
+
+		private const string ANIM_INTRO = "Intro";
+		private const string ANIM_OUTRO = "Outro";
+		private const string AUDIO_CLOSE = "BUTTON_BACK";
+
+		protected System.Action<int> m_callback;
+
+		////////////////////////////////////////////////////////////////////////
+		//
+		// POPUPS STATIC METHODS
+
+		public static bool IsTherePopupActive() { return s_popupsActive > 0 || s_popupPending; }
+		public static int NumPopupsActive() { return s_popupsActive; }
+
+		////////////////////////////////////////////////////////////////////////
+
+		protected virtual void Close()
+		{
+			// The count drops at once, so a popup still playing its outro no longer counts as
+			// active.
+			s_popupsActive--;
+
+			// Animate if there's an animator
+			UIAnimator animator = GetComponent<UIAnimator>();
+
+			// Close audio
+			MonoSingleton<AudioManager>.Instance.PlayOneShot( AUDIO_CLOSE, 2, 1f );
+
+			if ( animator != null )
+			{
+				animator.PlayAnimation( ANIM_OUTRO, () => 
+				{
+					Destroy(gameObject);
+				}, 0f, false );
+			}
+			else
+			{
+				Destroy(gameObject);
+			}
+
+			// Unsubscribing here, and not on destroy, means back presses during the outro no
+			// longer reach this popup, so the counter is not decremented twice.
+			GeneralEvents.SystemBackPressed -= OnBackPressed;
+		}
+
+		protected virtual void OnBackPressed()
+		{
+			// Every open popup gets the back event, but only the last one closes.
+			if ( NumPopupsActive() == 1 )	// This Popup is the last one, so it's the first pressed
+			{
+				Close();
+			}
+		}
+	}
+}

@@ -1,0 +1,116 @@
+using System.Collections;
+using Core.Events;
+using Evrario;
+using LanneVik;
+using UnityEngine;
+
+namespace Core.Utils
+{
+	public class SlowDeviceCheck
+	{
+		/// <summary>
+		/// UNKNOW means not yet read; CheckDeviceType loads the saved result once per session.
+		/// </summary>
+		private static int s_deviceType = UNKNOW;
+		private static float s_deltaTime = 0.0f;
+		private static float s_avgFPS = 0.0f;
+
+		private const int CALCULATING = -3;
+		private const int UNKNOW = -2;
+		private const int NOTCALCULATED = -1;
+		private const int SLOW = 0;
+		private const int NORMAL = 1;
+		private const string KEY_TYPE = "device_speed_check";
+		private const string KEY_THRESHOLD = "device_speed_framerate";
+		private const int THRESHOLD = 28;
+		private const int FRAME_TEST = 100;
+
+		private static void CheckDeviceType()
+		{
+			if (s_deviceType != UNKNOW)
+				return;
+
+            s_deviceType = PlayerPrefs.GetInt(KEY_TYPE, NOTCALCULATED);
+
+            // A saved result counts only if it was measured against the current settings
+            // threshold; otherwise the check runs again.
+            if(s_deviceType != NOTCALCULATED)
+            {
+            	GameSettings gm = GameSettingsManager.Instance.GetGameSettings();
+            	int threshold = gm.slowDeviceCheckSettings.slowDeviceFrameThreshold;
+
+            	int threshold_save = PlayerPrefs.GetInt(KEY_THRESHOLD, threshold);
+
+            	if(threshold_save != threshold)
+            		s_deviceType = NOTCALCULATED;
+            }
+		}
+
+		/// <summary>
+		/// Lasts only for this session, since nothing is written to PlayerPrefs.
+		/// </summary>
+		public static void Disable()
+		{
+			s_deviceType = NORMAL;
+		}
+
+		/// <summary>
+		/// True in every state but NORMAL, so also while measuring or when never measured.
+		/// </summary>
+		public static bool IsSlowDevice()
+		{
+			CheckDeviceType();
+			return s_deviceType != NORMAL;
+		}
+
+		public static bool IsCheckNeeded()
+		{
+			CheckDeviceType();
+			return s_deviceType == NOTCALCULATED;
+		}
+
+		public static void StartCheck(bool forceCheck = false)
+		{
+			if(IsCheckNeeded() || forceCheck)
+			{
+				// CALCULATING keeps IsCheckNeeded false, so later calls start no new run unless
+				// forced.
+				s_deviceType = CALCULATING;
+				CoroutineHelper.Instance.StartCoroutine(Update());
+			}
+		}
+
+		private static IEnumerator Update()
+		{
+			GameSettings gm = GameSettingsManager.Instance.GetGameSettings();
+			int threshold = gm.slowDeviceCheckSettings.slowDeviceFrameThreshold;
+			int frameCountTest = gm.slowDeviceCheckSettings.slowDeviceFrameCountTest;
+
+			int counter = 0;
+			while(counter < frameCountTest)
+			{
+				counter++;
+				// Each frame moves the smoothed delta a tenth of the way toward the latest value.
+				s_deltaTime += (Time.deltaTime - s_deltaTime) * 0.1f;
+				float fps= 1.0f/s_deltaTime;
+
+				s_avgFPS = (s_avgFPS * counter + fps)/(counter + 1);
+				yield return null;
+			}
+
+			if (s_avgFPS < threshold)
+			{
+				s_deviceType = SLOW;
+			}
+			else
+			{
+				s_deviceType = NORMAL;
+			}
+
+			PlayerPrefs.SetInt(KEY_TYPE, s_deviceType);
+			PlayerPrefs.SetInt(KEY_THRESHOLD, threshold);
+
+			GeneralEvents.SendSlowDeviceCheckedEvent();
+		}
+	}
+}

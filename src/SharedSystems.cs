@@ -1,0 +1,50 @@
+public class SharedSystems
+{
+	public enum Systems
+	{
+		EVRARIO,
+		OS_MESSAGES,
+		HTTP_REQUEST,
+		HTTP_RESPONSE,
+		HTTP_PRETTY_RESPONSE,
+		SERVER_OBJECT,
+		SERVER_CACHE,
+		ANALYTICS,
+		UA_ANALYTICS,
+		AUDIO,
+		SCREEN_MANAGER,
+		POPUP_MANAGER,
+		DRAG_AND_DROP,
+		QUEST,
+		UIIMAGE_PICKER,
+		CAMERA_FEED,
+		CORE,
+		WEB_IMAGE,
+		FACEBOOK_HELPER,
+		MARKET,
+		ADS,
+		GDPR,
+		TEXT_MANAGER,
+		UPGRADES_SERVER,
+		APPS_FLYER,
+		DEBUG_UTILS,
+		MENU_MEDIATOR,
+		NOTIFICATIONS,
+		SAVE_DATA,
+		EVERYPLAY,
+		CROSS_PROMOTION,
+		GAME_SETTINGS,
+		MUTATION_HISTORY,
+		SPECIAL_OFFER,
+		XPSYSTEM,
+		ECONOMY,
+		THEME_MANAGER,
+		NETWORK_MANAGER,
+		/// <summary>
+		/// MAX_SYSTEMS must stay last, because its value equals the number of systems listed before
+		/// it. New systems go above it.
+		/// </summary>
+		MAX_SYSTEMS,
+	};
+
+}

@@ -1,0 +1,100 @@
+using Core.Utils;
+using Evrario;
+using LanneVik;
+using UnityEngine;
+
+namespace UI
+{
+    public class XPBarScreen : Screen
+    {
+
+        [SerializeField]
+        private XPBar m_XPBar;
+
+        protected XPBar m_XPBarGO;
+        private bool   m_xpBarIsHidden;
+
+        /// <summary>
+        /// The bar exists only when the XP system is on and a prefab is set. Otherwise m_XPBarGO
+        /// stays null and the other methods do nothing. It is parented to the shared canvas rather
+        /// than this screen, so this screen destroys and toggles it itself.
+        /// </summary>
+        protected override void Start()
+        {
+            base.Start();
+
+            var gameSettings  = MonoSingleton<GameSettingsManager>.Instance.GetGameSettings();
+            var xpSystemSettings = gameSettings.xpSystemSettings;
+
+            if (xpSystemSettings.xpSystemOn)
+            {
+                var canvas = MonoSingleton<ScreenManager>.Instance.GetCanvas();
+                if (m_XPBar != null)
+                {
+                    m_XPBarGO = Instantiate(m_XPBar, canvas.transform);
+                    m_XPBarGO.gameObject.SetActive(!m_xpBarIsHidden);
+                }
+            }
+        }
+
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+
+            // Unity's null check also catches a bar that has already been destroyed.
+            if (m_XPBarGO != null && m_XPBarGO.gameObject != null)
+            {
+                Destroy(m_XPBarGO.gameObject);
+            }
+        }
+
+        protected override void OnDisable()
+        {
+            base.OnDisable();
+
+            if (m_XPBarGO != null)
+            {
+                m_XPBarGO.gameObject.SetActive(false);
+            }
+        }
+
+        protected override void OnEnable()
+        {
+            base.OnEnable();
+
+            if (m_XPBarGO != null)
+            {
+                m_XPBarGO.gameObject.SetActive(true);
+                m_XPBarGO.SetValues();
+            }
+        }
+
+        public void HideXPBar(bool isHidden)
+        {
+            if (m_XPBarGO != null)
+            {
+                m_XPBarGO.gameObject.SetActive(!isHidden);
+            }
+
+            // The flag is stored so that Start still applies it if the bar is created later.
+            m_xpBarIsHidden = isHidden;
+        }
+
+        public void ShowXPBarOnTop()
+        {
+            if (m_XPBarGO != null)
+            {
+                var parent = m_XPBarGO.gameObject.transform.parent;
+                // An index past the end places the bar last, so it draws over its siblings.
+                m_XPBarGO.gameObject.transform.SetSiblingIndex(parent.childCount + 1);
+
+                m_XPBarGO.SetInitBar();
+            }
+        }
+
+        public void SetXPBar(XPBar bar)
+        {
+            m_XPBar = bar;
+        }
+    }
+}
