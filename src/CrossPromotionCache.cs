@@ -47,6 +47,7 @@ public class CrossPromotionCache
     public void Init()
     {
         LoadListFromDisk();
+        CleanOutDates();
     }
 
     void CleanOutDates()

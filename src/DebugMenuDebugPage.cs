@@ -1,5 +1,5 @@
 using System;
-using Core.Debug;
+using Core.Debugging;
 using UnityEngine;
 
 public class DebugMenuDebugPage : EllavioDebugPage

@@ -7,11 +7,9 @@ using Core;
 using Core.Audio;
 using Core.Quest;
 using Core.Events;
-using Core.Input;
 using Game.Quest;
 using Evrario.Market;
 using LanneVik;
-using AMTUtils;
 
 public class SpecialOfferPopup : PopupBase
 {

@@ -9,7 +9,7 @@ using Core.Localisation;
 using Core.Utils;
 using Evrario;
 using Evrario.Market;
-using SharedSystems;
+using static SharedSystems;
 using UI;
 using UnityEngine;
 

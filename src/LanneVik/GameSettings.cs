@@ -105,7 +105,7 @@ namespace LanneVik
             // Settings whose gameID differs from the signed-in game's auth ID are never newer,
             // whatever the base comparison says. This keeps another game's document from replacing
             // this one. Two null IDs compare equal under string equality.
-            if(gameID != FenvaDex.Instance.AuthDetails.authGameId) { return false; }
+            if(gameID != Server.Instance.AuthDetails.authGameId) { return false; }
 
             // Only runs once the game IDs match, so the base rule decides between versions of the
             // same game's settings.

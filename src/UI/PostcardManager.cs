@@ -282,7 +282,8 @@ namespace UI
 
         private String FullPath(String fileName)
         {
-            return S3_URL + fileName;
+            // S3_URL names an outside host: a setting points the bundles at this machine instead.
+            return PostcardServer.GetBundleBaseURL() + fileName;
         }
 
         #region IPostcardServer DELEGATE

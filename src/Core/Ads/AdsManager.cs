@@ -331,7 +331,7 @@ namespace Core.Ads
 
         /// <summary>
         /// Does not check availability first; callers are expected to use CanShowPlayableAd. It
-        /// goes through ShowRewardedVideo on the playable provider, not ShowPlayableVideo.
+        /// goes through ShowPlayableVideo on the playable provider, which shows a rewarded video.
         /// </summary>
         public void ShowPlayableAd(Action<VideoResult> onFinish, string location)
         {
@@ -340,7 +340,7 @@ namespace Core.Ads
             OnAdStarted();
             m_playableAdVideoCallback = onFinish;
             AdEvents.SendAdStartedShowEvent();
-            m_playableAdsProvider.ShowRewardedVideo(location);
+            m_playableAdsProvider.ShowPlayableVideo(location);
         }
         
         

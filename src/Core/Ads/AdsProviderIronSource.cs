@@ -7,6 +7,12 @@ namespace Core.Ads {
 	/// </summary>
 	public class AdsProviderIronSource : AdsProviderBase, ADInterface
 	{
+		/// <summary>
+		/// Set while the rewarded video on screen was asked for as a playable, so the SDK's rewarded
+		/// callbacks raise the playable events.
+		/// </summary>
+		private bool m_showingPlayable;
+
 		public override void Init (GameObject parentObject) {
 			ADHelper.Init(this);
 		}
@@ -38,6 +44,12 @@ namespace Core.Ads {
 		}
 
 		public override void ShowRewardedVideo (string location) {
+			m_showingPlayable = false;
+			ADHelper.ShowRewardedVideo (location);
+		}
+
+		public override void ShowPlayableVideo (string location) {
+			m_showingPlayable = true;
 			ADHelper.ShowRewardedVideo (location);
 		}
 
@@ -72,6 +84,7 @@ namespace Core.Ads {
 		}
 		public void OnInterstitialDisplayed(string adUnitId){
 			OnInterstitialAdShowSucceeded ();
+			OnInterstitialAdOpened ();
 		}
 		public void OnInterstitialFailed(string adUnitId, string err){
 			// Retry loading straight away after a load failure.
@@ -84,29 +97,30 @@ namespace Core.Ads {
 		}
 		public void OnInterstitialDismissed(string adUnitId){
 			ADHelper.Cache("Interstitial");
+			OnInterstitialAdClosed (adUnitId);
 		}
 
 		public void OnRewardedAdLoaded(string adUnitId){
 
 		}
 		public void OnRewardedAdDisplayed(string adUnitId){
-			OnRewardedVideoAdOpened ();
+			if (m_showingPlayable) OnPlayableVideoAdStarted (); else OnRewardedVideoAdOpened ();
 		}
 		public void OnRewardedAdFailed(string adUnitId, string err){
 			ADHelper.Cache("Rewarded");
 		}
 		public void OnRewardedAdFailedToDisplay(string adUnitId, string err){
-			OnRewardedVideoAdShowFailed (0, err);
+			if (m_showingPlayable) OnPlayableVideoAdShowFailed (0, err); else OnRewardedVideoAdShowFailed (0, err);
 			ADHelper.Cache("Rewarded");
 		}
 		public void OnRewardedAdReceived(string adUnitId){
 			Debug.Log ("OnRewardedAdReceived...");
 			// The reward fires here with no reward data, before the close event.
-			OnRewardedVideoAdRewarded (null);
+			if (m_showingPlayable) OnPlayableVideoAdRewarded (null); else OnRewardedVideoAdRewarded (null);
 			ADHelper.Cache ("Rewarded");
 		}
 		public void OnRewardedAdClosed(string adUnitId){
-			OnRewardedVideoAdClosed ();
+			if (m_showingPlayable) OnPlayableVideoAdClosed (); else OnRewardedVideoAdClosed ();
 			ADHelper.Cache("Rewarded");
 		}
 		public void OnRewardedAdComplete(string adUnitId){

@@ -45,7 +45,7 @@ namespace Core.Analytics
 
 		// Sends an event with multiple parameters
 		///////////////////////////////////////////////////////////////
-		public static void SendEvent(string eventName, Param[] moreParams) {}
+		public static void SendEvent(string eventName, params Param[] moreParams) {}
 
 		// Sends an event recording what UI screen or popup window was just displayed
 		///////////////////////////////////////////////////////////////

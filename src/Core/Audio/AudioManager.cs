@@ -29,6 +29,11 @@ namespace Core.Audio {
         public const int CHANNEL_MASTER = 0;
         public const int CHANNEL_MUSIC = 1;
         public const int CHANNEL_SFX = 2;
+        /// <summary>
+        /// The channels created below are of this type, which holds the AUX group's index (the
+        /// mixer's fourth group) that XPRewardScreen reads as AudioManager.AudioChannel.AUX.
+        /// </summary>
+        public class AudioChannel : Core.Audio.AudioChannel { public const int AUX = 3; }
         private const string SAVE_FILE = "audio_settings.txt";
         private const string SFX_KEY = "sfx_key";
         private const string MUSIC_KEY = "music_key";
@@ -246,7 +251,7 @@ namespace Core.Audio {
         /// </summary>
         /// <param name="clipName">Clip name.</param>
         /// <param name="channel">Channel.</param>
-        public void PlayOneShot (string clipName, int channel, float volume = 1) {
+        public void PlayOneShot (string clipName, int channel = CHANNEL_ONESHOT, float volume = 1) {
             if (m_audioClips != null) {
                 PlayOneShot (m_audioClips.GetClipFromName (clipName), channel, volume);
             }

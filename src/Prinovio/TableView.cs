@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Prinovio
+{
+	/// <summary>
+	/// A scrolling list whose cells come from its ITableViewDataSource.
+	/// </summary>
+	public class TableView : MonoBehaviour
+	{
+	}
+}

@@ -1,0 +1,252 @@
+// Stand-in for Unity's UnityEngine.EventSystems module (UGUI): EventSystem (current, drag threshold,
+// selected object), the pointer event data, the handler interfaces and ExecuteEvents, through which a
+// host or a test sends a click, a drag or a scroll to an object. No raycasting: the host names the
+// object that gets the event.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine.EventSystems
+{
+	public interface IEventSystemHandler { }
+	public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+	public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
+	public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
+	public interface IInitializePotentialDragHandler : IEventSystemHandler { void OnInitializePotentialDrag(PointerEventData eventData); }
+	public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
+	public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
+	public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
+	public interface IScrollHandler : IEventSystemHandler { void OnScroll(PointerEventData eventData); }
+
+	/// <summary>Base of the UI components: a MonoBehaviour that knows whether it is active.</summary>
+	public abstract class UIBehaviour : MonoBehaviour
+	{
+		public virtual bool IsActive()
+		{
+			return isActiveAndEnabled;
+		}
+	}
+
+	public class EventSystem : UIBehaviour
+	{
+		private static readonly List<EventSystem> s_all = new List<EventSystem>();
+		private static EventSystem s_current;
+
+		[SerializeField]
+		private int m_DragThreshold = 10;
+		[SerializeField]
+		private GameObject m_FirstSelected;
+		[SerializeField]
+		private bool m_sendNavigationEvents = true;
+		private GameObject m_CurrentSelected;
+
+		protected EventSystem()
+		{
+			s_all.Add(this);
+		}
+
+		/// <summary>
+		/// The active event system: the one last set, else the first live one in the scene (Unity sets
+		/// it when an EventSystem is enabled).
+		/// </summary>
+		public static EventSystem current
+		{
+			get
+			{
+				if (s_current != null && s_current.isActiveAndEnabled && !s_current.gameObject.isAsset)
+				{
+					return s_current;
+				}
+				s_all.RemoveAll(e => ReferenceEquals(e, null) || e.m_destroyed);
+				s_current = s_all.FirstOrDefault(e => e.gameObject != null && !e.gameObject.isAsset && e.isActiveAndEnabled);
+				return s_current;
+			}
+			set { s_current = value; }
+		}
+
+		public int pixelDragThreshold
+		{
+			get { return m_DragThreshold; }
+			set { m_DragThreshold = value; }
+		}
+
+		public bool sendNavigationEvents
+		{
+			get { return m_sendNavigationEvents; }
+			set { m_sendNavigationEvents = value; }
+		}
+
+		public GameObject firstSelectedGameObject
+		{
+			get { return m_FirstSelected; }
+			set { m_FirstSelected = value; }
+		}
+
+		public GameObject currentSelectedGameObject
+		{
+			get { return m_CurrentSelected; }
+		}
+
+		public bool alreadySelecting { get; private set; }
+
+		public void SetSelectedGameObject(GameObject selected)
+		{
+			SetSelectedGameObject(selected, null);
+		}
+
+		public void SetSelectedGameObject(GameObject selected, BaseEventData pointer)
+		{
+			if (alreadySelecting)
+			{
+				Debug.LogError("Attempting to select " + selected + "while already selecting an object.");
+				return;
+			}
+			alreadySelecting = true;
+			m_CurrentSelected = selected;
+			alreadySelecting = false;
+		}
+
+		/// <summary>No raycasts here: the pointer is over a UI object only when the host said so.</summary>
+		public bool IsPointerOverGameObject()
+		{
+			return pointerOverGameObject;
+		}
+
+		public bool IsPointerOverGameObject(int pointerId)
+		{
+			return pointerOverGameObject;
+		}
+
+		/// <summary>Stand-in only: set by the host to answer IsPointerOverGameObject.</summary>
+		public bool pointerOverGameObject { get; set; }
+	}
+
+	public class BaseEventData
+	{
+		private readonly EventSystem m_EventSystem;
+
+		public BaseEventData(EventSystem eventSystem)
+		{
+			m_EventSystem = eventSystem;
+		}
+
+		public bool used { get; private set; }
+
+		public void Use() { used = true; }
+
+		public void Reset() { used = false; }
+
+		public GameObject selectedObject
+		{
+			get { return m_EventSystem == null ? null : m_EventSystem.currentSelectedGameObject; }
+			set { if (m_EventSystem != null) m_EventSystem.SetSelectedGameObject(value, this); }
+		}
+	}
+
+	public class PointerEventData : BaseEventData
+	{
+		public enum InputButton { Left = 0, Right = 1, Middle = 2 }
+
+		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+
+		public GameObject pointerEnter { get; set; }
+		public GameObject pointerPress { get; set; }
+		public GameObject rawPointerPress { get; set; }
+		public GameObject pointerDrag { get; set; }
+		public bool eligibleForClick { get; set; }
+		public int pointerId { get; set; } = -1;
+		public Vector2 position { get; set; }
+		public Vector2 delta { get; set; }
+		public Vector2 pressPosition { get; set; }
+		public float clickTime { get; set; }
+		public int clickCount { get; set; }
+		public Vector2 scrollDelta { get; set; }
+		public bool useDragThreshold { get; set; } = true;
+		public bool dragging { get; set; }
+		public InputButton button { get; set; } = InputButton.Left;
+
+		public bool IsPointerMoving() { return delta.magnitude > 0f; }
+
+		public bool IsScrolling() { return scrollDelta.magnitude > 0f; }
+	}
+
+	/// <summary>Sends an event to the handlers on one object, as the EventSystem does after its raycast.</summary>
+	public static class ExecuteEvents
+	{
+		public delegate void EventFunction<T1>(T1 handler, BaseEventData eventData);
+
+		public static EventFunction<IPointerClickHandler> pointerClickHandler { get; } = (h, d) => h.OnPointerClick(ValidateEventData<PointerEventData>(d));
+		public static EventFunction<IPointerDownHandler> pointerDownHandler { get; } = (h, d) => h.OnPointerDown(ValidateEventData<PointerEventData>(d));
+		public static EventFunction<IPointerUpHandler> pointerUpHandler { get; } = (h, d) => h.OnPointerUp(ValidateEventData<PointerEventData>(d));
+		public static EventFunction<IInitializePotentialDragHandler> initializePotentialDrag { get; } = (h, d) => h.OnInitializePotentialDrag(ValidateEventData<PointerEventData>(d));
+		public static EventFunction<IBeginDragHandler> beginDragHandler { get; } = (h, d) => h.OnBeginDrag(ValidateEventData<PointerEventData>(d));
+		public static EventFunction<IDragHandler> dragHandler { get; } = (h, d) => h.OnDrag(ValidateEventData<PointerEventData>(d));
+		public static EventFunction<IEndDragHandler> endDragHandler { get; } = (h, d) => h.OnEndDrag(ValidateEventData<PointerEventData>(d));
+		public static EventFunction<IScrollHandler> scrollHandler { get; } = (h, d) => h.OnScroll(ValidateEventData<PointerEventData>(d));
+
+		public static T ValidateEventData<T>(BaseEventData data) where T : class
+		{
+			T result = data as T;
+			if (result == null)
+			{
+				throw new ArgumentException(string.Format("Invalid type: {0} passed to event expecting {1}", data == null ? "null" : data.GetType().Name, typeof(T).Name));
+			}
+			return result;
+		}
+
+		/// <summary>Calls the handler on every active and enabled component of the object; true if one handled it.</summary>
+		public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
+		{
+			if (target == null || !target.activeInHierarchy)
+			{
+				return false;
+			}
+			bool handled = false;
+			foreach (Component c in target.GetComponents<Component>())
+			{
+				if (!(c is T handler) || (c is Behaviour b && !b.isActiveAndEnabled))
+				{
+					continue;
+				}
+				try
+				{
+					functor(handler, eventData);
+				}
+				catch (Exception e)
+				{
+					Debug.LogException(e);
+				}
+				handled = true;
+			}
+			return handled;
+		}
+
+		/// <summary>Walks up from the object to the first one that handles the event, and sends it there.</summary>
+		public static GameObject ExecuteHierarchy<T>(GameObject root, BaseEventData eventData, EventFunction<T> callbackFunction) where T : IEventSystemHandler
+		{
+			GameObject handler = GetEventHandler<T>(root);
+			if (handler != null)
+			{
+				Execute(handler, eventData, callbackFunction);
+			}
+			return handler;
+		}
+
+		public static bool CanHandleEvent<T>(GameObject go) where T : IEventSystemHandler
+		{
+			return go != null && go.activeInHierarchy && go.GetComponents<Component>().Any(c => c is T && !(c is Behaviour b && !b.isActiveAndEnabled));
+		}
+
+		public static GameObject GetEventHandler<T>(GameObject root) where T : IEventSystemHandler
+		{
+			for (Transform t = root == null ? null : root.transform; t != null; t = t.parent)
+			{
+				if (CanHandleEvent<T>(t.gameObject))
+				{
+					return t.gameObject;
+				}
+			}
+			return null;
+		}
+	}
+}

@@ -1,0 +1,272 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using Core.AssetDownload;
+using Core.Events;
+using Core.Utils;
+using Evrario;
+using GameServer;
+using UI;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+	// Cross promotion, downloads and postcards against the game server stand-in
+	// (stubs/GameServer/data: cross-promotion.json, postcards.json, files/crosspromo, files/postcards).
+	public class CrossPromotionTests
+	{
+		const string TRAILER = "files/crosspromo/trailer.mp4";
+
+		static string FreshPath()
+		{
+			string path = Path.Combine(Path.GetTempPath(), "crosspromo-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(path);
+			return path;
+		}
+
+		// Downloads finish on background tasks: frames run with a pause between them.
+		static void WaitFor(Func<bool> done, float dt = 1f / 60f)
+		{
+			for (int i = 0; i < 1500 && !done(); i++)
+			{
+				Host.Frame(dt);
+				Thread.Sleep(2);
+			}
+			Assert.True(done());
+		}
+
+		// A start of the game: a signed-in player, then the cross promotion data.
+		static void Start(string path, StandInServer server)
+		{
+			Application.persistentDataPath = path;
+			Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.BaseUrl);
+			Environment.SetEnvironmentVariable(PostcardServer.BUNDLE_URL_SETTING, null);
+			Host.Reset();
+			PlayerHandler.Instance.Touch();
+			WaitFor(() => PlayerHandler.Instance.HasAuthPlayer());
+		}
+
+		static CrossPromotionLocation Location(string name)
+		{
+			WaitFor(() => CrossPromotionManager.Instance.GetLocationSettings(name) != null);
+			return CrossPromotionManager.Instance.GetLocationSettings(name);
+		}
+
+		static int Downloads(StandInServer server, string path)
+		{
+			return server.Received.Count(r => r.Path == path);
+		}
+
+		// The scene's wiring of a serialized field.
+		static void SetField(object target, string field, object value)
+		{
+			target.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
+		}
+
+		// J11: the locations and their ads come from SysaLia.CrossPromotion's answer; a location the
+		// server turned off or did not send cannot show.
+		[Fact]
+		public void LocationsComeFromTheServerAnswer()
+		{
+			using (StandInServer server = StandInServer.Start(StandInServer.GetFreePort()))
+			{
+				Start(FreshPath(), server);
+				CrossPromotionLocation banner = Location(CrossPromotionLocations.BANNER);
+
+				Assert.True(CrossPromotionManager.Instance.CanShowCrossPromotionAtLocation(CrossPromotionLocations.BANNER));
+				Assert.Equal("banner_racer", banner.GetAd().name);
+				Assert.Equal(3000L, banner.GetTimer());
+				Assert.True(banner.Muted);
+				Assert.False(CrossPromotionManager.Instance.CanShowCrossPromotionAtLocation(CrossPromotionLocations.BOOT_INTERS));
+				Assert.Null(CrossPromotionManager.Instance.GetLocationSettings("nowhere"));
+				Assert.Equal(10f, CrossPromotionManager.MaxWaitTime);
+			}
+		}
+
+		// J32: an ambient location with image ads shows the first for its timer (2 s), then the
+		// next; a press opens the shown ad's action URL.
+		[Fact]
+		public void AmbientShowsImageAdForItsTimerThenTheNext()
+		{
+			using (StandInServer server = StandInServer.Start(StandInServer.GetFreePort()))
+			{
+				Start(FreshPath(), server);
+				Location("ambient_menu");
+
+				GameObject root = new GameObject("Ambient");
+				GameObject visual = new GameObject("Visual");
+				visual.transform.SetParent(root.transform);
+				RawImage image = visual.AddComponent<RawImage>();
+				CrossPromotion crossPromotion = root.AddComponent<CrossPromotion>();
+				SetField(crossPromotion, "m_image", image);
+				SetField(crossPromotion, "m_visualContainer", visual);
+				CrossPromotionAmbient ambient = root.AddComponent<CrossPromotionAmbient>();
+				ambient.Init("ambient_menu", "menu");
+
+				WaitFor(() => visual.activeSelf && image.texture != null);
+				float shownAt = Time.time;
+				Assert.Equal(64, image.texture.width);
+				Assert.Equal("ambient_a", crossPromotion.GetCurrentAdAnalyticName());
+
+				Host.RunFor(1.5f);
+				Assert.Equal("ambient_a", crossPromotion.GetCurrentAdAnalyticName());
+
+				WaitFor(() => visual.activeSelf && image.texture != null && image.texture.width == 32);
+				Assert.True(Time.time - shownAt >= 2f);
+				Assert.Equal("ambient_b", crossPromotion.GetCurrentAdAnalyticName());
+
+				ambient.PressedButton();
+				Assert.Equal("market://details?id=com.example.puzzle", Application.openedURLs.Last());
+			}
+		}
+
+		// J33: the banner location refuses one chance in two (ads_between 1); a shown banner sits on
+		// the canvas for its ad's time, calls played and goes; ads becoming unavailable remove a
+		// banner without a callback.
+		[Fact]
+		public void BannerShowsOnTheCanvasAndGoesWhenAdsBecomeUnavailable()
+		{
+			using (StandInServer server = StandInServer.Start(StandInServer.GetFreePort()))
+			{
+				Start(FreshPath(), server);
+				Location(CrossPromotionLocations.BANNER);
+				Canvas canvas = new GameObject("Canvas").AddComponent<Canvas>();
+				MonoSingleton<ScreenManager>.Instance.SetRootCanvas(canvas);
+				CrossPromotionBanner.ConfigureCrossPromotionBannerAds(CrossPromotionLocations.BANNER);
+
+				Assert.False(CrossPromotionBanner.CanShowCrossPromotionBanner());
+				Assert.True(CrossPromotionBanner.CanShowCrossPromotionBanner());
+
+				int played = 0, failed = 0;
+				CrossPromotionBanner.ShowCrossPromotionBanner(() => played++, () => failed++);
+				Transform banner = canvas.transform.Find("CrossPromotionBanner(Clone)");
+				Assert.NotNull(banner);
+				RawImage image = banner.Find("Visual/Image").GetComponent<RawImage>();
+				WaitFor(() => image.texture != null && image.gameObject.activeInHierarchy);
+				Assert.Equal(0, played);
+
+				WaitFor(() => played == 1);
+				Host.Frame();
+				Assert.True(banner == null);
+				Assert.Equal(0, failed);
+				// The shown banner counted as the show: the next chance is refused again.
+				Assert.False(CrossPromotionBanner.CanShowCrossPromotionBanner());
+
+				CrossPromotionBanner.ShowCrossPromotionBanner(() => played++, () => failed++);
+				Host.Frame();
+				AdEvents.SendAdsAvailableEvent(false);
+				Host.Frame();
+				Assert.Equal(0, canvas.transform.childCount);
+				Assert.Equal(1, played);
+				Assert.Equal(0, failed);
+			}
+		}
+
+		// J34: a video is downloaded once; after a restart it is found in the cache list on disk;
+		// an expired entry is deleted with its file at the next start.
+		[Fact]
+		public void VideoIsDownloadedOnceAndCachedAcrossRestarts()
+		{
+			string path = FreshPath();
+			using (StandInServer server = StandInServer.Start(StandInServer.GetFreePort()))
+			{
+				Start(path, server);
+				CrossPromotionLocation location = Location(CrossPromotionLocations.INTERSTITIAL);
+				location.UpdateAd();
+				Assert.Null(location.GetVideoPath());
+				WaitFor(() => location.GetVideoPath() != null);
+				string videoFile = location.GetVideoPath();
+				Assert.True(File.Exists(videoFile));
+				Assert.Equal(1, Downloads(server, TRAILER));
+
+				Start(path, server);
+				location = Location(CrossPromotionLocations.INTERSTITIAL);
+				location.UpdateAd();
+				Assert.Equal(videoFile, location.GetVideoPath());
+				Host.Frames(10);
+				Assert.Equal(1, Downloads(server, TRAILER));
+
+				// Three days and more after the download the entry has expired.
+				string list = Path.Combine(path, "crossPromoCachedList");
+				File.WriteAllText(list, System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(list), "\"timeStamp\":\\d+", "\"timeStamp\":1"));
+				Start(path, server);
+				Assert.False(File.Exists(videoFile));
+			}
+		}
+
+		// J35: a bundle's main asset is fetched by URL and version, then answered from the kept
+		// bundle; another version is downloaded again and refused for a wrong asset type; delete.
+		[Fact]
+		public void AssetIsFetchedByUrlAndVersion()
+		{
+			using (StandInServer server = StandInServer.Start(StandInServer.GetFreePort()))
+			{
+				Start(FreshPath(), server);
+				string url = server.BaseUrl + "files/postcards/welcome.bundle";
+				UnityEngine.Object asset = null;
+				string failedUrl = null;
+				AssetDownloadManager manager = AssetDownloadManager.Instance;
+
+				manager.FetchAsset(url, "DEFAULT", 5f, string.Empty, (u, a) => asset = a, (u) => failedUrl = u);
+				WaitFor(() => asset != null || failedUrl != null, 0.001f);
+				Assert.Equal("WelcomePostcard", asset.name);
+				Assert.NotNull(((GameObject)asset).GetComponent<Postcard>());
+
+				asset = null;
+				manager.FetchAsset(url, "DEFAULT", 5f, "Main", (u, a) => asset = a, (u) => failedUrl = u);
+				Assert.NotNull(asset);
+				Assert.Equal(1, Downloads(server, "files/postcards/welcome.bundle"));
+
+				manager.FetchAsset(url, "VIDEO", 5f, string.Empty, (u, a) => asset = null, (u) => failedUrl = u, 2);
+				WaitFor(() => failedUrl != null, 0.001f);
+				Assert.Equal(url, failedUrl);
+				Assert.Equal(2, Downloads(server, "files/postcards/welcome.bundle"));
+
+				Assert.True(manager.DeleteAssetBundle(url, 1));
+				Assert.False(manager.DeleteAssetBundle(url, 1));
+			}
+		}
+
+		// J36: the postcard within its period shows once under the given parent; the one past its
+		// period never does; after a restart the seen postcard does not show again.
+		[Fact]
+		public void PostcardShowsOnceAndNotAgainAfterRestart()
+		{
+			string path = FreshPath();
+			using (StandInServer server = StandInServer.Start(StandInServer.GetFreePort()))
+			{
+				Start(path, server);
+				PostcardManager.Instance.Touch();
+				WaitFor(() => server.Received.Any(r => r.Path == "postcards"));
+				Host.Frames(5);
+
+				Transform parent = new GameObject("Parent").transform;
+				PostcardManager.Instance.TryToShowMessage(PostcardManager.Location.BOOT, parent);
+				WaitFor(() => parent.childCount == 1, 0.001f);
+				Postcard postcard = parent.GetChild(0).GetComponent<Postcard>();
+				Assert.NotNull(postcard);
+
+				PostcardManager.Instance.TryToShowMessage(PostcardManager.Location.BOOT, parent);
+				Host.Frames(20, 0.001f);
+				Assert.Equal(1, parent.childCount);
+				postcard.OnContinuePressed();
+				Host.Frame();
+				Assert.Equal(0, parent.childCount);
+				Assert.Equal(0, Downloads(server, "files/postcards/old_news.bundle"));
+
+				Start(path, server);
+				PostcardManager.Instance.Touch();
+				WaitFor(() => server.Received.Count(r => r.Path == "postcards") == 2);
+				Host.Frames(5);
+				parent = new GameObject("Parent").transform;
+				PostcardManager.Instance.TryToShowMessage(PostcardManager.Location.BOOT, parent);
+				Host.Frames(20, 0.001f);
+				Assert.Equal(0, parent.childCount);
+			}
+		}
+	}
+}
