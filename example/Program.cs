@@ -1,6 +1,6 @@
 // The host's part, as the Unity player would play it: sets the persistent data path and the game
-// server URL, creates the boot object as the first scene would, runs frames until the boot has
-// settled (or for the number of frames given on the command line), pauses the app and exits.
+// server URL, creates the boot object as the first scene would, runs frames (as many as the command
+// line gives), pauses the app and exits.
 using System;
 using System.IO;
 using System.Reflection;
@@ -10,7 +10,9 @@ public static class Program
 {
 	public static int Main(string[] args)
 	{
-		int frames = args.Length > 0 ? int.Parse(args[0]) : -1;
+		// Three seconds at 60 frames a second, paced in real time as a device runs them, lets the
+		// boot's requests to the game server come back.
+		int frames = args.Length > 0 ? int.Parse(args[0]) : 180;
 
 		Application.logMessageReceived += (condition, stackTrace, type) =>
 		{
@@ -31,17 +33,12 @@ public static class Program
 
 		GameBootstrap boot = CreateFirstScene();
 
-		int ran = 0;
-		int quiet = 0;
-		// Settled: no request has been waiting for the server for a second.
-		while (frames < 0 ? quiet < 60 && ran < 3600 : ran < frames)
+		for (int i = 0; i < frames; i++)
 		{
 			Host.Frame();
-			ran++;
-			quiet = Evrario.Server.Instance.HasPendingRequests() ? 0 : quiet + 1;
-			System.Threading.Thread.Sleep(1);
+			System.Threading.Thread.Sleep(16);
 		}
-		Console.WriteLine("frames run: " + ran);
+		Console.WriteLine("frames run: " + frames);
 
 		Host.ApplicationPause(true);
 		Host.Frame();
@@ -49,9 +46,10 @@ public static class Program
 		return 0;
 	}
 
-	/// <summary>What the first scene holds: the root canvas and the boot object wired to it.</summary>
+	/// <summary>What the first scene holds: the event system, the root canvas and the boot object wired to it.</summary>
 	private static GameBootstrap CreateFirstScene()
 	{
+		new GameObject("EventSystem", typeof(UnityEngine.EventSystems.EventSystem));
 		var canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas), typeof(UnityEngine.UI.CanvasScaler));
 		var bootObject = new GameObject("Bootstrap");
 		bootObject.SetActive(false);

@@ -22,14 +22,11 @@ namespace UnityEngine
 		private float m_Length = 1f;
 		[SerializeField]
 		private bool m_Loop;
-		[SerializeField]
-		private float m_FrameRate = 60f;
 
 		public AnimationClip() { }
 
 		public float length { get { return m_Length; } }
 		public bool isLooping { get { return m_Loop; } }
-		public float frameRate { get { return m_FrameRate; } set { m_FrameRate = value; } }
 	}
 
 	public class RuntimeAnimatorController : Object
@@ -97,7 +94,9 @@ namespace UnityEngine
 		[SerializeField]
 		private AnimatorUpdateMode m_UpdateMode = AnimatorUpdateMode.Normal;
 
+		[NonSerialized]
 		private AnimationClip m_state;
+		[NonSerialized]
 		private float m_time;
 
 		static Animator()

@@ -15,17 +15,10 @@ namespace UnityEngine
 	{
 		[SerializeField]
 		private float m_Length = 1f;
-		[SerializeField]
-		private int m_Frequency = 44100;
-		[SerializeField]
-		private int m_Channels = 2;
 
 		private AudioClip() { }
 
 		public float length { get { return m_Length; } }
-		public int frequency { get { return m_Frequency; } }
-		public int channels { get { return m_Channels; } }
-		public int samples { get { return (int)(m_Length * m_Frequency); } }
 	}
 
 	public sealed class AudioListener : Behaviour
@@ -71,12 +64,19 @@ namespace UnityEngine
 		[SerializeField]
 		private bool m_IgnoreListenerPause;
 
+		[NonSerialized]
 		private bool m_seen;
+		[NonSerialized]
 		private bool m_playing;
+		[NonSerialized]
 		private bool m_paused;
+		[NonSerialized]
 		private float m_time;
+		[NonSerialized]
 		private float m_delay;
+		[NonSerialized]
 		private readonly List<float> m_oneShots = new List<float>();
+		[NonSerialized]
 		private AudioClip m_lastOneShot;
 
 		static AudioSource()
@@ -284,7 +284,9 @@ namespace UnityEngine.Audio
 		private AudioMixerGroup[] m_Groups = new AudioMixerGroup[0];
 		[SerializeField]
 		private AudioMixerGroup m_OutputAudioMixerGroup;
+		[NonSerialized]
 		private readonly Dictionary<string, float> m_floats = new Dictionary<string, float>();
+		[NonSerialized]
 		private AudioMixerSnapshot m_currentSnapshot;
 
 		private AudioMixer() { }

@@ -184,7 +184,7 @@ namespace UnityEngine
 		public Component AddComponent(Type type)
 		{
 			if (typeof(RectTransform).IsAssignableFrom(type)) return MakeRect();
-			if (type.Namespace == "UnityEngine.UI" || type.Namespace == "UnityEngine.EventSystems") MakeRect();
+			if (type.Namespace == "UnityEngine.UI" || type.GetCustomAttributes(typeof(RequireComponent), true).Any(a => ((RequireComponent)a).m_type == typeof(RectTransform))) MakeRect();
 			Component c = Host.Create(type);
 			Attach(c);
 			if (!m_isAsset) Host.Added(c);

@@ -34,10 +34,7 @@ namespace UnityEngine.EventSystems
 
 		[SerializeField]
 		private int m_DragThreshold = 10;
-		[SerializeField]
-		private GameObject m_FirstSelected;
-		[SerializeField]
-		private bool m_sendNavigationEvents = true;
+		[NonSerialized]
 		private GameObject m_CurrentSelected;
 
 		protected EventSystem()
@@ -70,18 +67,6 @@ namespace UnityEngine.EventSystems
 			set { m_DragThreshold = value; }
 		}
 
-		public bool sendNavigationEvents
-		{
-			get { return m_sendNavigationEvents; }
-			set { m_sendNavigationEvents = value; }
-		}
-
-		public GameObject firstSelectedGameObject
-		{
-			get { return m_FirstSelected; }
-			set { m_FirstSelected = value; }
-		}
-
 		public GameObject currentSelectedGameObject
 		{
 			get { return m_CurrentSelected; }
@@ -105,20 +90,6 @@ namespace UnityEngine.EventSystems
 			m_CurrentSelected = selected;
 			alreadySelecting = false;
 		}
-
-		/// <summary>No raycasts here: the pointer is over a UI object only when the host said so.</summary>
-		public bool IsPointerOverGameObject()
-		{
-			return pointerOverGameObject;
-		}
-
-		public bool IsPointerOverGameObject(int pointerId)
-		{
-			return pointerOverGameObject;
-		}
-
-		/// <summary>Stand-in only: set by the host to answer IsPointerOverGameObject.</summary>
-		public bool pointerOverGameObject { get; set; }
 	}
 
 	public class BaseEventData
@@ -149,25 +120,15 @@ namespace UnityEngine.EventSystems
 
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 
-		public GameObject pointerEnter { get; set; }
 		public GameObject pointerPress { get; set; }
-		public GameObject rawPointerPress { get; set; }
 		public GameObject pointerDrag { get; set; }
-		public bool eligibleForClick { get; set; }
 		public int pointerId { get; set; } = -1;
 		public Vector2 position { get; set; }
 		public Vector2 delta { get; set; }
 		public Vector2 pressPosition { get; set; }
-		public float clickTime { get; set; }
-		public int clickCount { get; set; }
 		public Vector2 scrollDelta { get; set; }
-		public bool useDragThreshold { get; set; } = true;
 		public bool dragging { get; set; }
 		public InputButton button { get; set; } = InputButton.Left;
-
-		public bool IsPointerMoving() { return delta.magnitude > 0f; }
-
-		public bool IsScrolling() { return scrollDelta.magnitude > 0f; }
 	}
 
 	/// <summary>Sends an event to the handlers on one object, as the EventSystem does after its raycast.</summary>
@@ -219,34 +180,6 @@ namespace UnityEngine.EventSystems
 				handled = true;
 			}
 			return handled;
-		}
-
-		/// <summary>Walks up from the object to the first one that handles the event, and sends it there.</summary>
-		public static GameObject ExecuteHierarchy<T>(GameObject root, BaseEventData eventData, EventFunction<T> callbackFunction) where T : IEventSystemHandler
-		{
-			GameObject handler = GetEventHandler<T>(root);
-			if (handler != null)
-			{
-				Execute(handler, eventData, callbackFunction);
-			}
-			return handler;
-		}
-
-		public static bool CanHandleEvent<T>(GameObject go) where T : IEventSystemHandler
-		{
-			return go != null && go.activeInHierarchy && go.GetComponents<Component>().Any(c => c is T && !(c is Behaviour b && !b.isActiveAndEnabled));
-		}
-
-		public static GameObject GetEventHandler<T>(GameObject root) where T : IEventSystemHandler
-		{
-			for (Transform t = root == null ? null : root.transform; t != null; t = t.parent)
-			{
-				if (CanHandleEvent<T>(t.gameObject))
-				{
-					return t.gameObject;
-				}
-			}
-			return null;
 		}
 	}
 }

@@ -110,16 +110,6 @@ namespace UnityEngine.Events
 			return calls == null ? 0 : calls.Count;
 		}
 
-		public string GetPersistentMethodName(int index)
-		{
-			return calls[index].method;
-		}
-
-		public Object GetPersistentTarget(int index)
-		{
-			return calls[index].target;
-		}
-
 		/// <summary>Stand-in only: the number of runtime listeners.</summary>
 		public int listenerCount { get { return m_listeners == null ? 0 : m_listeners.GetInvocationList().Length; } }
 

@@ -119,7 +119,6 @@ namespace UnityEngine
 		private static readonly List<string> s_clicks = new List<string>();
 		private static readonly Queue<int> s_selections = new Queue<int>();
 		private static int s_horizontal;
-		private static int s_vertical;
 		private static int s_scrollViews;
 
 		static GUILayout()
@@ -146,7 +145,7 @@ namespace UnityEngine
 		private static void BeginFrame()
 		{
 			s_drawn.Clear();
-			s_horizontal = s_vertical = s_scrollViews = 0;
+			s_horizontal = s_scrollViews = 0;
 		}
 
 		private static void Reset()
@@ -175,8 +174,6 @@ namespace UnityEngine
 
 		public static GUILayoutOption Width(float width) { return new GUILayoutOption(GUILayoutOption.Type.fixedWidth, width); }
 
-		public static GUILayoutOption Height(float height) { return new GUILayoutOption(GUILayoutOption.Type.fixedHeight, height); }
-
 		public static void BeginHorizontal(params GUILayoutOption[] options) { s_horizontal++; }
 
 		public static void EndHorizontal()
@@ -187,21 +184,9 @@ namespace UnityEngine
 			}
 		}
 
-		public static void BeginVertical(params GUILayoutOption[] options) { s_vertical++; }
-
-		public static void EndVertical()
-		{
-			if (--s_vertical < 0)
-			{
-				throw new InvalidOperationException("EndVertical without BeginVertical");
-			}
-		}
-
 		public static void FlexibleSpace() { }
 
 		public static void Space(float pixels) { }
-
-		public static void Label(string text, params GUILayoutOption[] options) { Record("Label", text); }
 
 		/// <summary>True when the host queued a click on this text (ClickNext).</summary>
 		public static bool Button(string text, params GUILayoutOption[] options) { return Button(text, GUI.skin.button, options); }

@@ -387,7 +387,12 @@ namespace UnityEngine
 	}
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-	public class RequireComponent : Attribute { public RequireComponent(Type type) { } }
+	public class RequireComponent : Attribute
+	{
+		internal readonly Type m_type;
+
+		public RequireComponent(Type type) { m_type = type; }
+	}
 
 	[AttributeUsage(AttributeTargets.Class)]
 	public class DisallowMultipleComponent : Attribute { }

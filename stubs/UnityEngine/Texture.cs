@@ -40,8 +40,11 @@ namespace UnityEngine
 		private TextureFormat m_Format = TextureFormat.RGBA32;
 		[SerializeField]
 		private bool m_MipChain = true;
+		[NonSerialized]
 		private Rect m_ReadRect;
+		[NonSerialized]
 		private bool m_ReadDone;
+		[NonSerialized]
 		private int m_ApplyCount;
 
 		private Texture2D() { }

@@ -29,29 +29,6 @@ namespace UnityEngine
 		public bool overrideSorting { get { return m_OverrideSorting; } set { m_OverrideSorting = value; } }
 		public float scaleFactor { get { return m_ScaleFactor; } set { m_ScaleFactor = value; } }
 
-		public bool isRootCanvas
-		{
-			get { return transform.parent == null || transform.parent.GetComponentInParent<Canvas>() == null; }
-		}
-
-		public Canvas rootCanvas
-		{
-			get
-			{
-				Canvas root = this;
-				for (Transform t = transform.parent; t != null; t = t.parent)
-				{
-					Canvas c = t.GetComponent<Canvas>();
-					if (c != null)
-					{
-						root = c;
-					}
-				}
-				return root;
-			}
-		}
-
-		public static void ForceUpdateCanvases() { }
 	}
 
 	public sealed class CanvasGroup : Behaviour
@@ -89,18 +66,10 @@ namespace UnityEngine.UI
 		public RectTransform rectTransform { get { return transform as RectTransform; } }
 
 		public Canvas canvas { get { return GetComponentInParent<Canvas>(); } }
-
-		public virtual void SetAllDirty() { }
-
-		public virtual void SetNativeSize() { }
 	}
 
 	public abstract class MaskableGraphic : Graphic
 	{
-		[SerializeField]
-		private bool m_Maskable = true;
-
-		public bool maskable { get { return m_Maskable; } set { m_Maskable = value; } }
 	}
 
 	public class Image : MaskableGraphic
@@ -120,16 +89,6 @@ namespace UnityEngine.UI
 		public Type type { get { return m_Type; } set { m_Type = value; } }
 		public bool preserveAspect { get { return m_PreserveAspect; } set { m_PreserveAspect = value; } }
 		public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
-		public Texture mainTexture { get { return m_Sprite == null ? null : m_Sprite.texture; } }
-
-		/// <summary>Sizes the rect to the sprite's own size, as Unity does.</summary>
-		public override void SetNativeSize()
-		{
-			if (m_Sprite != null && rectTransform != null)
-			{
-				rectTransform.sizeDelta = new Vector2(m_Sprite.rect.width, m_Sprite.rect.height);
-			}
-		}
 	}
 
 	public class RawImage : MaskableGraphic
@@ -141,15 +100,6 @@ namespace UnityEngine.UI
 
 		public Texture texture { get { return m_Texture; } set { m_Texture = value; } }
 		public Rect uvRect { get { return m_UVRect; } set { m_UVRect = value; } }
-		public Texture mainTexture { get { return m_Texture; } }
-
-		public override void SetNativeSize()
-		{
-			if (m_Texture != null && rectTransform != null)
-			{
-				rectTransform.sizeDelta = new Vector2(m_Texture.width * m_UVRect.width, m_Texture.height * m_UVRect.height);
-			}
-		}
 	}
 
 	public class Text : MaskableGraphic
@@ -160,8 +110,6 @@ namespace UnityEngine.UI
 		private int m_FontSize = 14;
 		[SerializeField]
 		private TextAnchor m_Alignment = TextAnchor.UpperLeft;
-		[SerializeField]
-		private bool m_RichText = true;
 
 		public Text()
 		{
@@ -171,7 +119,6 @@ namespace UnityEngine.UI
 		public virtual string text { get { return m_Text; } set { m_Text = value ?? string.Empty; } }
 		public int fontSize { get { return m_FontSize; } set { m_FontSize = value; } }
 		public TextAnchor alignment { get { return m_Alignment; } set { m_Alignment = value; } }
-		public bool supportRichText { get { return m_RichText; } set { m_RichText = value; } }
 	}
 
 	[RequireComponent(typeof(RectTransform))]
@@ -185,8 +132,6 @@ namespace UnityEngine.UI
 		public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
 
 		public Graphic targetGraphic { get { return m_TargetGraphic; } set { m_TargetGraphic = value; } }
-
-		public Image image { get { return m_TargetGraphic as Image; } set { m_TargetGraphic = value; } }
 
 		/// <summary>Interactable, and no CanvasGroup above it turns interaction off (up to one that ignores its parents).</summary>
 		public virtual bool IsInteractable()
@@ -294,9 +239,13 @@ namespace UnityEngine.UI
 		[SerializeField]
 		private ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
 
+		[NonSerialized]
 		private Vector2 m_PointerStartLocalCursor;
+		[NonSerialized]
 		private Vector2 m_ContentStartPosition;
+		[NonSerialized]
 		private Vector2 m_Velocity;
+		[NonSerialized]
 		private bool m_Dragging;
 
 		public RectTransform content { get { return m_Content; } set { m_Content = value; } }

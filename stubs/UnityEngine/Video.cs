@@ -75,13 +75,19 @@ namespace UnityEngine.Video
 
 		private bool[] m_audioTrackDisabled = new bool[MaxAudioTracks];
 		private AudioSource[] m_audioTargets = new AudioSource[MaxAudioTracks];
+		[NonSerialized]
 		private bool m_seen;
 		// Answers the prepared media once read, else null. A delegate, so Instantiate does not copy it.
 		private Func<Media> m_preparing;
+		[NonSerialized]
 		private Media m_media;
+		[NonSerialized]
 		private RenderTexture m_texture;
+		[NonSerialized]
 		private bool m_playing;
+		[NonSerialized]
 		private bool m_paused;
+		[NonSerialized]
 		private double m_time;
 
 		public event EventHandler prepareCompleted;

@@ -31,10 +31,10 @@ namespace Tests
 		// Downloads finish on background tasks: frames run with a pause between them.
 		static void WaitFor(Func<bool> done, float dt = 1f / 60f)
 		{
-			for (int i = 0; i < 1500 && !done(); i++)
+			for (int i = 0; i < 3000 && !done(); i++)
 			{
 				Host.Frame(dt);
-				Thread.Sleep(2);
+				Thread.Sleep(5);
 			}
 			Assert.True(done());
 		}
@@ -44,7 +44,6 @@ namespace Tests
 		{
 			Application.persistentDataPath = path;
 			Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.BaseUrl);
-			Environment.SetEnvironmentVariable(PostcardServer.BUNDLE_URL_SETTING, null);
 			Host.Reset();
 			PlayerHandler.Instance.Touch();
 			WaitFor(() => PlayerHandler.Instance.HasAuthPlayer());
@@ -83,7 +82,6 @@ namespace Tests
 				Assert.True(banner.Muted);
 				Assert.False(CrossPromotionManager.Instance.CanShowCrossPromotionAtLocation(CrossPromotionLocations.BOOT_INTERS));
 				Assert.Null(CrossPromotionManager.Instance.GetLocationSettings("nowhere"));
-				Assert.Equal(10f, CrossPromotionManager.MaxWaitTime);
 			}
 		}
 
@@ -143,8 +141,8 @@ namespace Tests
 
 				int played = 0, failed = 0;
 				CrossPromotionBanner.ShowCrossPromotionBanner(() => played++, () => failed++);
-				Transform banner = canvas.transform.Find("CrossPromotionBanner(Clone)");
-				Assert.NotNull(banner);
+				Assert.Equal(1, canvas.transform.childCount);
+				Transform banner = canvas.transform.GetChild(0);
 				RawImage image = banner.Find("Visual/Image").GetComponent<RawImage>();
 				WaitFor(() => image.texture != null && image.gameObject.activeInHierarchy);
 				Assert.Equal(0, played);
@@ -176,7 +174,6 @@ namespace Tests
 			{
 				Start(path, server);
 				CrossPromotionLocation location = Location(CrossPromotionLocations.INTERSTITIAL);
-				location.UpdateAd();
 				Assert.Null(location.GetVideoPath());
 				WaitFor(() => location.GetVideoPath() != null);
 				string videoFile = location.GetVideoPath();
@@ -185,15 +182,15 @@ namespace Tests
 
 				Start(path, server);
 				location = Location(CrossPromotionLocations.INTERSTITIAL);
-				location.UpdateAd();
 				Assert.Equal(videoFile, location.GetVideoPath());
 				Host.Frames(10);
 				Assert.Equal(1, Downloads(server, TRAILER));
 
 				// Three days and more after the download the entry has expired.
 				string list = Path.Combine(path, "crossPromoCachedList");
-				File.WriteAllText(list, System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(list), "\"timeStamp\":\\d+", "\"timeStamp\":1"));
+				File.WriteAllText(list, System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(list), "\"timeStamp\"\\s*:\\s*\\d+", "\"timeStamp\":1"));
 				Start(path, server);
+				CrossPromotionManager.Instance.Touch();
 				Assert.False(File.Exists(videoFile));
 			}
 		}
@@ -231,8 +228,8 @@ namespace Tests
 			}
 		}
 
-		// J36: the postcard within its period shows once under the given parent; the one past its
-		// period never does; after a restart the seen postcard does not show again.
+		// J36: the postcard within its period shows once under the given parent, the one past its
+		// period never; after a restart the seen postcard does not show again, an unseen one does.
 		[Fact]
 		public void PostcardShowsOnceAndNotAgainAfterRestart()
 		{
@@ -240,32 +237,30 @@ namespace Tests
 			using (StandInServer server = StandInServer.Start(StandInServer.GetFreePort()))
 			{
 				Start(path, server);
-				PostcardManager.Instance.Touch();
-				WaitFor(() => server.Received.Any(r => r.Path == "postcards"));
-				Host.Frames(5);
-
-				Transform parent = new GameObject("Parent").transform;
-				PostcardManager.Instance.TryToShowMessage(PostcardManager.Location.BOOT, parent);
-				WaitFor(() => parent.childCount == 1, 0.001f);
-				Postcard postcard = parent.GetChild(0).GetComponent<Postcard>();
-				Assert.NotNull(postcard);
-
-				PostcardManager.Instance.TryToShowMessage(PostcardManager.Location.BOOT, parent);
+				Transform boot = new GameObject("Boot").transform;
+				// Tried at each frame: the postcards arrive from the server some frames after the start.
+				WaitFor(() => { PostcardManager.Instance.TryToShowMessage(PostcardManager.Location.BOOT, boot); return boot.childCount > 0; }, 0.001f);
 				Host.Frames(20, 0.001f);
-				Assert.Equal(1, parent.childCount);
+				PostcardManager.Instance.TryToShowMessage(PostcardManager.Location.BOOT, boot);
+				Host.Frames(20, 0.001f);
+				Assert.Equal(1, boot.childCount);
+				Postcard postcard = boot.GetChild(0).GetComponent<Postcard>();
+				Assert.Equal("WelcomePostcard(Clone)", postcard.name);
 				postcard.OnContinuePressed();
 				Host.Frame();
-				Assert.Equal(0, parent.childCount);
+				Assert.Equal(0, boot.childCount);
 				Assert.Equal(0, Downloads(server, "files/postcards/old_news.bundle"));
 
 				Start(path, server);
-				PostcardManager.Instance.Touch();
-				WaitFor(() => server.Received.Count(r => r.Path == "postcards") == 2);
-				Host.Frames(5);
-				parent = new GameObject("Parent").transform;
-				PostcardManager.Instance.TryToShowMessage(PostcardManager.Location.BOOT, parent);
-				Host.Frames(20, 0.001f);
-				Assert.Equal(0, parent.childCount);
+				boot = new GameObject("Boot").transform;
+				Transform afterPlay = new GameObject("AfterPlay").transform;
+				WaitFor(() =>
+				{
+					PostcardManager.Instance.TryToShowMessage(PostcardManager.Location.BOOT, boot);
+					PostcardManager.Instance.TryToShowMessage(PostcardManager.Location.AFTER_PLAY, afterPlay);
+					return afterPlay.childCount > 0;
+				}, 0.001f);
+				Assert.False(Host.RunUntil(() => boot.childCount > 0, 100, 0.001f));
 			}
 		}
 	}

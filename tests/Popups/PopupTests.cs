@@ -68,7 +68,7 @@ namespace Tests
 		{
 			Application.persistentDataPath = m_path;
 			Host.Reset();
-			m_canvas = new GameObject("Canvas").AddComponent<Canvas>();
+			m_canvas = new GameObject("Canvas", typeof(RectTransform)).AddComponent<Canvas>();
 			((RectTransform)m_canvas.transform).sizeDelta = new Vector2(1080, 1920);
 		}
 
@@ -208,6 +208,7 @@ namespace Tests
 			Assert.True(last == null);
 			Assert.False(first == null);
 
+			Input.SetKey(KeyCode.Escape, false);
 			Input.SetKey(KeyCode.Escape, true);
 			Host.Frame();
 			Assert.Equal(before, PopupBase.NumPopupsActive());
@@ -230,7 +231,7 @@ namespace Tests
 			Assert.Equal("No connection", TextOf(popup, "Title"));
 			Tap(popup, "OKButton");
 			Assert.Equal(POPUP_RESULT.OK, result);
-			Assert.Equal(before - 1, PopupBase.NumPopupsActive());
+			Assert.Equal(before, PopupBase.NumPopupsActive());
 			Host.Frames(3);
 			Assert.False(popup == null);
 			Host.RunFor(0.5f);

@@ -222,15 +222,14 @@ namespace Tests
 		{
 			SignIn();
 			int answers = 0;
-			int before = Count("games-settings");
-			BaseOptions options = new BaseOptions() { cacheTimeOut = 60000 };
-			SysaLia.GameSettings.RequestGameSettings(options, e => { }, r => answers++, r => answers++);
+			Leaderboard.GetLeaderboard options = new Leaderboard.GetLeaderboard(new[] { "daily" }) { cacheTimeOut = 60000 };
+			Leaderboard.RequestLeaderboardScore(options, e => { }, r => answers++, r => answers++);
 			Assert.True(Until(() => answers == 1));
 
-			SysaLia.GameSettings.RequestGameSettings(options, e => { }, r => answers++, r => answers++);
+			Leaderboard.RequestLeaderboardScore(options, e => { }, r => answers++, r => answers++);
 			Host.Frames(10);
 			Assert.Equal(2, answers);
-			Assert.Equal(before + 1, Count("games-settings"));
+			Assert.Equal(1, Count("high-score"));
 		}
 
 		// The server's refusal reaches the error callback with its code (an int), and nothing is kept.

@@ -12,6 +12,5 @@ namespace Core.Transaction
 		public string code;
 		public int amount;
 		public string reason;
-		public long time;
 	}
 }

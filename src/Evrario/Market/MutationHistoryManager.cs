@@ -110,7 +110,6 @@ namespace Evrario.Market
             mutation.code = code;
             mutation.amount = amount;
             mutation.reason = reason;
-            mutation.time = Date.GetEpochTimeMills();
             mutations.Add(mutation);
 
             SaveDataManager.SetString(MUTATION_HISTORY_KEY, JsonUtility.ToJson(m_history));

@@ -15,7 +15,7 @@ namespace Evrario.Market
     {
         #region Private Variables
 
-        public const string FULL_SCREEN_POPUP_PATH = "Prefabs/Popups/SubscriptionPopup";
+        private const string FULL_SCREEN_POPUP_PATH = "Prefabs/Popups/SubscriptionPopup";
         private const string LAST_SHOWN_BOOT_KEY = "subscription_popup_last_shown_boot";
 
         #endregion
