@@ -468,16 +468,13 @@ namespace Evrario
 
         private static string CalculateRequestHash(Request request)
         {
-            // The time a request was made does not make it another request.
-            Hashtable table = new Hashtable();
-            table.Add("endpoint", request.endpoint);
-            table.Add("method", request.method);
-            table.Add("action", request.action);
-            table.Add("args", SortedTable(request.requestData.args));
+            // The time a request was made does not make it another request. Keys are sorted, since a
+            // Hashtable's order differs from one run to the next.
+            string key = request.endpoint + "|" + request.method + "|" + request.action + "|" + JSON.JsonEncode(Sorted(request.requestData.args));
 
             using (MD5 md5 = MD5.Create())
             {
-                byte[] hash = md5.ComputeHash(Encoding.UTF8.GetBytes(JSON.JsonEncode(table)));
+                byte[] hash = md5.ComputeHash(Encoding.UTF8.GetBytes(key));
                 StringBuilder sb = new StringBuilder();
                 foreach (byte b in hash)
                 {
@@ -487,20 +484,29 @@ namespace Evrario
             }
         }
 
-        private static object SortedTable(object value)
+        private static object Sorted(object value)
         {
-            Hashtable table = value as Hashtable;
-            if (table == null)
+            if (value is IDictionary)
             {
-                return value;
+                SortedDictionary<string, object> sorted = new SortedDictionary<string, object>(StringComparer.Ordinal);
+                foreach (DictionaryEntry entry in (IDictionary)value)
+                {
+                    sorted[entry.Key.ToString()] = Sorted(entry.Value);
+                }
+                return sorted;
             }
 
-            SortedDictionary<string, object> sorted = new SortedDictionary<string, object>(StringComparer.Ordinal);
-            foreach (DictionaryEntry entry in table)
+            if (value is IList)
             {
-                sorted[entry.Key.ToString()] = SortedTable(entry.Value);
+                ArrayList list = new ArrayList();
+                foreach (object item in (IList)value)
+                {
+                    list.Add(Sorted(item));
+                }
+                return list;
             }
-            return sorted;
+
+            return value;
         }
         #endregion
 

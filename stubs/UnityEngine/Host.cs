@@ -109,16 +109,16 @@ namespace UnityEngine
 			foreach (Transform child in root.transform.m_children.ToArray()) AddedTree(child.gameObject);
 		}
 
-		internal static void ActiveChanged(GameObject go, bool active)
+		internal static void ActiveChanged(GameObject go, bool active, bool root = true)
 		{
-			if (go.m_destroyed || !go.m_activeSelf) return;
+			if (go.m_destroyed || (!root && !go.m_activeSelf)) return;
 			foreach (Component c in go.m_components.ToArray())
 			{
 				if (active) Awaken(c);
 				else if (c is Behaviour b && b.m_enabled && c.m_awake) Send(c, "OnDisable");
 			}
 			if (!active) s_routines.Where(r => r.owner.gameObject == go).ToList().ForEach(r => r.done = true);
-			foreach (Transform child in go.transform.m_children.ToArray()) ActiveChanged(child.gameObject, active);
+			foreach (Transform child in go.transform.m_children.ToArray()) ActiveChanged(child.gameObject, active, false);
 		}
 
 		internal static void EnabledChanged(Behaviour b, bool enabled)
@@ -226,9 +226,19 @@ namespace UnityEngine
 		/// <summary>Destroys every scene object at once and clears the engine's state (tests start here).</summary>
 		public static void Reset()
 		{
-			foreach (GameObject go in s_objects.ToArray())
+			// OnDestroy handlers may create objects again (a singleton touched on the way out): those
+			// go too, and whatever is still left is dropped without messages.
+			for (int pass = 0; pass < 3; pass++)
 			{
-				if (!go.m_destroyed && go.transform.parent == null) DestroyNow(go);
+				foreach (GameObject go in s_objects.ToArray())
+				{
+					if (!go.m_destroyed && go.transform.parent == null) DestroyNow(go);
+				}
+			}
+			foreach (GameObject go in s_objects)
+			{
+				go.m_destroyed = true;
+				go.m_components.ForEach(c => c.m_destroyed = true);
 			}
 			s_objects.Clear();
 			s_routines.Clear();

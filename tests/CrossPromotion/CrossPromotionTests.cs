@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using Core.AssetDownload;
+using Core.Audio;
 using Core.Events;
 using Core.Utils;
 using Evrario;
@@ -11,6 +12,7 @@ using GameServer;
 using UI;
 using UnityEngine;
 using UnityEngine.UI;
+using UnityEngine.Video;
 using Xunit;
 
 namespace Tests
@@ -119,6 +121,64 @@ namespace Tests
 
 				ambient.PressedButton();
 				Assert.Equal("market://details?id=com.example.puzzle", Application.openedURLs.Last());
+			}
+		}
+
+		// J32: once its video is cached, the ad plays the video (its sound routed for an unmuted location)
+		// instead of the image, fading in, and plays it again for its loop count.
+		[Fact]
+		public void AmbientPlaysCachedVideoAndLoops()
+		{
+			using (StandInServer server = StandInServer.Start(StandInServer.GetFreePort()))
+			{
+				Start(FreshPath(), server);
+				AudioManager.Instantiate();
+				CrossPromotionLocation location = Location(CrossPromotionLocations.INTERSTITIAL);
+				WaitFor(() => location.GetVideoPath() != null);
+
+				GameObject root = new GameObject("Ambient");
+				RawImage image = root.AddComponent<RawImage>();
+				CrossPromotion crossPromotion = root.AddComponent<CrossPromotion>();
+				SetField(crossPromotion, "m_image", image);
+				root.AddComponent<CrossPromotionAmbient>().Init(CrossPromotionLocations.INTERSTITIAL, "menu");
+
+				WaitFor(() => root.GetComponent<VideoPlayer>() != null && root.GetComponent<VideoPlayer>().isPlaying);
+				VideoPlayer player = root.GetComponent<VideoPlayer>();
+				Assert.Equal(location.GetVideoPath(), player.url);
+				Assert.Same(player.texture, image.texture);
+				Assert.Equal(VideoAudioOutputMode.AudioSource, player.audioOutputMode);
+				Assert.NotNull(root.GetComponent<AudioSource>());
+				Assert.True(image.color.a < 1f);
+				WaitFor(() => player.frame > 30);
+				Assert.Equal(1f, image.color.a);
+
+				WaitFor(() => player == null);
+				Host.Frame();
+				Assert.True(root.GetComponent<VideoPlayer>().isPlaying);
+			}
+		}
+
+		// J32 rule: the ambient location (boots_between 1) keeps showing for the rest of a boot in
+		// which it showed, then skips one boot.
+		[Fact]
+		public void AmbientLocationSkipsOneBootAfterShowing()
+		{
+			string path = FreshPath();
+			using (StandInServer server = StandInServer.Start(StandInServer.GetFreePort()))
+			{
+				bool[] canShow = new bool[3];
+				for (int boot = 0; boot < 3; boot++)
+				{
+					Start(path, server);
+					CrossPromotionLocation location = Location("ambient_menu");
+					canShow[boot] = location.CanShow_BootsBetween();
+					if (canShow[boot])
+					{
+						location.UpdateAd();
+						Assert.True(location.CanShow_BootsBetween());
+					}
+				}
+				Assert.Equal(new[] { true, false, true }, canShow);
 			}
 		}
 
