@@ -17,48 +17,12 @@ namespace Core.Debugging
 		}
 
 		/// <summary>
-		/// The systems a line can belong to, in the order of SharedSystems.Systems.
+		/// The systems the scripts log under; each name is one of SharedSystems.Systems, which Init
+		/// is handed.
 		/// </summary>
 		public enum LogID
 		{
-			EVRARIO,
-			OS_MESSAGES,
-			HTTP_REQUEST,
-			HTTP_RESPONSE,
-			HTTP_PRETTY_RESPONSE,
-			SERVER_OBJECT,
-			SERVER_CACHE,
-			ANALYTICS,
-			UA_ANALYTICS,
-			AUDIO,
-			SCREEN_MANAGER,
-			POPUP_MANAGER,
-			DRAG_AND_DROP,
-			QUEST,
-			UIIMAGE_PICKER,
-			CAMERA_FEED,
-			CORE,
-			WEB_IMAGE,
-			FACEBOOK_HELPER,
-			MARKET,
-			ADS,
-			GDPR,
-			TEXT_MANAGER,
-			UPGRADES_SERVER,
-			APPS_FLYER,
-			DEBUG_UTILS,
-			MENU_MEDIATOR,
 			NOTIFICATIONS,
-			SAVE_DATA,
-			EVERYPLAY,
-			CROSS_PROMOTION,
-			GAME_SETTINGS,
-			MUTATION_HISTORY,
-			SPECIAL_OFFER,
-			XPSYSTEM,
-			ECONOMY,
-			THEME_MANAGER,
-			NETWORK_MANAGER,
 		}
 
 		#region private fields
