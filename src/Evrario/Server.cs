@@ -70,6 +70,8 @@ namespace Evrario
         private string m_environment;
 
         private List<QueuedRequest> m_queue = new List<QueuedRequest>();
+        // Requests on the wire, in the order they were sent.
+        private List<QueuedRequest> m_onTheWire = new List<QueuedRequest>();
         private Dictionary<string, CacheEntry> m_cache = new Dictionary<string, CacheEntry>();
         private List<Hashtable> m_retryRequests = new List<Hashtable>();
         #endregion
@@ -290,6 +292,7 @@ namespace Evrario
             headers.Add("X-Game-Id", m_authDetails.authGameId ?? string.Empty);
 
             WWW www = new WWW(GetRequestURL(request), body, headers);
+            m_onTheWire.Add(queuedRequest);
 
             float startTime = Time.realtimeSinceStartup;
             while (!www.isDone)
@@ -301,6 +304,13 @@ namespace Evrario
                     yield break;
                 }
 
+                yield return null;
+            }
+
+            // Answers are handed on in the order the requests were sent (the bank before the
+            // currencies that read it).
+            while (m_onTheWire[0] != queuedRequest)
+            {
                 yield return null;
             }
 
@@ -351,6 +361,7 @@ namespace Evrario
         private void Finish(QueuedRequest queuedRequest, QueueStatus status)
         {
             queuedRequest.status = status;
+            m_onTheWire.Remove(queuedRequest);
 
             if (queuedRequest.callbacks.progress != null)
             {

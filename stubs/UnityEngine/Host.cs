@@ -249,7 +249,32 @@ namespace UnityEngine
 			Resources.ClearCache();
 			PlayerPrefs.Reload();
 			Application.openedURLs.Clear();
+			DropDestroyedHandlers();
 			Resetting?.Invoke();
+		}
+
+		/// <summary>
+		/// The scripts' static events drop the handlers of the objects Reset destroyed, as they would
+		/// be gone with the process.
+		/// </summary>
+		private static void DropDestroyedHandlers()
+		{
+			string engine = typeof(Host).Assembly.GetName().Name;
+			foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+			{
+				if (assembly == typeof(Host).Assembly || !assembly.GetReferencedAssemblies().Any(a => a.Name == engine)) continue;
+				foreach (Type type in assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
+				{
+					foreach (EventInfo e in type.GetEvents(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+					{
+						FieldInfo field = type.GetField(e.Name, BindingFlags.Static | BindingFlags.NonPublic);
+						if (field?.GetValue(null) is Delegate handlers)
+						{
+							field.SetValue(null, Delegate.Combine(handlers.GetInvocationList().Where(d => !(d.Target is Object o && o == null)).ToArray()));
+						}
+					}
+				}
+			}
 		}
 		#endregion
 

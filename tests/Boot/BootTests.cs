@@ -60,7 +60,7 @@ namespace Tests
 			typeof(Bootstrap).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
 		}
 
-		// A start: the first scene's objects, then frames until the server's answers are in.
+		// A start: the first scene's objects, as example/Program.cs makes them; Awake runs the boot.
 		Bootstrap Boot()
 		{
 			Application.persistentDataPath = m_path;
@@ -98,7 +98,7 @@ namespace Tests
 			Assert.Equal("default", GameSettingsManager.Instance.GetGameSettings().abGroup);
 			Assert.False(PlayerHandler.Instance.HasAuthPlayer());
 
-			Assert.True(Until(() => PlayerHandler.Instance.HasAuthPlayer() && Settled()));
+			Assert.True(Until(() => PlayerHandler.Instance.HasAuthPlayer() && Settled() && m_server.Received.Any(r => r.Path == "currencies")));
 			Assert.NotNull(AudioManager.Instance.GetAudioMixer());
 			Assert.True(AdsManager.Instance.AreBannerAdsEnabled());
 			Assert.Same(m_canvas, ScreenManager.Instance.GetCanvas());
