@@ -142,6 +142,12 @@ namespace Evrario
 
 		private void HandleCrossPromotionError(Hashtable error)
 		{
+			if (string.IsNullOrEmpty(Server.Instance.AuthDetails.authPlayerId))
+			{
+				// A first start asks before the sign-in, from the cache only; NewPlayer asks again.
+				return;
+			}
+
 			Debug.LogWarning("Cross promotion data not received");
 		}
 		#endregion

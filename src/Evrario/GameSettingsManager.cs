@@ -91,6 +91,12 @@ namespace Evrario
 
 		private void HandleGameSettingsError(Hashtable error)
 		{
+			if (string.IsNullOrEmpty(Server.Instance.AuthDetails.authPlayerId))
+			{
+				// A first start asks before the sign-in, from the cache only; NewPlayer asks again.
+				return;
+			}
+
 			Debug.LogWarning("GameSettingsManager: settings request failed, keeping the current settings");
 		}
 		#endregion

@@ -45,7 +45,7 @@ namespace Tests
 
 		void OnLog(string condition, string stackTrace, LogType type)
 		{
-			if (type != LogType.Log && type != LogType.Warning) m_errors.Add(type + ": " + condition);
+			if (type != LogType.Log) m_errors.Add(type + ": " + condition);
 		}
 
 		static bool Until(Func<bool> condition)
@@ -85,7 +85,8 @@ namespace Tests
 
 		// J01: Awake runs the init list in order: each step's singleton is made in the list's order,
 		// the defaults serve until the stand-in's settings come after the sign-in, and the boot counts,
-		// asks for GDPR consent on the canvas and fetches products, inventory, bank and currencies.
+		// asks for GDPR consent on the canvas and fetches products, inventory, bank and currencies,
+		// with no warning or error logged.
 		[Fact]
 		public void BootRunsTheInitListInOrder()
 		{
