@@ -24,14 +24,6 @@ namespace Evrario
             }
         }
 
-        public static void SendPlayerSwappedAccountEvent(Player player)
-        {
-            if (PlayerSwappedAccount != null)
-            {
-                PlayerSwappedAccount(player);
-            }
-        }
-
         public static void SendBankFetchedEvent()
         {
             if (BankFetched != null)

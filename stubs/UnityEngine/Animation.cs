@@ -47,19 +47,15 @@ namespace UnityEngine
 
 	public struct AnimatorStateInfo
 	{
-		private string m_name;
 		private float m_length;
 		private float m_normalizedTime;
 		private bool m_loop;
-		private float m_speed;
 
-		internal AnimatorStateInfo(string name, float length, float normalizedTime, bool loop, float speed)
+		internal AnimatorStateInfo(float length, float normalizedTime, bool loop)
 		{
-			m_name = name;
 			m_length = length;
 			m_normalizedTime = normalizedTime;
 			m_loop = loop;
-			m_speed = speed;
 		}
 
 		/// <summary>The state's length in seconds at speed 1.</summary>
@@ -69,18 +65,6 @@ namespace UnityEngine
 		public float normalizedTime { get { return m_normalizedTime; } }
 
 		public bool loop { get { return m_loop; } }
-
-		public float speed { get { return m_speed; } }
-
-		/// <summary>True for the state's name, with or without its layer ("Base Layer.Intro").</summary>
-		public bool IsName(string name)
-		{
-			if (m_name == null || name == null)
-			{
-				return false;
-			}
-			return name == m_name || name == "Base Layer." + m_name;
-		}
 	}
 
 	public class Animator : Behaviour
@@ -121,12 +105,6 @@ namespace UnityEngine
 			}
 		}
 
-		public float speed { get { return m_Speed; } set { m_Speed = value; } }
-
-		public AnimatorUpdateMode updateMode { get { return m_UpdateMode; } set { m_UpdateMode = value; } }
-
-		public bool isInitialized { get { return m_Controller != null; } }
-
 		/// <summary>
 		/// Switches to the state (layer ignored). A normalizedTime sets the time in it; without one a new
 		/// state starts at 0 and the current one keeps going. An unknown state logs a warning and
@@ -159,10 +137,10 @@ namespace UnityEngine
 			AnimationClip state = CurrentState();
 			if (state == null)
 			{
-				return new AnimatorStateInfo(null, 0f, 0f, false, m_Speed);
+				return new AnimatorStateInfo(0f, 0f, false);
 			}
 			float normalized = state.length > 0f ? m_time / state.length : 0f;
-			return new AnimatorStateInfo(state.name, state.length, normalized, state.isLooping, m_Speed);
+			return new AnimatorStateInfo(state.length, normalized, state.isLooping);
 		}
 
 		/// <summary>Advances the current state by deltaTime times speed.</summary>

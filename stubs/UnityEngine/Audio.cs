@@ -1,8 +1,8 @@
 // Stand-in for Unity's audio module (UnityEngine.AudioModule): AudioClip, AudioSource, AudioListener,
 // and UnityEngine.Audio's AudioMixer, AudioMixerGroup and AudioMixerSnapshot. No sound is made: a
 // source keeps its settings and plays its clip over the clip's length in unscaled time, frame by
-// frame (Host.FrameTick), so isPlaying and time read as they would in Unity; a mixer keeps its
-// groups, its float parameters and the snapshot it last transitioned to.
+// frame (Host.FrameTick), so isPlaying reads as it would in Unity; a mixer keeps its groups and
+// the snapshot it last transitioned to.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -60,8 +60,6 @@ namespace UnityEngine
 		[SerializeField]
 		private bool m_Mute;
 		[SerializeField]
-		private float m_SpatialBlend;
-		[SerializeField]
 		private bool m_IgnoreListenerPause;
 
 		[NonSerialized]
@@ -94,21 +92,11 @@ namespace UnityEngine
 		public AudioMixerGroup outputAudioMixerGroup { get { return m_OutputAudioMixerGroup; } set { m_OutputAudioMixerGroup = value; } }
 		public bool playOnAwake { get { return m_PlayOnAwake; } set { m_PlayOnAwake = value; } }
 		public float volume { get { return m_Volume; } set { m_Volume = Mathf.Clamp01(value); } }
-		public float pitch { get { return m_Pitch; } set { m_Pitch = Mathf.Clamp(value, -3f, 3f); } }
 		public bool loop { get { return m_Loop; } set { m_Loop = value; } }
 		public bool mute { get { return m_Mute; } set { m_Mute = value; } }
-		public float spatialBlend { get { return m_SpatialBlend; } set { m_SpatialBlend = Mathf.Clamp01(value); } }
-		public bool ignoreListenerPause { get { return m_IgnoreListenerPause; } set { m_IgnoreListenerPause = value; } }
 
 		/// <summary>Playing the clip (also while waiting out a delay) or a one-shot, and not paused.</summary>
 		public bool isPlaying { get { return !m_paused && (m_playing || m_oneShots.Count > 0); } }
-
-		/// <summary>The play position in seconds within the clip.</summary>
-		public float time
-		{
-			get { return m_time; }
-			set { m_time = m_audioClip == null ? 0f : Mathf.Clamp(value, 0f, m_audioClip.length); }
-		}
 
 		/// <summary>Stand-in only: the clip the last PlayOneShot played.</summary>
 		public AudioClip lastOneShotClip { get { return m_lastOneShot; } }
@@ -135,11 +123,6 @@ namespace UnityEngine
 			m_paused = false;
 			m_time = 0f;
 			m_delay = Mathf.Max(0f, delay);
-		}
-
-		public void PlayOneShot(AudioClip clip)
-		{
-			PlayOneShot(clip, 1f);
 		}
 
 		public void PlayOneShot(AudioClip clip, float volumeScale)
@@ -188,7 +171,6 @@ namespace UnityEngine
 			go.transform.position = position;
 			AudioSource source = go.AddComponent<AudioSource>();
 			source.clip = clip;
-			source.spatialBlend = 1f;
 			source.volume = volume;
 			source.Play();
 			Object.Destroy(go, clip.length * (Time.timeScale < 0.01f ? 0.01f : Time.timeScale));
@@ -282,16 +264,10 @@ namespace UnityEngine.Audio
 	{
 		[SerializeField]
 		private AudioMixerGroup[] m_Groups = new AudioMixerGroup[0];
-		[SerializeField]
-		private AudioMixerGroup m_OutputAudioMixerGroup;
-		[NonSerialized]
-		private readonly Dictionary<string, float> m_floats = new Dictionary<string, float>();
 		[NonSerialized]
 		private AudioMixerSnapshot m_currentSnapshot;
 
 		private AudioMixer() { }
-
-		public AudioMixerGroup outputAudioMixerGroup { get { return m_OutputAudioMixerGroup; } set { m_OutputAudioMixerGroup = value; } }
 
 		/// <summary>Stand-in only: the snapshot the mixer last transitioned to (null before any).</summary>
 		public AudioMixerSnapshot currentSnapshot { get { return m_currentSnapshot; } internal set { m_currentSnapshot = value; } }
@@ -299,42 +275,16 @@ namespace UnityEngine.Audio
 		/// <summary>The groups, in the data's order, whose path ("Master/Music", or the name) contains subPath; "" gives all.</summary>
 		public AudioMixerGroup[] FindMatchingGroups(string subPath)
 		{
-			foreach (AudioMixerGroup group in m_Groups)
-			{
-				group.m_AudioMixer = this;
-			}
 			return m_Groups.Where(g => string.IsNullOrEmpty(subPath) || g.path.IndexOf(subPath, StringComparison.OrdinalIgnoreCase) >= 0).ToArray();
-		}
-
-		/// <summary>Sets an exposed parameter (any name is taken here).</summary>
-		public bool SetFloat(string name, float value)
-		{
-			m_floats[name] = value;
-			return true;
-		}
-
-		/// <summary>True with the value when the parameter was set.</summary>
-		public bool GetFloat(string name, out float value)
-		{
-			return m_floats.TryGetValue(name, out value);
-		}
-
-		public bool ClearFloat(string name)
-		{
-			return m_floats.Remove(name);
 		}
 	}
 
 	public sealed class AudioMixerGroup : Object
 	{
 		[SerializeField]
-		internal AudioMixer m_AudioMixer;
-		[SerializeField]
 		private string m_Path;
 
 		private AudioMixerGroup() { }
-
-		public AudioMixer audioMixer { get { return m_AudioMixer; } }
 
 		internal string path { get { return string.IsNullOrEmpty(m_Path) ? name : m_Path; } }
 	}
@@ -349,8 +299,6 @@ namespace UnityEngine.Audio
 		internal AudioMixer m_AudioMixer;
 
 		private AudioMixerSnapshot() { }
-
-		public AudioMixer audioMixer { get { return m_AudioMixer; } }
 
 		/// <summary>Makes this the mixer's current snapshot; the transition time is not waited out.</summary>
 		public void TransitionTo(float timeToReach)

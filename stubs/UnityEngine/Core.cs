@@ -21,8 +21,6 @@ namespace UnityEngine
 			set { if (this is Component c && c.gameObject != null) c.gameObject.name = value; else m_name = value; }
 		}
 
-		public HideFlags hideFlags { get; set; }
-
 		public int GetInstanceID() { return m_instanceId; }
 
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
@@ -46,25 +44,6 @@ namespace UnityEngine
 		public static T Instantiate<T>(T original) where T : Object { return (T)Assets.Clone(original, null); }
 		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Assets.Clone(original, parent); }
 		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Assets.Clone(original, parent); }
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-		{
-			T clone = (T)Assets.Clone(original, null);
-			TransformOf(clone)?.SetPosition(position);
-			return clone;
-		}
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-		{
-			T clone = (T)Assets.Clone(original, parent);
-			TransformOf(clone)?.SetPosition(position);
-			return clone;
-		}
-		public static Object Instantiate(Object original) { return Assets.Clone(original, null); }
-		public static Object Instantiate(Object original, Transform parent) { return Assets.Clone(original, parent); }
-
-		private static Transform TransformOf(Object o)
-		{
-			return o is GameObject go ? go.transform : (o as Component)?.transform;
-		}
 
 		public static void Destroy(Object obj) { Destroy(obj, 0f); }
 
@@ -195,8 +174,6 @@ namespace UnityEngine
 
 		public Component GetComponent(Type type) { return m_components.FirstOrDefault(c => !c.m_destroyed && type.IsInstanceOfType(c)); }
 
-		public Component GetComponent(string type) { return m_components.FirstOrDefault(c => !c.m_destroyed && c.GetType().Name == type); }
-
 		public T[] GetComponents<T>() { return m_components.Where(c => !c.m_destroyed && c is T).Cast<T>().ToArray(); }
 
 		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
@@ -229,13 +206,6 @@ namespace UnityEngine
 			return default(T);
 		}
 
-		public void SendMessage(string methodName) { SendMessage(methodName, null); }
-
-		public void SendMessage(string methodName, object value)
-		{
-			foreach (Component c in m_components.ToArray()) Host.Invoke(c, methodName, value);
-		}
-
 		public static GameObject Find(string name)
 		{
 			if (name.Contains("/"))
@@ -247,12 +217,6 @@ namespace UnityEngine
 			}
 			return Host.SceneObjects.FirstOrDefault(g => g.activeInHierarchy && g.name == name);
 		}
-
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-
-		public static GameObject FindGameObjectWithTag(string tag) { return Host.SceneObjects.FirstOrDefault(g => g.activeInHierarchy && g.tag == tag); }
-
-		public static GameObject[] FindGameObjectsWithTag(string tag) { return Host.SceneObjects.Where(g => g.activeInHierarchy && g.tag == tag).ToArray(); }
 	}
 
 	public class Component : Object
@@ -267,13 +231,9 @@ namespace UnityEngine
 
 		public string tag { get { return m_gameObject.tag; } set { m_gameObject.tag = value; } }
 
-		public bool CompareTag(string tag) { return m_gameObject.CompareTag(tag); }
-
 		public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
 
 		public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
-
-		public Component GetComponent(string type) { return m_gameObject.GetComponent(type); }
 
 		public T[] GetComponents<T>() { return m_gameObject.GetComponents<T>(); }
 
@@ -286,10 +246,6 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_gameObject.GetComponentsInChildren<T>(includeInactive); }
 
 		public T GetComponentInParent<T>() { return m_gameObject.GetComponentInParent<T>(); }
-
-		public void SendMessage(string methodName) { m_gameObject.SendMessage(methodName); }
-
-		public void SendMessage(string methodName, object value) { m_gameObject.SendMessage(methodName, value); }
 	}
 
 	public class Behaviour : Component
@@ -312,53 +268,13 @@ namespace UnityEngine
 
 	public class MonoBehaviour : Behaviour
 	{
-		public bool useGUILayout { get; set; } = true;
-
 		public Coroutine StartCoroutine(IEnumerator routine) { return Host.StartCoroutine(this, routine); }
-
-		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-
-		public Coroutine StartCoroutine(string methodName, object value)
-		{
-			return Host.StartCoroutine(this, (IEnumerator)Host.Invoke(this, methodName, value), methodName);
-		}
 
 		public void StopCoroutine(Coroutine routine) { Host.StopCoroutine(this, routine); }
 
 		public void StopCoroutine(IEnumerator routine) { Host.StopCoroutine(this, routine); }
 
-		public void StopCoroutine(string methodName) { Host.StopCoroutine(this, methodName); }
-
 		public void StopAllCoroutines() { Host.StopAllCoroutines(this); }
-
-		public void Invoke(string methodName, float time)
-		{
-			Host.StartCoroutine(this, InvokeLater(methodName, time, -1f), "<invoke>" + methodName);
-		}
-
-		public void InvokeRepeating(string methodName, float time, float repeatRate)
-		{
-			Host.StartCoroutine(this, InvokeLater(methodName, time, repeatRate), "<invoke>" + methodName);
-		}
-
-		private IEnumerator InvokeLater(string methodName, float time, float repeatRate)
-		{
-			yield return new WaitForSeconds(time);
-			do
-			{
-				Host.Invoke(this, methodName, null);
-				if (repeatRate >= 0f) yield return new WaitForSeconds(repeatRate);
-			}
-			while (repeatRate >= 0f);
-		}
-
-		public void CancelInvoke() { Host.StopCoroutine(this, "<invoke>*"); }
-
-		public void CancelInvoke(string methodName) { Host.StopCoroutine(this, "<invoke>" + methodName); }
-
-		public bool IsInvoking(string methodName) { return Host.IsRunning(this, "<invoke>" + methodName); }
-
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	public class ScriptableObject : Object
@@ -380,7 +296,6 @@ namespace UnityEngine
 		internal readonly List<Transform> m_children = new List<Transform>();
 		private Vector3 m_localPosition;
 		private Vector3 m_localScale = Vector3.one;
-		private Quaternion m_localRotation = Quaternion.identity;
 
 		internal void CopyTo(Transform other)
 		{
@@ -390,7 +305,6 @@ namespace UnityEngine
 			foreach (Transform child in m_children) child.m_parent = other;
 			other.m_localPosition = m_localPosition;
 			other.m_localScale = m_localScale;
-			other.m_localRotation = m_localRotation;
 		}
 
 		public Transform parent
@@ -419,11 +333,6 @@ namespace UnityEngine
 			if (!gameObject.m_isAsset && wasActive != gameObject.activeInHierarchy) Host.ActiveChanged(gameObject, gameObject.activeInHierarchy);
 		}
 
-		public void DetachChildren()
-		{
-			foreach (Transform child in m_children.ToArray()) child.SetParent(null);
-		}
-
 		public int GetSiblingIndex() { return m_parent == null ? 0 : m_parent.m_children.IndexOf(this); }
 
 		public void SetSiblingIndex(int index)
@@ -432,10 +341,6 @@ namespace UnityEngine
 			m_parent.m_children.Remove(this);
 			m_parent.m_children.Insert(Mathf.Clamp(index, 0, m_parent.m_children.Count), this);
 		}
-
-		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
 
 		public Transform Find(string n)
 		{
@@ -448,41 +353,23 @@ namespace UnityEngine
 			return current;
 		}
 
-		public Transform FindChild(string n) { return Find(n); }
-
-		public bool IsChildOf(Transform parent)
-		{
-			for (Transform t = this; t != null; t = t.m_parent) if (t == parent) return true;
-			return false;
-		}
-
 		public IEnumerator GetEnumerator() { return m_children.ToList().GetEnumerator(); }
 
 		public Vector3 localPosition { get { return m_localPosition; } set { m_localPosition = value; } }
 
 		public Vector3 localScale { get { return m_localScale; } set { m_localScale = value; } }
 
-		public Quaternion localRotation { get { return m_localRotation; } set { m_localRotation = value; } }
-
-		public Quaternion rotation { get { return m_localRotation; } set { m_localRotation = value; } }
-
-		public Vector3 localEulerAngles { get { return m_localRotation.eulerAngles; } set { m_localRotation = Quaternion.Euler(value); } }
-
-		public Vector3 eulerAngles { get { return localEulerAngles; } set { localEulerAngles = value; } }
-
 		public Vector3 lossyScale
 		{
 			get { return m_parent == null ? m_localScale : Vector3.Scale(m_parent.lossyScale, m_localScale); }
 		}
 
-		/// <summary>World position: rotations are not composed, scales and offsets are.</summary>
+		/// <summary>World position: the stand-in keeps no rotation; scales and offsets compose.</summary>
 		public Vector3 position
 		{
 			get { return m_parent == null ? m_localPosition : m_parent.TransformPoint(m_localPosition); }
 			set { m_localPosition = m_parent == null ? value : m_parent.InverseTransformPoint(value); }
 		}
-
-		internal void SetPosition(Vector3 p) { position = p; }
 
 		public Vector3 TransformPoint(Vector3 local) { return position + Vector3.Scale(lossyScale, local); }
 
@@ -492,24 +379,10 @@ namespace UnityEngine
 			Vector3 d = world - position;
 			return new Vector3(s.x == 0 ? 0 : d.x / s.x, s.y == 0 ? 0 : d.y / s.y, s.z == 0 ? 0 : d.z / s.z);
 		}
-
-		public void Translate(Vector3 translation) { position += translation; }
-
-		public Vector3 forward { get { return Vector3.forward; } }
-
-		public Vector3 up { get { return Vector3.up; } }
-
-		public Vector3 right { get { return Vector3.right; } }
-
-		public void LookAt(Transform target) { }
-
-		public void LookAt(Vector3 worldPosition) { }
 	}
 
 	public class RectTransform : Transform
 	{
-		public enum Axis { Horizontal = 0, Vertical = 1 }
-
 		public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
 		public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
 		public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
@@ -519,18 +392,6 @@ namespace UnityEngine
 		{
 			get { return new Vector2(localPosition.x, localPosition.y); }
 			set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
-		}
-
-		public Vector2 offsetMin
-		{
-			get { return anchoredPosition - Vector2.Scale(sizeDelta, pivot); }
-			set { Vector2 max = offsetMax; sizeDelta = max - value; anchoredPosition = value + Vector2.Scale(sizeDelta, pivot); }
-		}
-
-		public Vector2 offsetMax
-		{
-			get { return anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - pivot); }
-			set { Vector2 min = offsetMin; sizeDelta = value - min; anchoredPosition = min + Vector2.Scale(sizeDelta, pivot); }
 		}
 
 		/// <summary>The size, taking stretched anchors against the parent's rect into account.</summary>
@@ -547,28 +408,5 @@ namespace UnityEngine
 				return new Rect(-pivot.x * size.x, -pivot.y * size.y, size.x, size.y);
 			}
 		}
-
-		public void SetSizeWithCurrentAnchors(Axis axis, float size)
-		{
-			Vector2 s = sizeDelta;
-			Rect r = rect;
-			if (axis == Axis.Horizontal) s.x += size - r.width; else s.y += size - r.height;
-			sizeDelta = s;
-		}
-
-		public void SetInsetAndSizeFromParentEdge(int edge, float inset, float size) { }
-
-		public void GetWorldCorners(Vector3[] corners)
-		{
-			Rect r = rect;
-			Vector3 s = lossyScale;
-			Vector3 p = position;
-			corners[0] = p + new Vector3(r.xMin * s.x, r.yMin * s.y, 0);
-			corners[1] = p + new Vector3(r.xMin * s.x, r.yMax * s.y, 0);
-			corners[2] = p + new Vector3(r.xMax * s.x, r.yMax * s.y, 0);
-			corners[3] = p + new Vector3(r.xMax * s.x, r.yMin * s.y, 0);
-		}
 	}
-
-	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 52, HideAndDontSave = 61 }
 }

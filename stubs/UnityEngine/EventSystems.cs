@@ -1,6 +1,6 @@
 // Stand-in for Unity's UnityEngine.EventSystems module (UGUI): EventSystem (current, drag threshold,
 // selected object), the pointer event data, the handler interfaces and ExecuteEvents, through which a
-// host or a test sends a click, a drag or a scroll to an object. No raycasting: the host names the
+// host or a test sends the start or end of a drag to an object. No raycasting: the host names the
 // object that gets the event.
 using System;
 using System.Collections.Generic;
@@ -9,10 +9,6 @@ using System.Linq;
 namespace UnityEngine.EventSystems
 {
 	public interface IEventSystemHandler { }
-	public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
-	public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
-	public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
-	public interface IInitializePotentialDragHandler : IEventSystemHandler { void OnInitializePotentialDrag(PointerEventData eventData); }
 	public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
 	public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
 	public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
@@ -43,7 +39,7 @@ namespace UnityEngine.EventSystems
 		}
 
 		/// <summary>
-		/// The active event system: the one last set, else the first live one in the scene (Unity sets
+		/// The active event system: the first live one in the scene, kept while it stays live (Unity sets
 		/// it when an EventSystem is enabled).
 		/// </summary>
 		public static EventSystem current
@@ -58,7 +54,6 @@ namespace UnityEngine.EventSystems
 				s_current = s_all.FirstOrDefault(e => e.gameObject != null && !e.gameObject.isAsset && e.isActiveAndEnabled);
 				return s_current;
 			}
-			set { s_current = value; }
 		}
 
 		public int pixelDragThreshold
@@ -71,46 +66,12 @@ namespace UnityEngine.EventSystems
 		{
 			get { return m_CurrentSelected; }
 		}
-
-		public bool alreadySelecting { get; private set; }
-
-		public void SetSelectedGameObject(GameObject selected)
-		{
-			SetSelectedGameObject(selected, null);
-		}
-
-		public void SetSelectedGameObject(GameObject selected, BaseEventData pointer)
-		{
-			if (alreadySelecting)
-			{
-				Debug.LogError("Attempting to select " + selected + "while already selecting an object.");
-				return;
-			}
-			alreadySelecting = true;
-			m_CurrentSelected = selected;
-			alreadySelecting = false;
-		}
 	}
 
 	public class BaseEventData
 	{
-		private readonly EventSystem m_EventSystem;
-
 		public BaseEventData(EventSystem eventSystem)
 		{
-			m_EventSystem = eventSystem;
-		}
-
-		public bool used { get; private set; }
-
-		public void Use() { used = true; }
-
-		public void Reset() { used = false; }
-
-		public GameObject selectedObject
-		{
-			get { return m_EventSystem == null ? null : m_EventSystem.currentSelectedGameObject; }
-			set { if (m_EventSystem != null) m_EventSystem.SetSelectedGameObject(value, this); }
 		}
 	}
 
@@ -120,14 +81,8 @@ namespace UnityEngine.EventSystems
 
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 
-		public GameObject pointerPress { get; set; }
-		public GameObject pointerDrag { get; set; }
-		public int pointerId { get; set; } = -1;
 		public Vector2 position { get; set; }
-		public Vector2 delta { get; set; }
-		public Vector2 pressPosition { get; set; }
 		public Vector2 scrollDelta { get; set; }
-		public bool dragging { get; set; }
 		public InputButton button { get; set; } = InputButton.Left;
 	}
 
@@ -136,14 +91,8 @@ namespace UnityEngine.EventSystems
 	{
 		public delegate void EventFunction<T1>(T1 handler, BaseEventData eventData);
 
-		public static EventFunction<IPointerClickHandler> pointerClickHandler { get; } = (h, d) => h.OnPointerClick(ValidateEventData<PointerEventData>(d));
-		public static EventFunction<IPointerDownHandler> pointerDownHandler { get; } = (h, d) => h.OnPointerDown(ValidateEventData<PointerEventData>(d));
-		public static EventFunction<IPointerUpHandler> pointerUpHandler { get; } = (h, d) => h.OnPointerUp(ValidateEventData<PointerEventData>(d));
-		public static EventFunction<IInitializePotentialDragHandler> initializePotentialDrag { get; } = (h, d) => h.OnInitializePotentialDrag(ValidateEventData<PointerEventData>(d));
 		public static EventFunction<IBeginDragHandler> beginDragHandler { get; } = (h, d) => h.OnBeginDrag(ValidateEventData<PointerEventData>(d));
-		public static EventFunction<IDragHandler> dragHandler { get; } = (h, d) => h.OnDrag(ValidateEventData<PointerEventData>(d));
 		public static EventFunction<IEndDragHandler> endDragHandler { get; } = (h, d) => h.OnEndDrag(ValidateEventData<PointerEventData>(d));
-		public static EventFunction<IScrollHandler> scrollHandler { get; } = (h, d) => h.OnScroll(ValidateEventData<PointerEventData>(d));
 
 		public static T ValidateEventData<T>(BaseEventData data) where T : class
 		{

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Events module: UnityAction delegates and UnityEvent with runtime
+// Stand-in for Unity's UnityEngine.Events module: the UnityAction delegate and UnityEvent with runtime
 // listeners and persistent calls. Persistent calls are the [SerializeField] list "calls" that the
 // asset loader fills from a prefab's JSON: { "calls": [ { "target": { "ref": "", "type": "T" },
 // "method": "Name", "arg": value } ] }. As in Unity, persistent calls run before runtime listeners.
@@ -12,8 +12,6 @@ using System.Runtime.ExceptionServices;
 namespace UnityEngine.Events
 {
 	public delegate void UnityAction();
-	public delegate void UnityAction<T0>(T0 arg0);
-	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
 	/// <summary>One call set up in the asset data: a method by name on a target object, with an optional argument.</summary>
 	[Serializable]
@@ -105,27 +103,9 @@ namespace UnityEngine.Events
 		// copy, so a clone starts without the original's runtime listeners, as in Unity.
 		private Delegate m_listeners;
 
-		public int GetPersistentEventCount()
-		{
-			return calls == null ? 0 : calls.Count;
-		}
-
-		/// <summary>Stand-in only: the number of runtime listeners.</summary>
-		public int listenerCount { get { return m_listeners == null ? 0 : m_listeners.GetInvocationList().Length; } }
-
-		public void RemoveAllListeners()
-		{
-			m_listeners = null;
-		}
-
 		protected void AddDelegate(Delegate listener)
 		{
 			m_listeners = Delegate.Combine(m_listeners, listener);
-		}
-
-		protected void RemoveDelegate(Delegate listener)
-		{
-			m_listeners = Delegate.RemoveAll(m_listeners, listener);
 		}
 
 		protected void InvokeAll(params object[] args)
@@ -160,28 +140,6 @@ namespace UnityEngine.Events
 	{
 		public void AddListener(UnityAction call) { AddDelegate(call); }
 
-		public void RemoveListener(UnityAction call) { RemoveDelegate(call); }
-
 		public void Invoke() { InvokeAll(); }
-	}
-
-	[Serializable]
-	public abstract class UnityEvent<T0> : UnityEventBase
-	{
-		public void AddListener(UnityAction<T0> call) { AddDelegate(call); }
-
-		public void RemoveListener(UnityAction<T0> call) { RemoveDelegate(call); }
-
-		public void Invoke(T0 arg0) { InvokeAll(arg0); }
-	}
-
-	[Serializable]
-	public abstract class UnityEvent<T0, T1> : UnityEventBase
-	{
-		public void AddListener(UnityAction<T0, T1> call) { AddDelegate(call); }
-
-		public void RemoveListener(UnityAction<T0, T1> call) { RemoveDelegate(call); }
-
-		public void Invoke(T0 arg0, T1 arg1) { InvokeAll(arg0, arg1); }
 	}
 }

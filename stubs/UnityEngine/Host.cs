@@ -14,7 +14,6 @@ namespace UnityEngine
 		private class Routine
 		{
 			public MonoBehaviour owner;
-			public string name;
 			public Coroutine handle;
 			public readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 			public object wait;
@@ -82,7 +81,7 @@ namespace UnityEngine
 		private static void Send(Component c, string name)
 		{
 			object result = Invoke(c, name, null);
-			if (result is IEnumerator routine && c is MonoBehaviour mb) StartCoroutine(mb, routine, null);
+			if (result is IEnumerator routine && c is MonoBehaviour mb) StartCoroutine(mb, routine);
 		}
 
 		private static void Awaken(Component c)
@@ -150,11 +149,6 @@ namespace UnityEngine
 		public static void ApplicationPause(bool paused)
 		{
 			foreach (Behaviour b in LiveBehaviours()) if (b is MonoBehaviour) Invoke(b, "OnApplicationPause", paused);
-		}
-
-		public static void ApplicationFocus(bool focus)
-		{
-			foreach (Behaviour b in LiveBehaviours()) if (b is MonoBehaviour) Invoke(b, "OnApplicationFocus", focus);
 		}
 
 		public static void ApplicationQuit() { SendToAll("OnApplicationQuit", false); }
@@ -279,7 +273,7 @@ namespace UnityEngine
 		#endregion
 
 		#region coroutines
-		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string name)
+		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			if (routine == null) return null;
 			if (owner == null || !owner.gameObject.activeInHierarchy)
@@ -287,17 +281,12 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + (owner == null ? "" : owner.name) + "' is inactive!");
 				return null;
 			}
-			var r = new Routine { owner = owner, name = name, handle = new Coroutine() };
+			var r = new Routine { owner = owner, handle = new Coroutine() };
 			r.handle.m_routine = routine;
 			r.stack.Push(routine);
 			s_routines.Add(r);
 			Step(r);
 			return r.handle;
-		}
-
-		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
-		{
-			return StartCoroutine(owner, routine, null);
 		}
 
 		private static void Step(Routine r)
@@ -395,21 +384,9 @@ namespace UnityEngine
 			foreach (Routine r in s_routines.Where(r => r.owner == owner && r.handle.m_routine == routine).ToList()) Finish(r);
 		}
 
-		internal static void StopCoroutine(MonoBehaviour owner, string name)
-		{
-			bool prefix = name.EndsWith("*");
-			string key = name.TrimEnd('*');
-			foreach (Routine r in s_routines.Where(r => r.owner == owner && r.name != null && (prefix ? r.name.StartsWith(key) : r.name == key)).ToList()) Finish(r);
-		}
-
 		internal static void StopAllCoroutines(MonoBehaviour owner)
 		{
-			foreach (Routine r in s_routines.Where(r => r.owner == owner && (r.name == null || !r.name.StartsWith("<invoke>"))).ToList()) Finish(r);
-		}
-
-		internal static bool IsRunning(MonoBehaviour owner, string name)
-		{
-			return s_routines.Any(r => r.owner == owner && r.name == name && !r.done);
+			foreach (Routine r in s_routines.Where(r => r.owner == owner).ToList()) Finish(r);
 		}
 		#endregion
 
@@ -541,8 +518,6 @@ namespace UnityEngine
 		public virtual bool isDone { get; internal set; } = true;
 
 		public virtual float progress { get { return isDone ? 1f : 0f; } }
-
-		public bool allowSceneActivation { get; set; } = true;
 
 		public event Action<AsyncOperation> completed;
 

@@ -7,7 +7,6 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text.Json;
-using System.Text.Json.Nodes;
 using System.Text.Json.Serialization.Metadata;
 
 namespace UnityEngine
@@ -19,7 +18,6 @@ namespace UnityEngine
 		public static float unscaledTime { get; private set; }
 		public static float unscaledDeltaTime { get; private set; }
 		public static float realtimeSinceStartup { get; private set; }
-		public static float timeSinceLevelLoad { get { return time; } }
 		public static float timeScale { get; set; } = 1f;
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static int frameCount { get; private set; }
@@ -48,8 +46,6 @@ namespace UnityEngine
 	public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
 
 	public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
-
-	public enum SystemLanguage { English = 10, Unknown = 42 }
 
 	public static class Application
 	{
@@ -83,25 +79,16 @@ namespace UnityEngine
 		}
 
 		public static string temporaryCachePath { get { return Path.Combine(persistentDataPath, "cache"); } }
-		public static string dataPath { get { return AppContext.BaseDirectory; } }
-		public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
 		public static string version { get; set; } = "1.0.0";
 		public static string identifier { get; set; } = "com.example.game";
-		public static string productName { get; set; } = "Game";
-		public static string unityVersion { get { return "2019.4.0f1"; } }
-		public static bool isEditor { get { return false; } }
-		public static bool isMobilePlatform { get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; } }
 		public static bool isPlaying { get { return true; } }
 		public static bool runInBackground { get; set; }
 		public static int targetFrameRate { get; set; } = -1;
-		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
 
 		/// <summary>Every URL OpenURL was asked to open, in order (nothing is opened).</summary>
 		public static readonly List<string> openedURLs = new List<string>();
 
 		public static void OpenURL(string url) { openedURLs.Add(url); }
-
-		public static void Quit() { Host.ApplicationQuit(); }
 
 		internal static void Log(string condition, string stackTrace, LogType type)
 		{
@@ -111,23 +98,16 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		public static bool isDebugBuild { get { return true; } }
-
 		public static void Log(object message) { Application.Log(Format(message), "", LogType.Log); }
 		public static void Log(object message, Object context) { Log(message); }
-		public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
 		public static void LogWarning(object message) { Application.Log(Format(message), "", LogType.Warning); }
 		public static void LogWarning(object message, Object context) { LogWarning(message); }
-		public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
 		public static void LogError(object message) { Application.Log(Format(message), "", LogType.Error); }
 		public static void LogError(object message, Object context) { LogError(message); }
-		public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
 		public static void LogException(Exception exception) { Application.Log(exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? "", LogType.Exception); }
 		public static void LogException(Exception exception, Object context) { LogException(exception); }
 		public static void Assert(bool condition) { if (!condition) Application.Log("Assertion failed", "", LogType.Assert); }
 		public static void Assert(bool condition, object message) { if (!condition) Application.Log(Format(message), "", LogType.Assert); }
-		public static void Break() { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
 
 		private static string Format(object message) { return message == null ? "Null" : message.ToString(); }
 	}
@@ -188,12 +168,6 @@ namespace UnityEngine
 			Save();
 		}
 
-		public static void DeleteAll()
-		{
-			Values.Clear();
-			Save();
-		}
-
 		public static void Save() { File.WriteAllText(FilePath, JsonSerializer.Serialize(Values)); }
 	}
 
@@ -243,16 +217,6 @@ namespace UnityEngine
 			if (string.IsNullOrEmpty(json)) return null;
 			return JsonSerializer.Deserialize(json, type, s_options);
 		}
-
-		public static void FromJsonOverwrite(string json, object objectToOverwrite)
-		{
-			object read = FromJson(json, objectToOverwrite.GetType());
-			JsonObject present = JsonNode.Parse(json).AsObject();
-			foreach (FieldInfo field in Assets.SerializedFields(objectToOverwrite.GetType()))
-			{
-				if (present.ContainsKey(field.Name)) field.SetValue(objectToOverwrite, field.GetValue(read));
-			}
-		}
 	}
 
 	public static class Random
@@ -267,15 +231,6 @@ namespace UnityEngine
 
 		public static float Range(float min, float max) { return min + (float)s_random.NextDouble() * (max - min); }
 
-		public static Vector2 insideUnitCircle
-		{
-			get
-			{
-				float angle = Range(0f, Mathf.PI * 2f);
-				float r = Mathf.Sqrt(value);
-				return new Vector2(Mathf.Cos(angle) * r, Mathf.Sin(angle) * r);
-			}
-		}
 	}
 
 	/// <summary>Keys and mouse buttons are set by the host; a "down" lasts for the next frame.</summary>
@@ -286,10 +241,6 @@ namespace UnityEngine
 		private static readonly HashSet<KeyCode> s_up = new HashSet<KeyCode>();
 
 		public static Vector3 mousePosition { get; set; }
-
-		public static int touchCount { get { return 0; } }
-
-		public static bool multiTouchEnabled { get; set; }
 
 		/// <summary>The host presses (true) or releases (false) a key.</summary>
 		public static void SetKey(KeyCode key, bool down)
@@ -305,11 +256,7 @@ namespace UnityEngine
 		}
 
 		public static bool GetKeyDown(KeyCode key) { return s_down.Contains(key); }
-		public static bool GetKey(KeyCode key) { return s_held.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return s_up.Contains(key); }
 		public static bool GetMouseButtonDown(int button) { return s_down.Contains(KeyCode.Mouse0 + button); }
-		public static bool GetMouseButton(int button) { return s_held.Contains(KeyCode.Mouse0 + button) || GetMouseButtonDown(button); }
-		public static bool GetMouseButtonUp(int button) { return s_up.Contains(KeyCode.Mouse0 + button); }
 
 		internal static void EndFrame()
 		{
@@ -330,53 +277,18 @@ namespace UnityEngine
 		public static int width { get; set; } = 1080;
 		public static int height { get; set; } = 1920;
 		public static float dpi { get; set; } = 320f;
-		public static bool fullScreen { get; set; } = true;
-		public static int sleepTimeout { get; set; }
 	}
-
-	public static class SleepTimeout
-	{
-		public const int NeverSleep = -1;
-		public const int SystemSetting = -2;
-	}
-
-	public enum DeviceType { Unknown, Handheld, Console, Desktop }
 
 	public static class SystemInfo
 	{
 		public static string deviceUniqueIdentifier { get; set; } = Guid.NewGuid().ToString("N");
-		public static string deviceModel { get; set; } = "StandIn";
-		public static string deviceName { get; set; } = "StandIn";
-		public static string operatingSystem { get; set; } = "Android OS 10";
-		public static int systemMemorySize { get; set; } = 4096;
-		public static int processorCount { get { return Environment.ProcessorCount; } }
-		public static DeviceType deviceType { get; set; } = DeviceType.Handheld;
-		public static string graphicsDeviceName { get; set; } = "StandIn";
 	}
 
 	[AttributeUsage(AttributeTargets.Field)]
 	public sealed class SerializeField : Attribute { }
 
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class HideInInspector : Attribute { }
-
 	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
 	public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-
-	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-	public class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-
-	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-	public class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
-
-	[AttributeUsage(AttributeTargets.Field)]
-	public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-
-	[AttributeUsage(AttributeTargets.Field)]
-	public class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int minLines, int maxLines) { } }
-
-	[AttributeUsage(AttributeTargets.Field)]
-	public class MultilineAttribute : Attribute { public MultilineAttribute() { } public MultilineAttribute(int lines) { } }
 
 	[AttributeUsage(AttributeTargets.Class)]
 	public class CreateAssetMenuAttribute : Attribute
@@ -393,18 +305,6 @@ namespace UnityEngine
 
 		public RequireComponent(Type type) { m_type = type; }
 	}
-
-	[AttributeUsage(AttributeTargets.Class)]
-	public class DisallowMultipleComponent : Attribute { }
-
-	[AttributeUsage(AttributeTargets.Class)]
-	public class ExecuteInEditMode : Attribute { }
-
-	[AttributeUsage(AttributeTargets.Method)]
-	public class ContextMenu : Attribute { public ContextMenu(string itemName) { } }
-
-	[AttributeUsage(AttributeTargets.Method)]
-	public class RuntimeInitializeOnLoadMethodAttribute : Attribute { }
 
 	public enum KeyCode
 	{

@@ -1,22 +1,9 @@
 // Stand-in for Unity's scene module (UnityEngine.SceneManagement). Scenes are not written here: the
-// host builds the first scene's objects itself, so there is one scene, always loaded and active.
+// host builds the first scene's objects itself. The scripts only name the namespace (a using
+// directive), so it holds the SceneManager type and no members.
 namespace UnityEngine.SceneManagement
 {
-	public struct Scene
-	{
-		public string name { get { return "Main"; } }
-
-		public int buildIndex { get { return 0; } }
-
-		public bool isLoaded { get { return true; } }
-
-		public bool IsValid() { return true; }
-	}
-
 	public static class SceneManager
 	{
-		public static int sceneCount { get { return 1; } }
-
-		public static Scene GetActiveScene() { return new Scene(); }
 	}
 }
