@@ -1,7 +1,7 @@
 // Stand-in for Unity's immediate-mode GUI (UnityEngine.IMGUIModule): GUI.skin, GUISkin, GUIStyle,
-// GUILayout and GUILayoutOption, and the TextAnchor enum they share with UI text. Nothing is drawn:
-// each control called during a frame's OnGUI pass is recorded (GUILayout.drawn) so the host can read
-// it back, and the host makes a control answer a click through GUILayout.ClickNext / SelectNext.
+// GUILayout and GUILayoutOption, and the TextAnchor enum. Nothing is drawn: each control called
+// during a frame's OnGUI pass is recorded (GUILayout.drawn) so the host can read it back, and the
+// host makes a control answer a click through GUILayout.ClickNext.
 using System;
 using System.Collections.Generic;
 
@@ -10,59 +10,27 @@ namespace UnityEngine
 	public enum TextAnchor
 	{
 		UpperLeft = 0,
-		UpperCenter = 1,
-		UpperRight = 2,
 		MiddleLeft = 3,
-		MiddleCenter = 4,
-		MiddleRight = 5,
-		LowerLeft = 6,
-		LowerCenter = 7,
-		LowerRight = 8
+		MiddleCenter = 4
 	}
 
 	[Serializable]
 	public sealed class GUIStyle
 	{
 		[SerializeField]
-		private string m_Name = "";
-		[SerializeField]
 		private TextAnchor m_Alignment = TextAnchor.UpperLeft;
-		[SerializeField]
-		private int m_FontSize;
-		[SerializeField]
-		private bool m_WordWrap;
 
 		public GUIStyle() { }
 
-		public GUIStyle(GUIStyle other)
-		{
-			m_Name = other.m_Name;
-			m_Alignment = other.m_Alignment;
-			m_FontSize = other.m_FontSize;
-			m_WordWrap = other.m_WordWrap;
-		}
-
-		public string name { get { return m_Name; } set { m_Name = value; } }
 		public TextAnchor alignment { get { return m_Alignment; } set { m_Alignment = value; } }
-		public int fontSize { get { return m_FontSize; } set { m_FontSize = value; } }
-		public bool wordWrap { get { return m_WordWrap; } set { m_WordWrap = value; } }
 	}
 
 	public sealed class GUISkin : ScriptableObject
 	{
 		[SerializeField]
-		private GUIStyle m_button = new GUIStyle { name = "button", alignment = TextAnchor.MiddleCenter };
-		[SerializeField]
-		private GUIStyle m_label = new GUIStyle { name = "label", wordWrap = true };
-		[SerializeField]
-		private GUIStyle m_textArea = new GUIStyle { name = "textarea", wordWrap = true };
-		[SerializeField]
-		private GUIStyle m_box = new GUIStyle { name = "box", alignment = TextAnchor.UpperCenter };
+		private GUIStyle m_button = new GUIStyle { alignment = TextAnchor.MiddleCenter };
 
 		public GUIStyle button { get { return m_button; } set { m_button = value; } }
-		public GUIStyle label { get { return m_label; } set { m_label = value; } }
-		public GUIStyle textArea { get { return m_textArea; } set { m_textArea = value; } }
-		public GUIStyle box { get { return m_box; } set { m_box = value; } }
 	}
 
 	public static class GUI
@@ -92,16 +60,7 @@ namespace UnityEngine
 
 	public sealed class GUILayoutOption
 	{
-		public enum Type { fixedWidth, fixedHeight }
-
-		internal GUILayoutOption(Type type, float value)
-		{
-			this.type = type;
-			this.value = value;
-		}
-
-		public Type type { get; private set; }
-		public float value { get; private set; }
+		internal GUILayoutOption() { }
 	}
 
 	public static class GUILayout
@@ -111,13 +70,10 @@ namespace UnityEngine
 		{
 			public string kind;
 			public string text;
-
-			public override string ToString() { return kind + ": " + text; }
 		}
 
 		private static readonly List<DrawnControl> s_drawn = new List<DrawnControl>();
 		private static readonly List<string> s_clicks = new List<string>();
-		private static readonly Queue<int> s_selections = new Queue<int>();
 		private static int s_horizontal;
 		private static int s_scrollViews;
 
@@ -136,12 +92,6 @@ namespace UnityEngine
 			s_clicks.Add(text ?? string.Empty);
 		}
 
-		/// <summary>Stand-in only: the next SelectionGrid answers this index.</summary>
-		public static void SelectNext(int index)
-		{
-			s_selections.Enqueue(index);
-		}
-
 		private static void BeginFrame()
 		{
 			s_drawn.Clear();
@@ -152,7 +102,6 @@ namespace UnityEngine
 		{
 			BeginFrame();
 			s_clicks.Clear();
-			s_selections.Clear();
 			GUI.Reset();
 		}
 
@@ -172,7 +121,7 @@ namespace UnityEngine
 			return true;
 		}
 
-		public static GUILayoutOption Width(float width) { return new GUILayoutOption(GUILayoutOption.Type.fixedWidth, width); }
+		public static GUILayoutOption Width(float width) { return new GUILayoutOption(); }
 
 		public static void BeginHorizontal(params GUILayoutOption[] options) { s_horizontal++; }
 
@@ -197,19 +146,10 @@ namespace UnityEngine
 			return TakeClick(text);
 		}
 
-		/// <summary>Returns the host's choice (SelectNext, or ClickNext on a cell's text), else the given selection.</summary>
-		public static int SelectionGrid(int selected, string[] texts, int xCount, params GUILayoutOption[] options)
-		{
-			return SelectionGrid(selected, texts, xCount, GUI.skin.button, options);
-		}
-
+		/// <summary>Returns the host's choice (ClickNext on a cell's text), else the given selection.</summary>
 		public static int SelectionGrid(int selected, string[] texts, int xCount, GUIStyle style, params GUILayoutOption[] options)
 		{
 			Record("SelectionGrid", string.Join("|", texts));
-			if (s_selections.Count > 0)
-			{
-				return s_selections.Dequeue();
-			}
 			for (int i = 0; i < texts.Length; i++)
 			{
 				if (TakeClick(texts[i]))

@@ -1,8 +1,8 @@
 // Stand-in for Unity's web and bundle modules (UnityEngine.UnityWebRequestWWWModule,
-// UnityWebRequestModule, AssetBundleModule): WWW, Caching, AssetBundle and UnityEngine.Networking's
-// UnityWebRequest. Downloads are real: http(s) through HttpClient and file:// from disk, on a
-// background task; isDone turns true on the main thread once the transfer finished, and a coroutine
-// can wait on a WWW (`yield return www`) or on SendWebRequest().
+// UnityWebRequestModule, AssetBundleModule): WWW, Caching and AssetBundle; the scripts only name the
+// UnityEngine.Networking namespace, so it holds an empty UnityWebRequest. Downloads are real: http(s)
+// through HttpClient and file:// from disk, on a background task; isDone turns true on the main thread
+// once the transfer finished, and a coroutine can wait on a WWW (`yield return www`).
 //
 // Asset bundle format (the bytes of a bundle URL): a JSON document naming its assets, each either a
 // resource path (read from the asset data under Resources, a fresh copy) or inline asset JSON:
@@ -23,7 +23,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-	/// <summary>The transfer shared by WWW, UnityWebRequest and VideoPlayer.</summary>
+	/// <summary>The transfer shared by WWW and VideoPlayer.</summary>
 	internal static class WebTransport
 	{
 		internal class Response
@@ -127,7 +127,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class WWW : CustomYieldInstruction, IDisposable
+	public class WWW : CustomYieldInstruction
 	{
 		private readonly string m_url;
 		private Task<WebTransport.Response> m_task;
@@ -139,8 +139,6 @@ namespace UnityEngine
 		public WWW(string url) : this(url, null, null) { }
 
 		/// <summary>A POST of the data (a GET when it is null).</summary>
-		public WWW(string url, byte[] postData) : this(url, postData, null) { }
-
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
 			m_url = url;
@@ -189,8 +187,6 @@ namespace UnityEngine
 			return new WWW(url, task);
 		}
 
-		public string url { get { return m_url; } }
-
 		/// <summary>True once the transfer finished (success or error).</summary>
 		public bool isDone
 		{
@@ -209,14 +205,10 @@ namespace UnityEngine
 
 		public float progress { get { return isDone ? 1f : 0f; } }
 
-		public float uploadProgress { get { return isDone ? 1f : 0f; } }
-
 		/// <summary>Null while downloading or after success; else the error ("404 Not Found", "Cannot connect to destination host").</summary>
 		public string error { get { return isDone ? m_response.error : null; } }
 
 		public byte[] bytes { get { return Ready().bytes; } }
-
-		public int bytesDownloaded { get { return isDone ? m_response.bytes.Length : 0; } }
 
 		public string text { get { return Encoding.UTF8.GetString(Ready().bytes); } }
 
@@ -238,8 +230,6 @@ namespace UnityEngine
 			}
 		}
 
-		public Texture2D textureNonReadable { get { return texture; } }
-
 		/// <summary>The bundle in the downloaded bytes (read once); null after an error or for data that is not a bundle.</summary>
 		public AssetBundle assetBundle
 		{
@@ -260,11 +250,6 @@ namespace UnityEngine
 				}
 				return m_assetBundle;
 			}
-		}
-
-		public void Dispose()
-		{
-			m_task = null;
 		}
 
 		private WebTransport.Response Ready()
@@ -291,21 +276,6 @@ namespace UnityEngine
 				string hash = BitConverter.ToString(md5.ComputeHash(Encoding.UTF8.GetBytes(url ?? ""))).Replace("-", "").ToLowerInvariant();
 				return Path.Combine(Root, hash + "_" + version);
 			}
-		}
-
-		public static bool IsVersionCached(string url, int version)
-		{
-			return File.Exists(PathFor(url, version));
-		}
-
-		/// <summary>Deletes every cached bundle.</summary>
-		public static bool ClearCache()
-		{
-			if (Directory.Exists(Root))
-			{
-				Directory.Delete(Root, true);
-			}
-			return true;
 		}
 	}
 
@@ -351,24 +321,9 @@ namespace UnityEngine
 
 		public Object mainAsset { get { return m_mainAsset == null ? null : LoadAsset(m_mainAsset); } }
 
-		public bool Contains(string name)
-		{
-			return Find(name) != null;
-		}
-
-		public string[] GetAllAssetNames()
-		{
-			return m_entries.Select(e => e.Key).ToArray();
-		}
-
 		public Object LoadAsset(string name)
 		{
 			return LoadAsset(name, typeof(Object));
-		}
-
-		public T LoadAsset<T>(string name) where T : Object
-		{
-			return (T)LoadAsset(name, typeof(T));
 		}
 
 		/// <summary>The named asset (name case-insensitive, or its path's last part), built on first load; null when absent.</summary>
@@ -390,25 +345,6 @@ namespace UnityEngine
 				return asset;
 			}
 			return asset is GameObject go && typeof(Component).IsAssignableFrom(type) ? go.GetComponent(type) : null;
-		}
-
-		public Object[] LoadAllAssets()
-		{
-			return LoadAllAssets(typeof(Object));
-		}
-
-		public T[] LoadAllAssets<T>() where T : Object
-		{
-			return LoadAllAssets(typeof(T)).Cast<T>().ToArray();
-		}
-
-		public Object[] LoadAllAssets(Type type)
-		{
-			if (m_unloaded)
-			{
-				return new Object[0];
-			}
-			return m_entries.Select(e => LoadAsset(e.Key, type)).Where(a => a != null).ToArray();
 		}
 
 		/// <summary>Frees the bundle; with true the assets loaded from it are destroyed too.</summary>
@@ -483,92 +419,7 @@ namespace UnityEngine
 
 namespace UnityEngine.Networking
 {
-	public class DownloadHandler
+	public class UnityWebRequest
 	{
-		internal byte[] m_data;
-
-		public bool isDone { get { return m_data != null; } }
-
-		public byte[] data { get { return m_data; } }
-
-		public string text { get { return m_data == null ? null : Encoding.UTF8.GetString(m_data); } }
-	}
-
-	public class UnityWebRequestAsyncOperation : AsyncOperation
-	{
-		public UnityWebRequest webRequest { get; internal set; }
-
-		public override bool isDone { get { return webRequest.isDone; } }
-	}
-
-	/// <summary>A web request: set up, SendWebRequest, then wait until isDone.</summary>
-	public class UnityWebRequest : IDisposable
-	{
-		private readonly Dictionary<string, string> m_headers = new Dictionary<string, string>();
-		private Task<WebTransport.Response> m_task;
-		private WebTransport.Response m_response;
-
-		public UnityWebRequest(string url, string method)
-		{
-			this.url = url;
-			this.method = method;
-			downloadHandler = new DownloadHandler();
-		}
-
-		public static UnityWebRequest Get(string uri)
-		{
-			return new UnityWebRequest(uri, "GET");
-		}
-
-		public string url { get; set; }
-
-		public string method { get; set; }
-
-		public DownloadHandler downloadHandler { get; set; }
-
-		public void SetRequestHeader(string name, string value)
-		{
-			m_headers[name] = value;
-		}
-
-		public UnityWebRequestAsyncOperation SendWebRequest()
-		{
-			m_task = WebTransport.Send(method, url, null, m_headers);
-			return new UnityWebRequestAsyncOperation { webRequest = this };
-		}
-
-		public bool isDone
-		{
-			get
-			{
-				if (m_response == null && m_task != null && m_task.IsCompleted)
-				{
-					m_response = m_task.Result;
-					if (downloadHandler != null)
-					{
-						downloadHandler.m_data = m_response.bytes;
-					}
-				}
-				return m_response != null;
-			}
-		}
-
-		public long responseCode { get { return isDone ? m_response.status : 0; } }
-
-		public string error { get { return isDone ? m_response.error : null; } }
-
-		public bool isNetworkError { get { return isDone && m_response.error != null && m_response.status == 0; } }
-
-		public bool isHttpError { get { return isDone && m_response.status >= 400; } }
-
-		public string GetResponseHeader(string name)
-		{
-			return isDone && m_response.headers.TryGetValue(name, out string value) ? value : null;
-		}
-
-		public void Dispose()
-		{
-			m_task = null;
-		}
 	}
 }

@@ -1,24 +1,15 @@
 // Stand-in for Unity's texture types (UnityEngine.CoreModule / ImageConversionModule): Texture,
 // Texture2D, RenderTexture (a VideoPlayer's target), TextureFormat and Sprite. Nothing is drawn: a
-// texture keeps its size and format (LoadImage reads the size from a PNG or JPEG header); ReadPixels
-// records the screen rect it was asked to copy.
+// texture keeps its size (LoadImage reads the size from a PNG or JPEG header); ReadPixels records the
+// screen rect it was asked to copy.
 using System;
 
 namespace UnityEngine
 {
 	public enum TextureFormat
 	{
-		Alpha8 = 1,
-		ARGB4444 = 2,
 		RGB24 = 3,
 		RGBA32 = 4,
-		ARGB32 = 5,
-		RGB565 = 7,
-		DXT1 = 10,
-		DXT5 = 12,
-		BGRA32 = 14,
-		ETC_RGB4 = 34,
-		ETC2_RGBA8 = 47,
 	}
 
 	public class Texture : Object
@@ -36,16 +27,8 @@ namespace UnityEngine
 
 	public sealed class Texture2D : Texture
 	{
-		[SerializeField]
-		private TextureFormat m_Format = TextureFormat.RGBA32;
-		[SerializeField]
-		private bool m_MipChain = true;
 		[NonSerialized]
 		private Rect m_ReadRect;
-		[NonSerialized]
-		private bool m_ReadDone;
-		[NonSerialized]
-		private int m_ApplyCount;
 
 		private Texture2D() { }
 
@@ -55,20 +38,10 @@ namespace UnityEngine
 		{
 			m_Width = width;
 			m_Height = height;
-			m_Format = textureFormat;
-			m_MipChain = mipChain;
 		}
-
-		public TextureFormat format { get { return m_Format; } }
 
 		/// <summary>Stand-in only: the screen rect the last ReadPixels copied from (nothing is rendered, so the pixels are blank).</summary>
 		public Rect readPixelsRect { get { return m_ReadRect; } }
-
-		/// <summary>Stand-in only: whether ReadPixels was called.</summary>
-		public bool pixelsRead { get { return m_ReadDone; } }
-
-		/// <summary>Stand-in only: how often Apply uploaded the texture.</summary>
-		public int applyCount { get { return m_ApplyCount; } }
 
 		public void ReadPixels(Rect source, int destX, int destY)
 		{
@@ -78,17 +51,10 @@ namespace UnityEngine
 		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps)
 		{
 			m_ReadRect = source;
-			m_ReadDone = true;
 		}
 
 		public void Apply()
 		{
-			Apply(true, false);
-		}
-
-		public void Apply(bool updateMipmaps, bool makeNoLongerReadable = false)
-		{
-			m_ApplyCount++;
 		}
 
 		/// <summary>
@@ -106,7 +72,6 @@ namespace UnityEngine
 			{
 				m_Width = w;
 				m_Height = h;
-				m_Format = TextureFormat.RGBA32;
 				return true;
 			}
 			m_Width = 8;
@@ -155,55 +120,15 @@ namespace UnityEngine
 
 	public class RenderTexture : Texture
 	{
-		[SerializeField]
-		private int m_Depth;
-
-		private RenderTexture() { }
-
 		public RenderTexture(int width, int height, int depth)
 		{
 			m_Width = width;
 			m_Height = height;
-			m_Depth = depth;
 		}
-
-		public int depth { get { return m_Depth; } set { m_Depth = value; } }
 	}
 
 	public sealed class Sprite : Object
 	{
-		[SerializeField]
-		private Texture2D m_Texture;
-		[SerializeField]
-		private Rect m_Rect;
-		[SerializeField]
-		private Vector2 m_Pivot = new Vector2(0.5f, 0.5f);
-		[SerializeField]
-		private float m_PixelsPerUnit = 100f;
-
 		private Sprite() { }
-
-		public Texture2D texture { get { return m_Texture; } }
-		public Rect rect { get { return m_Rect; } }
-		public Rect textureRect { get { return m_Rect; } }
-		/// <summary>The pivot in pixels from the rect's corner, as Unity gives it.</summary>
-		public Vector2 pivot { get { return new Vector2(m_Pivot.x * m_Rect.width, m_Pivot.y * m_Rect.height); } }
-		public float pixelsPerUnit { get { return m_PixelsPerUnit; } }
-
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
-		{
-			return Create(texture, rect, pivot, 100f);
-		}
-
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
-		{
-			var sprite = new Sprite();
-			sprite.m_Texture = texture;
-			sprite.m_Rect = rect;
-			sprite.m_Pivot = pivot;
-			sprite.m_PixelsPerUnit = pixelsPerUnit;
-			sprite.name = texture == null ? "" : texture.name;
-			return sprite;
-		}
 	}
 }

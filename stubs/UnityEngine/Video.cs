@@ -2,7 +2,7 @@
 // VideoAudioOutputMode. Nothing is decoded or shown. Prepare reads the url (a file path, file:// or
 // http(s), on a background task) or takes the clip, and the player is prepared at the first frame
 // after that finished; Play then runs the video's frames over real (unscaled) time, frame by frame
-// (Host.FrameTick), so frame, isPlaying and loopPointReached read as in Unity.
+// (Host.FrameTick), so frame and isPlaying read as in Unity.
 // A video's frame count, frame rate and size come from the clip, or, for a url, from the downloaded
 // bytes when they are a JSON document { "frameCount": 90, "frameRate": 30, "width": 640, "height": 360 };
 // any other bytes give 90 frames at 30 fps, 1280x720.
@@ -16,7 +16,7 @@ namespace UnityEngine.Video
 {
 	public enum VideoSource { VideoClip = 0, Url = 1 }
 
-	public enum VideoAudioOutputMode { None = 0, AudioSource = 1, Direct = 2, APIOnly = 3 }
+	public enum VideoAudioOutputMode { None = 0, AudioSource = 1 }
 
 	public sealed class VideoClip : Object
 	{
@@ -35,19 +35,14 @@ namespace UnityEngine.Video
 		public double frameRate { get { return m_FrameRate; } }
 		public uint width { get { return m_Width; } }
 		public uint height { get { return m_Height; } }
-		public double length { get { return m_FrameRate > 0 ? m_FrameCount / m_FrameRate : 0; } }
 	}
 
 	public sealed class VideoPlayer : Behaviour
 	{
-		public delegate void EventHandler(VideoPlayer source);
-		public delegate void ErrorEventHandler(VideoPlayer source, string message);
-
 		internal const ulong DefaultFrameCount = 90;
 		internal const double DefaultFrameRate = 30;
 		internal const uint DefaultWidth = 1280;
 		internal const uint DefaultHeight = 720;
-		private const int MaxAudioTracks = 64;
 
 		private class Media
 		{
@@ -73,8 +68,6 @@ namespace UnityEngine.Video
 		[SerializeField]
 		private VideoAudioOutputMode m_AudioOutputMode = VideoAudioOutputMode.AudioSource;
 
-		private bool[] m_audioTrackDisabled = new bool[MaxAudioTracks];
-		private AudioSource[] m_audioTargets = new AudioSource[MaxAudioTracks];
 		[NonSerialized]
 		private bool m_seen;
 		// Answers the prepared media once read, else null. A delegate, so Instantiate does not copy it.
@@ -86,14 +79,7 @@ namespace UnityEngine.Video
 		[NonSerialized]
 		private bool m_playing;
 		[NonSerialized]
-		private bool m_paused;
-		[NonSerialized]
 		private double m_time;
-
-		public event EventHandler prepareCompleted;
-		public event EventHandler started;
-		public event EventHandler loopPointReached;
-		public event ErrorEventHandler errorReceived;
 
 		static VideoPlayer()
 		{
@@ -108,14 +94,11 @@ namespace UnityEngine.Video
 
 		public VideoSource source { get { return m_Source; } set { m_Source = value; } }
 		public string url { get { return m_Url; } set { m_Url = value ?? ""; } }
-		public VideoClip clip { get { return m_Clip; } set { m_Clip = value; } }
 		public bool playOnAwake { get { return m_PlayOnAwake; } set { m_PlayOnAwake = value; } }
-		public bool isLooping { get { return m_Looping; } set { m_Looping = value; } }
 		public VideoAudioOutputMode audioOutputMode { get { return m_AudioOutputMode; } set { m_AudioOutputMode = value; } }
 
 		public bool isPrepared { get { return m_media != null; } }
-		public bool isPlaying { get { return m_playing && !m_paused; } }
-		public bool isPaused { get { return m_paused; } }
+		public bool isPlaying { get { return m_playing; } }
 
 		/// <summary>The frame being shown: -1 before the video is prepared.</summary>
 		public long frame
@@ -129,50 +112,25 @@ namespace UnityEngine.Video
 				long f = (long)Math.Floor(m_time * m_media.frameRate);
 				return Math.Min(f, Math.Max(0L, (long)m_media.frameCount - 1));
 			}
-			set
-			{
-				if (m_media != null && m_media.frameRate > 0)
-				{
-					m_time = value / m_media.frameRate;
-				}
-			}
 		}
 
 		public ulong frameCount { get { return m_media == null ? 0UL : m_media.frameCount; } }
-		public float frameRate { get { return m_media == null ? 0f : (float)m_media.frameRate; } }
-		public double time { get { return m_time; } set { m_time = Math.Max(0, value); } }
 		public double length { get { return m_media == null || m_media.frameRate <= 0 ? 0 : m_media.frameCount / m_media.frameRate; } }
 
 		/// <summary>The render target the frames go to: set once the video is prepared.</summary>
 		public Texture texture { get { return m_media == null ? null : m_texture; } }
 
+		/// <summary>Nothing is played, so the track's setting is not kept.</summary>
 		public void EnableAudioTrack(ushort trackIndex, bool enabled)
 		{
-			if (trackIndex < MaxAudioTracks)
-			{
-				m_audioTrackDisabled[trackIndex] = !enabled;
-			}
 		}
 
-		public bool IsAudioTrackEnabled(ushort trackIndex)
-		{
-			return trackIndex < MaxAudioTracks && !m_audioTrackDisabled[trackIndex];
-		}
-
+		/// <summary>Nothing is played, so the track's target is not kept.</summary>
 		public void SetTargetAudioSource(ushort trackIndex, AudioSource source)
 		{
-			if (trackIndex < MaxAudioTracks)
-			{
-				m_audioTargets[trackIndex] = source;
-			}
 		}
 
-		public AudioSource GetTargetAudioSource(ushort trackIndex)
-		{
-			return trackIndex < MaxAudioTracks ? m_audioTargets[trackIndex] : null;
-		}
-
-		/// <summary>Starts reading the video; isPrepared turns true (and prepareCompleted fires) at a later frame.</summary>
+		/// <summary>Starts reading the video; isPrepared turns true at a later frame.</summary>
 		public void Prepare()
 		{
 			m_seen = true;
@@ -197,7 +155,6 @@ namespace UnityEngine.Video
 		public void Play()
 		{
 			m_seen = true;
-			m_paused = false;
 			if (m_playing)
 			{
 				return;
@@ -207,26 +164,12 @@ namespace UnityEngine.Video
 			{
 				Prepare();
 			}
-			else
-			{
-				started?.Invoke(this);
-			}
-		}
-
-		public void Pause()
-		{
-			if (m_media == null && m_preparing == null)
-			{
-				Prepare();
-			}
-			m_paused = true;
 		}
 
 		/// <summary>Stops, rewinds and lets the video go: it has to be prepared again.</summary>
 		public void Stop()
 		{
 			m_playing = false;
-			m_paused = false;
 			m_time = 0;
 			m_media = null;
 			m_preparing = null;
@@ -350,17 +293,11 @@ namespace UnityEngine.Video
 				{
 					m_playing = false;
 					Debug.LogError(media.error);
-					errorReceived?.Invoke(this, media.error);
 					return;
 				}
 				m_media = media;
 				m_time = 0;
 				m_texture = new RenderTexture((int)media.width, (int)media.height, 0);
-				prepareCompleted?.Invoke(this);
-				if (m_playing)
-				{
-					started?.Invoke(this);
-				}
 				return;
 			}
 			if (!isPlaying || m_media == null)
@@ -379,7 +316,6 @@ namespace UnityEngine.Video
 					m_time = length;
 					m_playing = false;
 				}
-				loopPointReached?.Invoke(this);
 			}
 		}
 	}
