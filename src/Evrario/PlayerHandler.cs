@@ -17,11 +17,6 @@ namespace Evrario
         public const string SIGN_IN_ACTION = "sign-in";
         #endregion
 
-        #region fields...
-
-        private bool m_signInInProgress;
-        #endregion
-
         protected override void Init()
         {
             if (!HasAuthPlayer())
@@ -37,13 +32,6 @@ namespace Evrario
 
         private void SignIn()
         {
-            if (m_signInInProgress)
-            {
-                return;
-            }
-
-            m_signInInProgress = true;
-
             Request requestObject = new Request()
             {
                 method = "POST",
@@ -62,8 +50,6 @@ namespace Evrario
 
         private void HandleSignedIn(ResponseObjectHandler objHandler)
         {
-            m_signInInProgress = false;
-
             Player player = objHandler.GetHitFromIndex<Player>(0);
 
             if (player == null || string.IsNullOrEmpty(player.objectID))
@@ -71,7 +57,7 @@ namespace Evrario
                 return;
             }
 
-            MonoSingleton<Server>.Instance.SetAuthDetails(player.objectID, null);
+            MonoSingleton<Server>.Instance.SetAuthDetails(player.objectID);
 
             EvrarioEvents.SendNewPlayerEvent(player);
         }
@@ -79,7 +65,6 @@ namespace Evrario
         private void HandleSignInFailed(Hashtable error)
         {
             // The next start tries again; until then requests only use the cache.
-            m_signInInProgress = false;
         }
     }
 }

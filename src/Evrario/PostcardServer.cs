@@ -1,4 +1,3 @@
-using System;
 using System.Collections;
 using Core.Utils;
 
@@ -15,30 +14,16 @@ namespace Evrario
 			void GetPostcardsFail(Hashtable error);
 		}
 
-		/// <summary>
-		/// Setting (environment variable) with the base address of the postcard bundles.
-		/// </summary>
-		public const string BUNDLE_URL_SETTING = "POSTCARD_BUNDLE_URL";
 		private const string BUNDLE_FOLDER = "files/postcards/";
 
 		private IDelegate m_delegate;
 
 		/// <summary>
-		/// The postcard bundles' base address, ending with '/': the setting, else the game server's
-		/// postcards folder on this machine.
+		/// The postcard bundles' base address: the game server's postcards folder.
 		/// </summary>
 		public static string GetBundleBaseURL()
 		{
-			string baseURL = Environment.GetEnvironmentVariable(BUNDLE_URL_SETTING);
-			if (string.IsNullOrEmpty(baseURL))
-			{
-				baseURL = MonoSingleton<Server>.Instance.BaseURL + BUNDLE_FOLDER;
-			}
-			if (baseURL.EndsWith("/") == false)
-			{
-				baseURL += "/";
-			}
-			return baseURL;
+			return MonoSingleton<Server>.Instance.BaseURL + BUNDLE_FOLDER;
 		}
 
 		public PostcardServer(IDelegate postcardDelegate)

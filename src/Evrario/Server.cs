@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using System.Security.Cryptography;
 using System.Text;
 using Core.Utils;
 using UnityEngine;
@@ -32,7 +31,6 @@ namespace Evrario
         private const string ENVIRONMENT_LIVE = "live";
 
         private const string AUTH_PLAYER_PREFS_KEY = "evrario_auth_player_id";
-        private const string AUTH_GAME_PREFS_KEY = "evrario_auth_game_id";
         private const string CACHE_FOLDER = "EvrarioCache";
         private const string RETRY_FILE = "retry_requests.json";
 
@@ -49,7 +47,6 @@ namespace Evrario
             public QueueCallbacks callbacks;
             public long cacheTimeOut;
             public int timeOut;
-            public QueueStatus status = QueueStatus.NEW_REQUEST;
             public string cacheKey;
             public CacheEntry kept;
         }
@@ -107,11 +104,7 @@ namespace Evrario
 
             // The player id is the one the sign-in handed out on an earlier run, if any.
             m_authDetails.authPlayerId = PlayerPrefs.GetString(AUTH_PLAYER_PREFS_KEY, string.Empty);
-            m_authDetails.authGameId = PlayerPrefs.GetString(AUTH_GAME_PREFS_KEY, string.Empty);
-            if (string.IsNullOrEmpty(m_authDetails.authGameId))
-            {
-                m_authDetails.authGameId = Environment.GetEnvironmentVariable(GAME_ID_SETTING);
-            }
+            m_authDetails.authGameId = Environment.GetEnvironmentVariable(GAME_ID_SETTING);
             if (string.IsNullOrEmpty(m_authDetails.authGameId))
             {
                 m_authDetails.authGameId = DEFAULT_GAME_ID;
@@ -156,16 +149,11 @@ namespace Evrario
         /// <summary>
         /// Keeps the player id the sign-in handed out; requests made from now on go to the server.
         /// </summary>
-        public void SetAuthDetails(string authPlayerId, string authGameId)
+        public void SetAuthDetails(string authPlayerId)
         {
             m_authDetails.authPlayerId = authPlayerId;
-            if (!string.IsNullOrEmpty(authGameId))
-            {
-                m_authDetails.authGameId = authGameId;
-            }
 
             PlayerPrefs.SetString(AUTH_PLAYER_PREFS_KEY, m_authDetails.authPlayerId);
-            PlayerPrefs.SetString(AUTH_GAME_PREFS_KEY, m_authDetails.authGameId);
             PlayerPrefs.Save();
 
             QueueRetryRequests();
@@ -251,7 +239,6 @@ namespace Evrario
 
             foreach (QueuedRequest queuedRequest in queued)
             {
-                queuedRequest.status = QueueStatus.IN_PROGRESS;
                 StartCoroutine(ProcessRequest(queuedRequest));
             }
         }
@@ -289,7 +276,6 @@ namespace Evrario
             headers.Add("Content-Type", "application/json");
             headers.Add("X-HTTP-Method-Override", request.method);
             headers.Add("X-Player-Id", m_authDetails.authPlayerId ?? string.Empty);
-            headers.Add("X-Game-Id", m_authDetails.authGameId ?? string.Empty);
 
             WWW www = new WWW(GetRequestURL(request), body, headers);
             m_onTheWire.Add(queuedRequest);
@@ -360,7 +346,6 @@ namespace Evrario
 
         private void Finish(QueuedRequest queuedRequest, QueueStatus status)
         {
-            queuedRequest.status = status;
             m_onTheWire.Remove(queuedRequest);
 
             if (queuedRequest.callbacks.progress != null)
@@ -469,7 +454,6 @@ namespace Evrario
             request.method = table["method"] as string;
             request.action = table["action"] as string;
             request.uriObject = table["uriObject"] as string;
-            request.requestHash = table["requestHash"] as string;
             request.utcOffset = Convert.ToInt64(table["utcOffset"]);
             request.requestData.FromHashtable(table["requestData"] as Hashtable);
             // It came from the retry list, so it stays there until the server has it.
@@ -482,17 +466,7 @@ namespace Evrario
             // The time a request was made does not make it another request. Keys are sorted, since a
             // Hashtable's order differs from one run to the next.
             string key = request.endpoint + "|" + request.method + "|" + request.action + "|" + JSON.JsonEncode(Sorted(request.requestData.args));
-
-            using (MD5 md5 = MD5.Create())
-            {
-                byte[] hash = md5.ComputeHash(Encoding.UTF8.GetBytes(key));
-                StringBuilder sb = new StringBuilder();
-                foreach (byte b in hash)
-                {
-                    sb.Append(b.ToString("x2"));
-                }
-                return sb.ToString();
-            }
+            return key.CalculateMD5Hash();
         }
 
         private static object Sorted(object value)

@@ -28,7 +28,6 @@ namespace Evrario
 
 		#region private fields
 		private static readonly Dictionary<Type, List<Mapping>> s_mappingsByType = new Dictionary<Type, List<Mapping>>();
-		private static readonly object s_lock = new object();
 
 		/// <summary>
 		/// Only set while this object's AddMappings runs to build its type's table.
@@ -182,33 +181,30 @@ namespace Evrario
 		#region private methods
 		private static List<Mapping> GetMappings(Type type, ServerObjectBase instance)
 		{
-			lock (s_lock)
+			List<Mapping> mappings;
+			if (s_mappingsByType.TryGetValue(type, out mappings))
 			{
-				List<Mapping> mappings;
-				if (s_mappingsByType.TryGetValue(type, out mappings))
-				{
-					return mappings;
-				}
-
-				if (instance == null)
-				{
-					instance = (ServerObjectBase)Activator.CreateInstance(type);
-				}
-
-				mappings = new List<Mapping>();
-				instance.m_collecting = mappings;
-				try
-				{
-					instance.AddMappings();
-				}
-				finally
-				{
-					instance.m_collecting = null;
-				}
-
-				s_mappingsByType[type] = mappings;
 				return mappings;
 			}
+
+			if (instance == null)
+			{
+				instance = (ServerObjectBase)Activator.CreateInstance(type);
+			}
+
+			mappings = new List<Mapping>();
+			instance.m_collecting = mappings;
+			try
+			{
+				instance.AddMappings();
+			}
+			finally
+			{
+				instance.m_collecting = null;
+			}
+
+			s_mappingsByType[type] = mappings;
+			return mappings;
 		}
 
 		private void SetMemberValue(MemberInfo member, object value)

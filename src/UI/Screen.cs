@@ -11,15 +11,5 @@ namespace UI
 	{
 		[SerializeField]
 		protected UIAnimator m_uiAnimator;
-
-		protected override void Awake()
-		{
-			base.Awake();
-
-			if (m_uiAnimator == null)
-			{
-				m_uiAnimator = GetComponent<UIAnimator>();
-			}
-		}
 	}
 }

@@ -23,11 +23,6 @@ namespace UI
 		/// </summary>
 		public void PlayAnimation(string animationName, Action onFinished = null, float normalizedTime = 0f, bool useScaledTime = true)
 		{
-			if (m_animator == null)
-			{
-				m_animator = GetComponent<Animator>();
-			}
-
 			if (m_coroutine != null)
 			{
 				StopCoroutine(m_coroutine);

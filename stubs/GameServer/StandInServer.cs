@@ -414,7 +414,6 @@ namespace GameServer
 						record = new JsonObject()
 						{
 							["_type"] = "SubscriptionRecord",
-							["_id"] = player + "_subscriptions",
 							["object_id"] = player + "_subscriptions",
 							["subscriptions"] = new JsonArray()
 						};
@@ -442,7 +441,6 @@ namespace GameServer
 			JsonObject purchase = new JsonObject()
 			{
 				["_type"] = "Purchase",
-				["_id"] = purchaseId,
 				["object_id"] = purchaseId,
 				["product_code"] = productCode,
 				["player_id"] = player,

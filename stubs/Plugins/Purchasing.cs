@@ -191,6 +191,12 @@ namespace UnityEngine.Purchasing
 		internal static bool s_nextPurchaseSucceeds = false;
 		internal static int s_transactionCount = 0;
 
+		// A permission no purchase used is gone with a restart.
+		static BillingStandIn()
+		{
+			Host.Resetting += () => s_nextPurchaseSucceeds = false;
+		}
+
 		/// <summary>
 		/// Lets the next purchase (one only) succeed. Only tests call this.
 		/// </summary>

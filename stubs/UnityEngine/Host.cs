@@ -200,7 +200,7 @@ namespace UnityEngine
 			for (int i = 0; i < count; i++) Frame(deltaTime);
 		}
 
-		/// <summary>Runs frames until the given real time has passed.</summary>
+		/// <summary>Runs frames of deltaTime until the given number of seconds of frame time has passed.</summary>
 		public static void RunFor(float seconds, float deltaTime = 1f / 60f)
 		{
 			for (float t = 0; t < seconds; t += deltaTime) Frame(deltaTime);

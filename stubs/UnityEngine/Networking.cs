@@ -47,7 +47,7 @@ namespace UnityEngine
 			return Task.Run(() => SendNow(method, url, body, headers));
 		}
 
-		private static Response SendNow(string method, string url, byte[] body, IDictionary<string, string> headers)
+		private static async Task<Response> SendNow(string method, string url, byte[] body, IDictionary<string, string> headers)
 		{
 			var response = new Response();
 			try
@@ -94,7 +94,7 @@ namespace UnityEngine
 							}
 						}
 					}
-					using (HttpResponseMessage answer = Http.SendAsync(request).GetAwaiter().GetResult())
+					using (HttpResponseMessage answer = await Http.SendAsync(request))
 					{
 						response.status = (int)answer.StatusCode;
 						response.statusLine = "HTTP/" + answer.Version.Major + "." + answer.Version.Minor + " " + response.status + " " + answer.ReasonPhrase;
@@ -103,7 +103,7 @@ namespace UnityEngine
 						{
 							response.headers[header.Key] = string.Join(", ", header.Value);
 						}
-						response.bytes = answer.Content.ReadAsByteArrayAsync().GetAwaiter().GetResult();
+						response.bytes = await answer.Content.ReadAsByteArrayAsync();
 						if (response.status >= 400)
 						{
 							response.error = response.status + " " + answer.ReasonPhrase;

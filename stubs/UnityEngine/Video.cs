@@ -175,7 +175,7 @@ namespace UnityEngine.Video
 			m_preparing = null;
 		}
 
-		private static Media Read(string location)
+		private static async Task<Media> Read(string location)
 		{
 			try
 			{
@@ -186,13 +186,13 @@ namespace UnityEngine.Video
 				}
 				if (location.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || location.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
 				{
-					using (var response = WebTransport.Http.GetAsync(location).GetAwaiter().GetResult())
+					using (var response = await WebTransport.Http.GetAsync(location))
 					{
 						if (!response.IsSuccessStatusCode)
 						{
 							return new Media { error = "Can't play movie [" + location + "]: " + (int)response.StatusCode + " " + response.ReasonPhrase };
 						}
-						bytes = response.Content.ReadAsByteArrayAsync().GetAwaiter().GetResult();
+						bytes = await response.Content.ReadAsByteArrayAsync();
 					}
 				}
 				else

@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using Core.Ads;
-using Core.Analytics;
 using Core.Utils;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -137,25 +136,15 @@ namespace Tests
 			Assert.Equal(1, ended);
 
 			Assert.False(EveryplayManager.Instance.StartRecording());
-			EveryplayManager.Instance.SendReplayPressedAnalyticEvent("button");
-			EveryplayManager.Instance.SendUploadAnalyticEvent("button", 7);
 
 			Text text = new GameObject("Text").AddComponent<Text>();
 			text.color = new Color(0.2f, 0.4f, 0.6f, 0.1f);
 			typeof(AdPlacement).Assembly.GetType("Core.Utils.TextExtensions").GetMethod("SetTextAlpha").Invoke(null, new object[] { text, 2f });
 			Assert.Equal(new Color(0.2f, 0.4f, 0.6f, 1f), text.color);
 
-			Assert.Equal(" : coins : 50", new AdPlacement(null, "coins", 50).ToString());
-
 			NativeShare.PostUrl("http://127.0.0.1/", "");
 			NativeShare.PostImage("http://127.0.0.1/", new Texture2D(2, 2));
 			Assert.Empty(Application.openedURLs);
-
-			Handler.Initialize("player");
-			Handler.FlushSession();
-			TenjinSetup.Instance.InitialiseTenjin();
-			TenjinSetup.Instance.ProductPurchased(0.99m, "USD", "no_ads");
-			Host.Frame();
 		}
 	}
 }

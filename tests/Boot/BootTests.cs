@@ -150,13 +150,14 @@ namespace Tests
 		{
 			Bootstrap boot = Boot();
 			Assert.True(Until(() => PlayerHandler.Instance.HasAuthPlayer() && Object.FindObjectOfType<PopUpGDPROneTap>() != null));
-			Thread.Sleep(1100);
+			// The session started two seconds ago, without waiting them out.
+			FieldInfo clock = typeof(Bootstrap).GetField("m_sessionLaunchedTime", BindingFlags.Instance | BindingFlags.NonPublic);
+			clock.SetValue(boot, Date.GetEpochTimeMills() - 2000);
 			Object.FindObjectOfType<PopUpGDPROneTap>().OnAgreePressed(true);
 			Host.ApplicationPause(true);
 			for (int i = 0; i < 300 && !m_server.Received.Any(r => r.Path == "gdpr/consent"); i++) Thread.Sleep(10);
 			Assert.Contains(m_server.Received, r => r.Path == "gdpr/consent" && r.Body.Contains("gdpr_v1"));
 
-			FieldInfo clock = typeof(Bootstrap).GetField("m_sessionLaunchedTime", BindingFlags.Instance | BindingFlags.NonPublic);
 			long resumed = Date.GetEpochTimeMills();
 			Host.ApplicationPause(false);
 			Assert.InRange((long)clock.GetValue(boot), resumed, Date.GetEpochTimeMills());

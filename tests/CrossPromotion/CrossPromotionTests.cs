@@ -207,7 +207,7 @@ namespace Tests
 				WaitFor(() => image.texture != null && image.gameObject.activeInHierarchy);
 				Assert.Equal(0, played);
 
-				WaitFor(() => played == 1);
+				WaitFor(() => played == 1, 0.05f);
 				Host.Frame();
 				Assert.True(banner == null);
 				Assert.Equal(0, failed);

@@ -24,6 +24,8 @@ namespace Tests
 	{
 		StandInServer m_server = StandInServer.Start(StandInServer.GetFreePort());
 		readonly string m_path = Path.Combine(Path.GetTempPath(), "popups-" + Guid.NewGuid().ToString("N"));
+		// Host.Reset leaves Screen as a test set it: Dispose gives it back.
+		readonly int m_screenWidth = UnityEngine.Screen.width, m_screenHeight = UnityEngine.Screen.height;
 		Canvas m_canvas;
 
 		// The boot object with only the steps these jobs need; Update sends the back presses.
@@ -60,6 +62,8 @@ namespace Tests
 
 		public void Dispose()
 		{
+			UnityEngine.Screen.width = m_screenWidth;
+			UnityEngine.Screen.height = m_screenHeight;
 			m_server.Dispose();
 		}
 

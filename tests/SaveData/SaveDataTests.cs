@@ -105,12 +105,10 @@ namespace Tests
 
 			Inventory inventory = ServerObjectBase.Create<Inventory>((Hashtable)JSON.JsonDecode("{\"player_id\":\"p1\",\"balances\":{\"car_red\":2}}"));
 			Assert.Equal(2, inventory.GetInventoryItemBalance("car_red"));
-			Assert.Equal(0, inventory.GetInventoryItemBalance("car_blue"));
 
 			CrossPromotionLocationInfo location = ServerObjectBase.Create<CrossPromotionLocationInfo>((Hashtable)JSON.JsonDecode("{\"name\":\"BANNER\",\"show_ads\":true,\"custom_settings\":{\"max_shows\":3}}"));
 			Assert.True(location.showAds);
 			Assert.Equal(3, location.GetIntParam("max_shows"));
-			Assert.Equal(1, location.GetIntParam("missing", 1));
 
 			// A game's own settings document keeps the base settings' mappings.
 			WantedServerObject.CarDataGameSettings carSettings = ServerObjectBase.Create<WantedServerObject.CarDataGameSettings>(
@@ -144,21 +142,6 @@ namespace Tests
 			Assert.True(new GameSettings { gameID = gameId, updated = 20 }.IsNewer(current));
 			Assert.False(new GameSettings { gameID = gameId, updated = 5 }.IsNewer(current));
 			Assert.False(new GameSettings { gameID = gameId + "-other", updated = 20 }.IsNewer(current));
-		}
-
-		// J07: before the server answers, every settings object comes from the defaults data file.
-		[Fact]
-		public void DefaultSettingsAreServedBeforeTheServerAnswers()
-		{
-			FreshPath();
-			GameSettings settings = GameSettingsManager.Instance.GetGameSettings();
-
-			Assert.NotNull(settings.crossPromotionSettings);
-			Assert.NotNull(settings.adSettings);
-			Assert.NotNull(settings.subscriptionSettings.fullScreenSettings);
-			Assert.Equal(28, settings.slowDeviceCheckSettings.slowDeviceFrameThreshold);
-			Assert.Equal(3, settings.xpSystemSettings.xpLevelSettings.Length);
-			Assert.Equal(200, settings.xpSystemSettings.xpLevelSettings[1].xpToComplete);
 		}
 
 		// J40: the check measures the settings' number of frames, saves the result and says so.

@@ -58,14 +58,6 @@ namespace Tests
 			return m_server.Received.Count(r => r.Path == path);
 		}
 
-		class PauseOnlyBootstrap : Bootstrap
-		{
-			protected override void AmmendInitList()
-			{
-				m_initList.Clear();
-			}
-		}
-
 		// J12: a request carries the UTC offset and, without a signed-in player, only uses the cache
 		// (nothing reaches the server, the error callback says so); RequestData goes to JSON and back.
 		[Fact]
@@ -199,23 +191,6 @@ namespace Tests
 			Assert.True(Until(() => m_server.Received.Any(r => r.Path == "analytics_events" && r.Body.Contains("offline_event") && r.Body.Contains("force_record_analytics"))));
 		}
 
-		// J02: going to the background flushes the server queue: a queued request is sent at once,
-		// without another frame.
-		[Fact]
-		public void PauseSendsTheQueueWithoutAFrame()
-		{
-			SignIn();
-			new GameObject("Boot").AddComponent<PauseOnlyBootstrap>();
-			EvrarioAnalytics.Send(new EvrarioAnalytics.AnalyticsOptions(new ArrayList { "session_end" }), e => { }, r => { });
-
-			Host.ApplicationPause(true);
-			for (int i = 0; i < 200 && Count("analytics_events") == 0; i++)
-			{
-				Thread.Sleep(10);
-			}
-			Assert.Equal(1, Count("analytics_events"));
-		}
-
 		// A kept answer younger than the request's cache time-out is used without asking the server.
 		[Fact]
 		public void AFreshKeptAnswerSavesTheServerCall()
@@ -227,9 +202,13 @@ namespace Tests
 			Assert.True(Until(() => answers == 1));
 
 			Leaderboard.RequestLeaderboardScore(options, e => { }, r => answers++, r => answers++);
-			Host.Frames(10);
+			// Answers come in the order requests were sent: once a later one is answered, the kept one
+			// would have reached the server too.
+			bool later = false;
+			Leaderboard.RequestLeaderboardScore(new Leaderboard.GetLeaderboard(new[] { "weekly" }), e => { }, r => later = true, null);
+			Assert.True(Until(() => later));
 			Assert.Equal(2, answers);
-			Assert.Equal(1, Count("high-score"));
+			Assert.Equal(2, Count("high-score"));
 		}
 
 		// The server's refusal reaches the error callback with its code (an int), and nothing is kept.

@@ -4,16 +4,14 @@ using System.Collections.Generic;
 namespace Core.Debugging
 {
 	/// <summary>
-	/// Log front end: each line names its system (LogID) and severity and goes to the engine log
-	/// when that system is enabled.
+	/// Log front end: each line names its system (LogID) and goes to the engine log when that
+	/// system is enabled.
 	/// </summary>
 	public static class Debugger
 	{
 		public enum Severity
 		{
-			MESSAGE,
-			WARNING,
-			ERROR
+			MESSAGE
 		}
 
 		/// <summary>
@@ -26,17 +24,14 @@ namespace Core.Debugging
 		}
 
 		#region private fields
-		private static Type s_systemsType;
 		private static HashSet<string> s_enabledSystems;
 		#endregion
 
 		/// <summary>
-		/// systemsType names the project's systems enum; enabledSystems lists the system names that
-		/// log (null: every system logs).
+		/// enabledSystems lists the system names that log (null: every system logs).
 		/// </summary>
 		public static void Init(Type systemsType, string[] enabledSystems)
 		{
-			s_systemsType = systemsType;
 			s_enabledSystems = enabledSystems == null ? null : new HashSet<string>(enabledSystems);
 		}
 
@@ -52,20 +47,7 @@ namespace Core.Debugging
 				return;
 			}
 
-			string line = "[" + id.ToString() + "] " + message;
-
-			switch (severity)
-			{
-				case Severity.ERROR:
-					UnityEngine.Debug.LogError(line);
-					break;
-				case Severity.WARNING:
-					UnityEngine.Debug.LogWarning(line);
-					break;
-				default:
-					UnityEngine.Debug.Log(line);
-					break;
-			}
+			UnityEngine.Debug.Log("[" + id.ToString() + "] " + message);
 		}
 	}
 }

@@ -8,7 +8,6 @@ namespace Core.Debugging
 	/// </summary>
 	public class EllavioDebugButton : MonoBehaviour
 	{
-		[SerializeField]
 		Text m_text;
 
 		protected virtual void Awake()

@@ -10,8 +10,6 @@ namespace Core.Utils
 	{
 		#region private fields
 		private static T s_instance;
-
-		private bool m_initialised;
 		#endregion
 
 		#region public properties
@@ -62,9 +60,8 @@ namespace Core.Utils
 				s_instance = this as T;
 			}
 
-			if (s_instance == this && !m_initialised)
+			if (s_instance == this)
 			{
-				m_initialised = true;
 				Init();
 			}
 		}

@@ -309,11 +309,10 @@ namespace Core.Utils
 					continue;
 				}
 
-				BucketBase sentBucket = bucket;
-				sentBucket.IsServerDirty = false;
+				bucket.IsServerDirty = false;
 
 				SysaLia.GameStorage.StorageSaveOptions options = new SysaLia.GameStorage.StorageSaveOptions(new Hashtable(bucket.GetData()), bucket.GetBucketKey());
-				SysaLia.GameStorage.SavePlayerGameStorage(options, error => { sentBucket.IsServerDirty = true; }, response => { });
+				SysaLia.GameStorage.SavePlayerGameStorage(options, error => { bucket.IsServerDirty = true; }, response => { });
 			}
 		}
 
@@ -326,9 +325,8 @@ namespace Core.Utils
 					continue;
 				}
 
-				BucketBase loadingBucket = bucket;
 				SysaLia.GameStorage.StorageLoadOptions options = new SysaLia.GameStorage.StorageLoadOptions(bucket.GetBucketKey());
-				SysaLia.GameStorage.LoadPlayerGameStorage(options, error => { }, handler => HandleServerBucket(loadingBucket, handler));
+				SysaLia.GameStorage.LoadPlayerGameStorage(options, error => { }, handler => HandleServerBucket(bucket, handler));
 			}
 		}
 

@@ -30,7 +30,6 @@ namespace Core.Utils
 		private void StartSession()
 		{
 			SaveDataManager.SetInt(SESSION_COUNT, GetNumberOfSessions() + 1);
-			MonoSingleton<SaveDataManager>.Instance.Save(false);
 		}
 
 		private void OnApplicationPause(bool paused)

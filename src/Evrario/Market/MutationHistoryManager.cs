@@ -39,7 +39,7 @@ namespace Evrario.Market
         /// <param name="currencyCode">Currency code.</param>
         public int GetBankMutation(string currencyCode)
         {
-            return SumMutations(GetHistory().bankMutations, currencyCode);
+            return SumMutations(m_history.bankMutations, currencyCode);
         }
 
         /// <summary>
@@ -49,7 +49,7 @@ namespace Evrario.Market
         /// <param name="code">Inventory item code.</param>
         public int GetInventoryMutation(string code)
         {
-            return SumMutations(GetHistory().inventoryMutations, code);
+            return SumMutations(m_history.inventoryMutations, code);
         }
 
         /// <summary>
@@ -67,7 +67,7 @@ namespace Evrario.Market
         /// </summary>
         public void DoBankTransaction(string currencyCode, int amount, string reason)
         {
-            AddMutation(GetHistory().bankMutations, currencyCode, amount, reason);
+            AddMutation(m_history.bankMutations, currencyCode, amount, reason);
         }
 
         /// <summary>
@@ -75,17 +75,7 @@ namespace Evrario.Market
         /// </summary>
         public void DoInventoryTransaction(string code, int quantity)
         {
-            AddMutation(GetHistory().inventoryMutations, code, quantity, string.Empty);
-        }
-
-        private MutationHistory GetHistory()
-        {
-            if (m_history == null)
-            {
-                LoadHistory();
-            }
-
-            return m_history;
+            AddMutation(m_history.inventoryMutations, code, quantity, string.Empty);
         }
 
         private void LoadHistory()

@@ -23,13 +23,6 @@ namespace Evrario.Market
         #region Implementation
 
         /// <summary>
-        /// Init this singleton's entity.
-        /// </summary>
-        protected override void Init()
-        {
-        }
-
-        /// <summary>
         /// Shows the full screen subscription pop up if this boot is one to show it on.
         /// </summary>
         public void TryShowFullScreenPopUp()
