@@ -66,6 +66,11 @@ namespace UnityEngine.EventSystems
 		{
 			get { return m_CurrentSelected; }
 		}
+
+		public void SetSelectedGameObject(GameObject selected)
+		{
+			m_CurrentSelected = selected;
+		}
 	}
 
 	public class BaseEventData

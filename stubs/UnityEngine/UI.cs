@@ -101,6 +101,15 @@ namespace UnityEngine.UI
 			}
 			return true;
 		}
+
+		/// <summary>A left press on an active, interactable selectable selects its object.</summary>
+		public virtual void OnPointerDown(PointerEventData eventData)
+		{
+			if (eventData.button == PointerEventData.InputButton.Left && IsActive() && IsInteractable() && EventSystem.current != null)
+			{
+				EventSystem.current.SetSelectedGameObject(gameObject);
+			}
+		}
 	}
 
 	public class Button : Selectable
@@ -113,13 +122,17 @@ namespace UnityEngine.UI
 
 		public ButtonClickedEvent onClick { get { return m_OnClick; } set { m_OnClick = value; } }
 
-		/// <summary>A left click on an active, interactable button runs onClick (persistent calls, then listeners).</summary>
+		/// <summary>
+		/// A left click (the press, which selects the object, and the release) on an active, interactable
+		/// button runs onClick (persistent calls, then listeners).
+		/// </summary>
 		public virtual void OnPointerClick(PointerEventData eventData)
 		{
 			if (eventData.button != PointerEventData.InputButton.Left)
 			{
 				return;
 			}
+			OnPointerDown(eventData);
 			Press();
 		}
 

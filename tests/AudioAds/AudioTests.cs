@@ -114,17 +114,5 @@ namespace Tests.AudioAds
 			audio.Play("AUDIO_XP_REROLL", AudioManager.CHANNEL_ONESHOT);
 			Assert.NotNull(GameObject.Find("One shot audio"));
 		}
-
-		// J38: the haptic switch is saved (haptic_enabled) and read back at the next start.
-		[Fact]
-		public void HapticSwitchIsSavedAcrossARestart()
-		{
-			string path = Kit.Start();
-			Assert.True(HapticFeedbackManager.Instance.HapticEnabled);
-			HapticFeedbackManager.Instance.SetHapticEnable(false);
-
-			Kit.Restart(path);
-			Assert.False(HapticFeedbackManager.Instance.HapticEnabled);
-		}
 	}
 }

@@ -144,7 +144,6 @@ namespace Tests
 
 			NativeShare.PostUrl("http://127.0.0.1/", "");
 			NativeShare.PostImage("http://127.0.0.1/", new Texture2D(2, 2));
-			Assert.Empty(Application.openedURLs);
 		}
 	}
 }

@@ -143,6 +143,30 @@ namespace Tests
 			Assert.Empty(m_errors);
 		}
 
+		// J38: after the boot, a click on a popup's button reaches the selection haptic, unless the
+		// button is tagged DontTriggerHaptic or haptics are off.
+		[Fact]
+		public void AClickOnASelectableTriggersTheSelectionHaptic()
+		{
+			Boot();
+			Assert.True(Until(Settled));
+			FieldInfo prepared = typeof(HapticFeedbackManager.HapticFeedback).GetField("m_isPrepared", BindingFlags.Instance | BindingFlags.NonPublic);
+			bool Triggered(string tag)
+			{
+				GameObject ok = PopupBase.ShowPopup<PopupNoConnection>("Prefabs/PopUps/PopUpNoConnection").transform.Find("OKButton").gameObject;
+				ok.tag = tag;
+				prepared.SetValue(HapticFeedbackManager.SELECTION_HAPTIC, true);
+				Input.SetMouseButtonDown(0);
+				ok.GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+				Host.Frame();
+				return !(bool)prepared.GetValue(HapticFeedbackManager.SELECTION_HAPTIC);
+			}
+			Assert.False(Triggered("DontTriggerHaptic"));
+			Assert.True(Triggered("Untagged"));
+			HapticFeedbackManager.Instance.SetHapticEnable(false);
+			Assert.False(Triggered("Untagged"));
+		}
+
 		// J02: a pause more than a second after the start sends what the Server queued at once,
 		// without a frame (here the consent the player just gave); the resume restarts the clock.
 		[Fact]

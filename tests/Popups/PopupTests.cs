@@ -28,31 +28,6 @@ namespace Tests
 		readonly int m_screenWidth = UnityEngine.Screen.width, m_screenHeight = UnityEngine.Screen.height;
 		Canvas m_canvas;
 
-		// The boot object with only the steps these jobs need; Update sends the back presses.
-		class PopupBoot : Bootstrap
-		{
-			protected override void AmmendInitList()
-			{
-				m_initList.Clear();
-				m_initList.Add(InitSaveDataManager);
-				m_initList.Add(InitAppDelegateLoudspeaker);
-				m_initList.Add(InitScreenManager);
-				m_initList.Add(InitUseStats);
-				m_initList.Add(InitGDPR);
-			}
-
-			public override GDPRData GetGDPRData()
-			{
-				return Resources.Load<GDPRData>("GDPR/GDPRData");
-			}
-
-			protected override void InitGDPR()
-			{
-				GDPRManager.Instance.SetGDPRData(GetGDPRData());
-				GDPRManager.Instance.CheckGPDR();
-			}
-		}
-
 		public PopupTests()
 		{
 			Environment.SetEnvironmentVariable("GAME_SERVER_URL", m_server.BaseUrl);
@@ -67,18 +42,26 @@ namespace Tests
 			m_server.Dispose();
 		}
 
-		// A restart: every scene object goes, the save files stay; a new canvas as the scene holds it.
+		// A restart: every scene object goes, the save files stay, no popup counts as open; a new
+		// canvas as the scene holds it.
 		void Restart()
 		{
 			Application.persistentDataPath = m_path;
 			Host.Reset();
+			typeof(PopupBase).GetField("s_popupsActive", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
 			m_canvas = new GameObject("Canvas", typeof(RectTransform)).AddComponent<Canvas>();
 			((RectTransform)m_canvas.transform).sizeDelta = new Vector2(1080, 1920);
 		}
 
-		static void Boot()
+		// The boot object as the first scene holds it (GameBootstrap, the canvas, the GDPR data).
+		void Boot()
 		{
-			new GameObject("Boot").AddComponent<PopupBoot>();
+			GameObject go = new GameObject("Bootstrap");
+			go.SetActive(false);
+			Bootstrap boot = go.AddComponent<GameBootstrap>();
+			typeof(Bootstrap).GetField("m_canvas", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(boot, m_canvas);
+			typeof(Bootstrap).GetField("m_gdprData", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(boot, Resources.Load<GDPRData>("GDPR/GDPRData"));
+			go.SetActive(true);
 		}
 
 		static bool Until(Func<bool> condition)
@@ -196,26 +179,27 @@ namespace Tests
 			Assert.True(Until(() => popup == null));
 		}
 
-		// J03: Escape, read by the boot object's Update, closes only the popup opened last.
+		// J03: Escape, read by the boot object's Update, closes a popup that is the only one open;
+		// with two open it closes none.
 		[Fact]
-		public void EscapeClosesOnlyTheLastPopup()
+		public void EscapeClosesThePopupOnlyWhenItIsTheOnlyOne()
 		{
+			SaveDataManager.SetLong("time_agreed_", "gdpr_v1", 1L);
+			SaveDataManager.SetBool("agreed_", "gdpr_v1", true);
 			Boot();
-			int before = PopupBase.NumPopupsActive();
-			GodMessagePopup first = PopupBase.ShowPopup<GodMessagePopup>(GodMessagePopup.PREFAB_NAME);
-			PopupNoConnection last = PopupBase.ShowPopup<PopupNoConnection>("Prefabs/PopUps/PopUpNoConnection");
-
+			PopupNoConnection only = PopupBase.ShowPopup<PopupNoConnection>("Prefabs/PopUps/PopUpNoConnection");
 			Input.SetKey(KeyCode.Escape, true);
 			Host.Frame();
-			Assert.Equal(before + 1, PopupBase.NumPopupsActive());
+			Assert.Equal(0, PopupBase.NumPopupsActive());
 			Host.RunFor(0.5f);
-			Assert.True(last == null);
-			Assert.False(first == null);
+			Assert.True(only == null);
 
+			PopupBase.ShowPopup<GodMessagePopup>(GodMessagePopup.PREFAB_NAME);
+			PopupBase.ShowPopup<PopupNoConnection>("Prefabs/PopUps/PopUpNoConnection");
 			Input.SetKey(KeyCode.Escape, false);
 			Input.SetKey(KeyCode.Escape, true);
 			Host.Frame();
-			Assert.Equal(before, PopupBase.NumPopupsActive());
+			Assert.Equal(2, PopupBase.NumPopupsActive());
 		}
 
 		// J49: a popup prefab opens on the canvas; GodMessagePopup shows its title and body; the

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 using Core.Ads;
 using Core.Events;
@@ -175,7 +176,8 @@ namespace Tests.XP
 		}
 
 		// J30: themed items only, unlocked first, the grid sized to them; a drag on a cell drags both
-		// scroll views.
+		// scroll views; a mono category row of four from the fourth of five items shows two cells and
+		// two placeholders.
 		[Fact]
 		public void CategoryConfigFillsTheGridUnlockedFirst()
 		{
@@ -194,6 +196,12 @@ namespace Tests.XP
 
 			grid.GetChild(0).GetComponent<InventoryItemCell>().OnBeginDrag(new PointerEventData(null));
 			Assert.True(outer.isDragging && Find(row, "Scroll").GetComponent<ScrollRect>().isDragging);
+
+			CustomiseMonoCategoryCell cell = Spawn<CustomiseMonoCategoryCell>("Prefabs/Customise/CustomiseMonoCategoryCell");
+			cell.Init(3, 4, InventoryItemManager.Instance.GetInventoryItems().Take(5).ToList());
+			var shown = Find(cell, "Container").transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).ToList();
+			Assert.Equal(2, shown.Count(t => t.GetComponent<InventoryItemCell>() != null));
+			Assert.Equal(2, shown.Count(t => t.name == "DummyObject"));
 		}
 
 		// J30: the FTUE lays a copy of the button over it with the hand; pressing the copy ends it.
