@@ -261,28 +261,27 @@ namespace GameServer
 			}
 
 			// PUT / POST keep what they send, as the document a later GET of the same path answers.
+			// An appending store adds the items of the arrays sent to those kept; a keyed one replaces
+			// the kept items with the same key and keeps the others.
 			JsonObject hit = MakeStoredHit(endpoint, action, player, args);
 			JsonObject store = m_stores[endpoint] as JsonObject;
-			if (store != null && store["append"] != null && (bool)store["append"])
+			string keyBy = store?["keyBy"]?.ToString();
+			JsonObject list;
+			if (((store?["append"] != null && (bool)store["append"]) || keyBy != null) && m_stored.TryGetValue(player + "|" + path, out list))
 			{
-				JsonObject list;
-				if (!m_stored.TryGetValue(player + "|" + path, out list))
+				foreach (KeyValuePair<string, JsonNode> pair in hit)
 				{
-					list = hit;
-					m_stored[player + "|" + path] = list;
-				}
-				else
-				{
-					foreach (KeyValuePair<string, JsonNode> pair in args)
+					JsonArray items = list[pair.Key] as JsonArray;
+					JsonArray added = pair.Value as JsonArray;
+					if (items != null && added != null)
 					{
-						JsonArray items = list[pair.Key] as JsonArray;
-						JsonArray added = pair.Value as JsonArray;
-						if (items != null && added != null)
+						foreach (JsonNode item in added)
 						{
-							foreach (JsonNode item in added)
+							foreach (JsonNode kept in items.Where(n => keyBy != null && n?[keyBy]?.ToString() == item?[keyBy]?.ToString()).ToList())
 							{
-								items.Add(item?.DeepClone());
+								items.Remove(kept);
 							}
+							items.Add(item?.DeepClone());
 						}
 					}
 				}
@@ -447,7 +446,31 @@ namespace GameServer
 				["updated"] = Now()
 			};
 			m_stored[player + "|purchases/" + purchaseId] = (JsonObject)purchase.DeepClone();
+			GrantSideEffects(player, productCode);
 			return Hits(purchase);
+		}
+
+		/// <summary>
+		/// Adds what the product grants (its side effects in the products document) to the player's kept
+		/// bank for a currency, or inventory otherwise, so later GETs of them answer it.
+		/// </summary>
+		private void GrantSideEffects(string player, string productCode)
+		{
+			JsonNode product = ((JsonArray)ReadDocument("products")["hits"]).FirstOrDefault(p => (string)p?["code"] == productCode);
+			List<string> currencies = ((JsonArray)ReadDocument("currencies")["hits"]).Select(c => (string)c?["code"]).ToList();
+			foreach (JsonNode effect in product?["side_effects"] as JsonArray ?? new JsonArray())
+			{
+				string code = (string)effect["related_code"];
+				string key = player + "|" + (currencies.Contains(code) ? "bank" : "inventory");
+				JsonObject kept;
+				if (!m_stored.TryGetValue(key, out kept))
+				{
+					kept = (JsonObject)ReadDocument(key.Substring(player.Length + 1))["hits"][0].DeepClone();
+					m_stored[key] = kept;
+				}
+				JsonObject balances = (JsonObject)kept["balances"];
+				balances[code] = (balances[code] != null ? (int)balances[code] : 0) + (int)effect["quantity"];
+			}
 		}
 
 		/// <summary>

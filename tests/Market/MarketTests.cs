@@ -172,13 +172,14 @@ namespace Tests
 		}
 
 		// J22: when a test lets one store purchase succeed, it is kept for restoring until the server
-		// has verified its receipt.
+		// has verified its receipt; from then on the server's inventory holds it, at the next start too.
 		[Fact]
 		public void PaidStorePurchaseIsKeptUntilTheServerVerifiesIt()
 		{
 			using (StandInServer server = StandInServer.Start(StandInServer.GetFreePort()))
 			{
-				Start(FreshPath(), server);
+				string path = FreshPath();
+				Start(path, server);
 
 				BillingStandIn.LetNextPurchaseSucceed();
 				Assert.Equal(PurchaseResult.SUCCESS, Buy("no_ads"));
@@ -187,6 +188,9 @@ namespace Tests
 
 				WaitFor(() => !PlayerPrefs.HasKey("products_restore"));
 				Assert.Contains(server.Received, (r) => r.Path.Contains("purchases/app-store-product"));
+
+				Start(path, server);
+				WaitFor(() => ProductManager.Instance.HasPurchasedNoAds());
 			}
 		}
 

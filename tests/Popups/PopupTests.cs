@@ -8,6 +8,7 @@ using Core.GDPR;
 using Core.Notifications;
 using Core.Utils;
 using GameServer;
+using LanneVik;
 using UI;
 using UI.Popups;
 using UnityEngine;
@@ -108,6 +109,7 @@ namespace Tests
 			Assert.NotNull(popup);
 			Assert.Same(m_canvas.transform, popup.transform.parent);
 			Assert.Equal("Welcome to Wanted!", TextOf(popup, "Title"));
+			Assert.True(Until(() => Evrario.PlayerHandler.Instance.HasAuthPlayer()));
 
 			Tap(popup, "Pages/Opening/LetsGoButton");
 			Assert.False(Button(popup, "Pages/Opening/LetsGoButton").interactable);
@@ -122,6 +124,11 @@ namespace Tests
 			Assert.True(GDPRManager.Instance.HasGivenConsent());
 			Assert.True(Until(() => ServerGot("gdpr_v1", "accepted") && ServerGot("privacy_policy_v1", "accepted")));
 			Assert.True(Until(() => popup == null));
+			GDPRConsentRecord record = null;
+			Evrario.Server.Instance.QueueRequest(new Evrario.Request() { method = "GET", endpoint = "gdpr", action = "consent", onlyUseCache = false },
+				string.Empty, e => { }, r => record = r.GetHitFromIndex<GDPRConsentRecord>(0), null);
+			Assert.True(Until(() => record != null));
+			Assert.Equal(new[] { "gdpr_v1", "privacy_policy_v1" }, record.consents.Select(c => c.consentID).OrderBy(c => c));
 
 			Restart();
 			Boot();
