@@ -277,7 +277,15 @@ namespace Evrario
             headers.Add("X-HTTP-Method-Override", request.method);
             headers.Add("X-Player-Id", m_authDetails.authPlayerId ?? string.Empty);
 
-            WWW www = new WWW(GetRequestURL(request), body, headers);
+            // A write goes on the wire only once an earlier request to the same URL has come back, so
+            // writes reach the server in the order they were made.
+            string url = GetRequestURL(request);
+            while (request.method != "GET" && m_onTheWire.Exists(q => GetRequestURL(q.request) == url))
+            {
+                yield return null;
+            }
+
+            WWW www = new WWW(url, body, headers);
             m_onTheWire.Add(queuedRequest);
 
             float startTime = Time.realtimeSinceStartup;

@@ -167,20 +167,24 @@ namespace Tests
 			Assert.False(Triggered("Untagged"));
 		}
 
-		// J02: a pause more than a second after the start sends what the Server queued at once,
-		// without a frame (here the consent the player just gave); the resume restarts the clock.
+		// J02, J05: a pause more than a second after the start sends what the Server queued and the
+		// save buckets at once, without a frame (here the consent the player just gave and the bucket
+		// that keeps it); the resume restarts the clock.
 		[Fact]
 		public void PauseFlushesTheQueueAndResumeRestartsTheClock()
 		{
 			Bootstrap boot = Boot();
-			Assert.True(Until(() => PlayerHandler.Instance.HasAuthPlayer() && Object.FindObjectOfType<PopUpGDPROneTap>() != null));
+			Assert.True(Until(() => PlayerHandler.Instance.HasAuthPlayer() && Object.FindObjectOfType<PopUpGDPROneTap>() != null &&
+				GameSettingsManager.Instance.GetGameSettings().abGroup == "A"));
 			// The session started two seconds ago, without waiting them out.
 			FieldInfo clock = typeof(Bootstrap).GetField("m_sessionLaunchedTime", BindingFlags.Instance | BindingFlags.NonPublic);
 			clock.SetValue(boot, Date.GetEpochTimeMills() - 2000);
 			Object.FindObjectOfType<PopUpGDPROneTap>().OnAgreePressed(true);
 			Host.ApplicationPause(true);
-			for (int i = 0; i < 300 && !m_server.Received.Any(r => r.Path == "gdpr/consent"); i++) Thread.Sleep(10);
+			Func<ReceivedRequest, bool> bucket = r => r.Method == "PUT" && r.Path.StartsWith("player-game-multi-storage/") && r.Body.Contains("gdpr_v1");
+			for (int i = 0; i < 300 && !(m_server.Received.Any(r => r.Path == "gdpr/consent") && m_server.Received.Any(bucket)); i++) Thread.Sleep(10);
 			Assert.Contains(m_server.Received, r => r.Path == "gdpr/consent" && r.Body.Contains("gdpr_v1"));
+			Assert.Contains(m_server.Received, r => bucket(r));
 
 			long resumed = Date.GetEpochTimeMills();
 			Host.ApplicationPause(false);

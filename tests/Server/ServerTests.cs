@@ -103,14 +103,19 @@ namespace Tests
 			Assert.Equal(playerId, Server.Instance.AuthDetails.authPlayerId);
 		}
 
-		// J08: player game storage per bucket, the legacy storage cleared and loaded back.
+		// J08: player game storage per bucket (of two saves in one frame, the later one kept), the
+		// legacy storage cleared and loaded back.
 		[Fact]
 		public void PlayerGameStorageKeepsEachBucket()
 		{
 			SignIn();
-			bool saved = false;
-			GameStorage.SavePlayerGameStorage(new GameStorage.StorageSaveOptions(new Hashtable { { "coins", 5 } }, "BUCKET_BANK"), e => { }, r => saved = true);
-			Assert.True(Until(() => saved));
+			// The first save is slow to be stored, as on a busy server that takes requests at once.
+			ThreadPool.SetMinThreads(8, 8);
+			m_server.OnRequest = r => { if (r.Body.Contains("\"coins\":4")) Thread.Sleep(300); };
+			int saved = 0;
+			GameStorage.SavePlayerGameStorage(new GameStorage.StorageSaveOptions(new Hashtable { { "coins", 4 } }, "BUCKET_BANK"), e => { }, r => saved++);
+			GameStorage.SavePlayerGameStorage(new GameStorage.StorageSaveOptions(new Hashtable { { "coins", 5 } }, "BUCKET_BANK"), e => { }, r => saved++);
+			Assert.True(Until(() => saved == 2));
 
 			LanneVik.GameStorage bank = null;
 			int otherHits = -1;

@@ -95,7 +95,9 @@ namespace Core.Utils
 		{
 			if (paused)
 			{
+				// The bucket saves go on the wire now: the app may be ended in the background.
 				Save(true);
+				Server.Instance.FlushQueue();
 			}
 		}
 		#endregion
