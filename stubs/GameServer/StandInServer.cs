@@ -277,9 +277,9 @@ namespace GameServer
 					{
 						foreach (JsonNode item in added)
 						{
-							foreach (JsonNode kept in items.Where(n => keyBy != null && n?[keyBy]?.ToString() == item?[keyBy]?.ToString()).ToList())
+							if (keyBy != null)
 							{
-								items.Remove(kept);
+								items.Where(n => n?[keyBy]?.ToString() == item?[keyBy]?.ToString()).ToList().ForEach(n => items.Remove(n));
 							}
 							items.Add(item?.DeepClone());
 						}
@@ -461,12 +461,12 @@ namespace GameServer
 			foreach (JsonNode effect in product?["side_effects"] as JsonArray ?? new JsonArray())
 			{
 				string code = (string)effect["related_code"];
-				string key = player + "|" + (currencies.Contains(code) ? "bank" : "inventory");
+				string endpoint = currencies.Contains(code) ? "bank" : "inventory";
 				JsonObject kept;
-				if (!m_stored.TryGetValue(key, out kept))
+				if (!m_stored.TryGetValue(player + "|" + endpoint, out kept))
 				{
-					kept = (JsonObject)ReadDocument(key.Substring(player.Length + 1))["hits"][0].DeepClone();
-					m_stored[key] = kept;
+					kept = (JsonObject)ReadDocument(endpoint)["hits"][0].DeepClone();
+					m_stored[player + "|" + endpoint] = kept;
 				}
 				JsonObject balances = (JsonObject)kept["balances"];
 				balances[code] = (balances[code] != null ? (int)balances[code] : 0) + (int)effect["quantity"];
