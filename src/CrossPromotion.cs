@@ -334,30 +334,29 @@ public class CrossPromotion : RequestBaseBehaviour
 
     IEnumerator PlayVideo(string videoPath)
     {
-        // Audio routing is chosen only when the player is created. CheckWhatPlayNext destroys the
-        // player before every continued play, so mute and audio settings are read again for each
-        // video.
+        // Audio routing is chosen for each video, so mute and audio settings are read again even
+        // when a single play reuses the player.
         if (m_videoPlayer == null)
         {
             m_videoPlayer = gameObject.AddComponent<VideoPlayer>();
             m_videoPlayer.playOnAwake = false;
+        }
 
-            if (m_adLocation.Muted || MonoSingleton<AudioManager>.Instance.AudioEnabled == false)
-            {
-                m_videoPlayer.audioOutputMode = VideoAudioOutputMode.None;
-                m_videoPlayer.EnableAudioTrack(0, false);
-            }
-            else
-            {
-                // This source exists only when audio is enabled. Mute and the later Play call
-                // depend on it.
-                m_audioSource = gameObject.AddComponent<AudioSource>();
-                m_audioSource.playOnAwake = false;
+        if (m_adLocation.Muted || MonoSingleton<AudioManager>.Instance.AudioEnabled == false)
+        {
+            m_videoPlayer.audioOutputMode = VideoAudioOutputMode.None;
+            m_videoPlayer.EnableAudioTrack(0, false);
+        }
+        else
+        {
+            // This source exists only when audio is enabled. Mute and the later Play call
+            // depend on it.
+            m_audioSource = gameObject.AddComponent<AudioSource>();
+            m_audioSource.playOnAwake = false;
 
-                m_videoPlayer.audioOutputMode = VideoAudioOutputMode.AudioSource;
-                m_videoPlayer.EnableAudioTrack(0, true);
-                m_videoPlayer.SetTargetAudioSource(0, m_audioSource);
-            }
+            m_videoPlayer.audioOutputMode = VideoAudioOutputMode.AudioSource;
+            m_videoPlayer.EnableAudioTrack(0, true);
+            m_videoPlayer.SetTargetAudioSource(0, m_audioSource);
         }
 
         m_videoPlayer.source = VideoSource.Url;
@@ -416,8 +415,7 @@ public class CrossPromotion : RequestBaseBehaviour
             yield return null;
         }
 
-        // The source is removed after every video. A new one is only added when a new player is
-        // created.
+        // The source is removed after every video. The next video adds a new one.
         if (m_audioSource != null)
         {
             Destroy(m_audioSource);

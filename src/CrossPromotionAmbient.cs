@@ -12,6 +12,7 @@ public class CrossPromotionAmbient : BaseBehaviour
 	private string m_crossPromoLocation;
 	private string m_analyticsLocation;
 	private bool m_started;
+	private bool m_initialized;
 	private List<CrossPromotion.VisualDependency> m_visualDependencies;
 
 	public void PressedButton()
@@ -50,13 +51,11 @@ public class CrossPromotionAmbient : BaseBehaviour
 
 	private void Init()
 	{
-		bool flag = false;
-		// The flag marks the first lookup, so Initialize runs at most once per lookup even though
-		// Init repeats on every re-enable.
+		// Initialize runs once, at the first Init that passes the checks, even though Init repeats
+		// on every re-enable.
 		if (m_crossPromotion == null)
 		{
 			m_crossPromotion = GetComponent<CrossPromotion>();
-			flag = true;
 		}
 		// Hidden first so the video stays off whenever the device is offline or the location rules
 		// refuse.
@@ -66,9 +65,10 @@ public class CrossPromotionAmbient : BaseBehaviour
 			CrossPromotionLocation locationSettings = MonoSingleton<CrossPromotionManager>.Instance.GetLocationSettings(m_crossPromoLocation);
 			if (locationSettings != null && locationSettings.CanShow() && locationSettings.CanShow_BootsBetween() && locationSettings.CanShow_TimeBefore())
 			{
-				if (flag)
+				if (!m_initialized)
 				{
 					m_crossPromotion.Initialize(m_crossPromoLocation, m_visualDependencies);
+					m_initialized = true;
 					// Dependencies are handed over only on the first successful Initialize;
 					// clearing them means later re-enables reuse the already-initialized component
 					// without passing them again.

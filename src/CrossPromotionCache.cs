@@ -139,6 +139,7 @@ public class CrossPromotionCache
                 {
                 }
             }
+            www.Dispose();
             m_downloadingVideos.Remove(url);
         }
     }

@@ -9,8 +9,8 @@ public class DragCorrector : MonoBehaviour
 
     void Start()
     {
-        // At 420 dpi, 10*420/210 = 20 px. If dpi is unknown (0), the threshold becomes 0.
-        m_dragTH = m_baseTH * (int)Screen.dpi / m_basePPI;
+        // At 420 dpi, 10*420/210 = 20 px. If dpi is unknown (0), the base threshold is kept.
+        m_dragTH = Screen.dpi > 0 ? m_baseTH * (int)Screen.dpi / m_basePPI : m_baseTH;
 
         var eventsys = UnityEngine.EventSystems.EventSystem.current;
         eventsys.pixelDragThreshold = m_dragTH;

@@ -214,6 +214,9 @@ public class XPRewardScreen : UI.Screen
         m_chanceText.text = itemRarityString;
 
         TryShowVideoEquipIcon();
+        // After a reroll with equip already shown and Later hidden, equip asks for no ad.
+        if (m_rerolled && !m_wasEquipLaterShown && m_equipButton != null && m_equipButton.activeSelf && m_equipButtonVideoIcon != null)
+            m_equipButtonVideoIcon.SetActive(false);
     }
 
     public void OnRerollPressed()
@@ -233,6 +236,8 @@ public class XPRewardScreen : UI.Screen
 
             m_rerolled = true;
             m_hasOpened = false;
+            // Input stays locked until the ad's result in OnAdFinished.
+            m_isUnlockAnimPlaying = true;
 
             // The ad opens DELAY_AFTER_REROLL_BUTTON_PRESSED (0.5 s) after the press.
             Invoke(ShowRerollAd, DELAY_AFTER_REROLL_BUTTON_PRESSED);
@@ -524,10 +529,10 @@ public class XPRewardScreen : UI.Screen
 
     private void OnVideoToEquipAdFinished(AdsManager.VideoResult result)
     {
-        // A skipped ad neither equips nor grants the item.
+        // A skipped ad neither equips nor grants the item; the buttons take presses again.
         if (result == AdsManager.VideoResult.Skipped)
         {
-            // do nothing
+            m_isUnlockAnimPlaying = false;
         }
         else if (result == AdsManager.VideoResult.Finished)
         {

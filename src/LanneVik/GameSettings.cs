@@ -94,7 +94,7 @@ namespace LanneVik
             AddMapping( "serverProcessingWaitTime", () => serverProcessingWaitTime, false );
             
             AddMapping( "adSettings", () => adSettings, false );
-            AddMapping( "adSettings", () => adSettingsAndroid, false );
+            AddMapping( "adSettingsAndroid", () => adSettingsAndroid, false );
             
             AddMapping( "onboardingLevelSkipSettings", () => onboardingLevelSkipSettings, false );
             AddMapping("paletteGameSettings", () => paletteGameSettings, false);

@@ -32,6 +32,7 @@ namespace LanneVik
 
 			AddMapping <string>(	"name",		        () => name);
 			AddMapping <string>(    "description",      () => description);
+            AddMapping <bool>(      "consumable",       () => consumable);
             AddMapping <string>(	"code",		        () => code);
             // Key strings here must match the server's spelling exactly, including case.
             AddMapping <string>(	"image_url",	    () => imageURL);

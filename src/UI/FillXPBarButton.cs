@@ -39,7 +39,6 @@ namespace UI
 
             SendPressedAnalytics();
 
-            AudioManager.Instance.PlayOneShot(AUDIO_FILL_XP);
             AdsManager.Instance.ShowUserRequestedAd((result) =>
             {
                 // Results other than Finished and FailedNoInternet do nothing, so the button stays

@@ -64,7 +64,7 @@ namespace UI
 
             if (m_XPBarGO != null)
             {
-                m_XPBarGO.gameObject.SetActive(true);
+                m_XPBarGO.gameObject.SetActive(!m_xpBarIsHidden);
                 m_XPBarGO.SetValues();
             }
         }

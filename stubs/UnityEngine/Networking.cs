@@ -127,7 +127,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class WWW : CustomYieldInstruction
+	public class WWW : CustomYieldInstruction, IDisposable
 	{
 		private readonly string m_url;
 		private Task<WebTransport.Response> m_task;
@@ -259,6 +259,13 @@ namespace UnityEngine
 				throw new InvalidOperationException("WWW is not ready downloading yet");
 			}
 			return m_response;
+		}
+
+		/// <summary>Drops the answer; a bundle already read stays loaded.</summary>
+		public void Dispose()
+		{
+			m_task = null;
+			m_response = new WebTransport.Response { error = "WWW was disposed" };
 		}
 	}
 

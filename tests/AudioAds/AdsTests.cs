@@ -111,7 +111,8 @@ namespace Tests.AudioAds
 		}
 
 		// J18: the first banner load waits 5 s, failed loads retry after 10 s, then 20 s; free no-ads
-		// time takes the banner away.
+		// time takes the banner away; time given after a period ended runs from now; an ended period
+		// is no free time.
 		[Fact]
 		public void BannerLoadRetriesBackOff()
 		{
@@ -135,6 +136,12 @@ namespace Tests.AudioAds
 			ads.GiveFreeNoAdsTime(60000);
 			Assert.True(ads.DoesUserHaveFreeAdTime());
 			Assert.False(ADHelper.IsBannerShowing);
+
+			ads.SetFreeNoAdsTime(Date.GetEpochTimeMills() - 120000);
+			ads.GiveFreeNoAdsTime(60000);
+			Assert.True(ads.GetFreeNoAdsTime() >= Date.GetEpochTimeMills() + 59000);
+			ads.SetFreeNoAdsTime(Date.GetEpochTimeMills() - 1000);
+			Assert.False(ads.DoesUserHaveFreeAdTime());
 		}
 	}
 }

@@ -88,7 +88,8 @@ namespace Tests
 		}
 
 		// J32: an ambient location with image ads shows the first for its timer (2 s), then the
-		// next; a press opens the shown ad's action URL.
+		// next; a press opens the shown ad's action URL. Started offline, it shows once re-enabled
+		// online.
 		[Fact]
 		public void AmbientShowsImageAdForItsTimerThenTheNext()
 		{
@@ -106,6 +107,12 @@ namespace Tests
 				SetField(crossPromotion, "m_visualContainer", visual);
 				CrossPromotionAmbient ambient = root.AddComponent<CrossPromotionAmbient>();
 				ambient.Init("ambient_menu", "menu");
+				Application.internetReachability = NetworkReachability.NotReachable;
+				Host.Frames(5);
+				Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+				Assert.False(visual.activeSelf);
+				root.SetActive(false);
+				root.SetActive(true);
 
 				WaitFor(() => visual.activeSelf && image.texture != null);
 				float shownAt = Time.time;
@@ -155,6 +162,19 @@ namespace Tests
 				WaitFor(() => player == null);
 				Host.Frame();
 				Assert.True(root.GetComponent<VideoPlayer>().isPlaying);
+
+				// A single play, then another on the same component: the second has its sound too.
+				GameObject single = new GameObject("Single");
+				CrossPromotion once = single.AddComponent<CrossPromotion>();
+				SetField(once, "m_image", single.AddComponent<RawImage>());
+				once.Initialize(CrossPromotionLocations.INTERSTITIAL);
+				int played = 0;
+				once.PlayAd(() => played++, null, false);
+				WaitFor(() => played == 1);
+				once.PlayAd(() => played++, null, false);
+				WaitFor(() => single.GetComponent<VideoPlayer>().isPlaying);
+				Assert.NotNull(single.GetComponent<AudioSource>());
+				WaitFor(() => played == 2);
 			}
 		}
 
@@ -256,7 +276,9 @@ namespace Tests
 		}
 
 		// J35: a bundle's main asset is fetched by URL and version, then answered from the kept
-		// bundle; another version is downloaded again and refused for a wrong asset type; delete.
+		// bundle, with the same type check; another version is downloaded again and refused for a
+		// wrong asset type; two fetches at once both answer; a game object with no asset type is
+		// refused; delete.
 		[Fact]
 		public void AssetIsFetchedByUrlAndVersion()
 		{
@@ -277,11 +299,28 @@ namespace Tests
 				manager.FetchAsset(url, "DEFAULT", 5f, "Main", (u, a) => asset = a, (u) => failedUrl = u);
 				Assert.NotNull(asset);
 				Assert.Equal(1, Downloads(server, "files/postcards/welcome.bundle"));
+				manager.FetchAsset(url, "VIDEO", 5f, "Main", (u, a) => asset = null, (u) => failedUrl = u);
+				Assert.Equal(url, failedUrl);
+				failedUrl = null;
 
 				manager.FetchAsset(url, "VIDEO", 5f, string.Empty, (u, a) => asset = null, (u) => failedUrl = u, 2);
 				WaitFor(() => failedUrl != null, 0.001f);
 				Assert.Equal(url, failedUrl);
 				Assert.Equal(2, Downloads(server, "files/postcards/welcome.bundle"));
+
+				int answers = 0;
+				manager.FetchAsset(url, "DEFAULT", 5f, string.Empty, (u, a) => answers++, (u) => answers += 10, 3);
+				manager.FetchAsset(url, "DEFAULT", 5f, string.Empty, (u, a) => answers++, (u) => answers += 10, 3);
+				WaitFor(() => answers >= 2, 0.001f);
+				Assert.Equal(2, answers);
+
+				string plain = Path.Combine(FreshPath(), "plain.bundle");
+				File.WriteAllText(plain, "{ \"assets\": { \"Plain\": { \"name\": \"Plain\", \"components\": [ { \"type\": \"UnityEngine.RectTransform\" } ] } } }");
+				string plainUrl = new Uri(plain).AbsoluteUri;
+				failedUrl = null;
+				manager.FetchAsset(plainUrl, "DEFAULT", 5f, string.Empty, (u, a) => answers++, (u) => failedUrl = u);
+				WaitFor(() => failedUrl != null || answers > 2, 0.001f);
+				Assert.Equal(plainUrl, failedUrl);
 
 				Assert.True(manager.DeleteAssetBundle(url, 1));
 				Assert.False(manager.DeleteAssetBundle(url, 1));

@@ -50,6 +50,7 @@ namespace Tests
 			Application.persistentDataPath = m_path;
 			Host.Reset();
 			typeof(PopupBase).GetField("s_popupsActive", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
+			((System.Collections.IList)typeof(PopupBase).GetField("s_openPopups", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
 			m_canvas = new GameObject("Canvas", typeof(RectTransform)).AddComponent<Canvas>();
 			((RectTransform)m_canvas.transform).sizeDelta = new Vector2(1080, 1920);
 		}
@@ -186,10 +187,10 @@ namespace Tests
 			Assert.True(Until(() => popup == null));
 		}
 
-		// J03: Escape, read by the boot object's Update, closes a popup that is the only one open;
-		// with two open it closes none.
+		// J03: Escape, read by the boot object's Update, closes the popup that is open; with two open
+		// it closes the last one opened, then the other.
 		[Fact]
-		public void EscapeClosesThePopupOnlyWhenItIsTheOnlyOne()
+		public void EscapeClosesTheLastPopupOpened()
 		{
 			SaveDataManager.SetLong("time_agreed_", "gdpr_v1", 1L);
 			SaveDataManager.SetBool("agreed_", "gdpr_v1", true);
@@ -201,12 +202,19 @@ namespace Tests
 			Host.RunFor(0.5f);
 			Assert.True(only == null);
 
-			PopupBase.ShowPopup<GodMessagePopup>(GodMessagePopup.PREFAB_NAME);
-			PopupBase.ShowPopup<PopupNoConnection>("Prefabs/PopUps/PopUpNoConnection");
+			GodMessagePopup first = PopupBase.ShowPopup<GodMessagePopup>(GodMessagePopup.PREFAB_NAME);
+			PopupNoConnection last = PopupBase.ShowPopup<PopupNoConnection>("Prefabs/PopUps/PopUpNoConnection");
 			Input.SetKey(KeyCode.Escape, false);
 			Input.SetKey(KeyCode.Escape, true);
 			Host.Frame();
-			Assert.Equal(2, PopupBase.NumPopupsActive());
+			Assert.Equal(1, PopupBase.NumPopupsActive());
+			Host.RunFor(0.5f);
+			Assert.True(last == null);
+			Assert.False(first == null);
+			Input.SetKey(KeyCode.Escape, false);
+			Input.SetKey(KeyCode.Escape, true);
+			Host.Frame();
+			Assert.Equal(0, PopupBase.NumPopupsActive());
 		}
 
 		// J49: a popup prefab opens on the canvas; GodMessagePopup shows its title and body; the

@@ -117,6 +117,13 @@ namespace Tests
 			Assert.Equal(20, carSettings.slowDeviceCheckSettings.slowDeviceFrameThreshold);
 			Assert.Equal(100, carSettings.slowDeviceCheckSettings.slowDeviceFrameCountTest);
 
+			// Android ad settings come from their own key; a group's consumable flag is read.
+			GameSettings settings = ServerObjectBase.Create<GameSettings>((Hashtable)JSON.JsonDecode(
+				"{\"adSettings\":{\"interstitialStartDelay\":1},\"adSettingsAndroid\":{\"interstitialStartDelay\":2}}"));
+			Assert.Equal(1L, settings.adSettings.interstitialStartDelay);
+			Assert.Equal(2L, settings.adSettingsAndroid.interstitialStartDelay);
+			Assert.True(ServerObjectBase.Create<InventoryGroup>((Hashtable)JSON.JsonDecode("{\"name\":\"Hats\",\"consumable\":true}")).consumable);
+
 			// Every document's mappings name a field.
 			int errors = 0;
 			Application.LogCallback onLog = (message, stack, type) => { if (type != LogType.Log) errors++; };
@@ -154,14 +161,14 @@ namespace Tests
 			GeneralEvents.SlowDeviceChecked += handler;
 			try
 			{
-				Host.Frame(0.1f);
+				Host.Frame(0.04f);
 				SlowDeviceCheck.StartCheck(true);
 				Assert.False(SlowDeviceCheck.IsCheckNeeded());
 
-				// 10 frames a second, below the threshold of 28.
-				Host.Frames(99, 0.1f);
+				// 25 frames a second, below the threshold of 28, from the first frame measured.
+				Host.Frames(99, 0.04f);
 				Assert.Equal(0, checkedEvents);
-				Host.Frames(2, 0.1f);
+				Host.Frames(2, 0.04f);
 				Assert.Equal(1, checkedEvents);
 				Assert.True(SlowDeviceCheck.IsSlowDevice());
 				Assert.Equal(0, PlayerPrefs.GetInt("device_speed_check", -1));

@@ -113,6 +113,9 @@ namespace Tests.XP
 
 			screen.HideXPBar(true);
 			Assert.False(bar.gameObject.activeSelf);
+			screen.gameObject.SetActive(false);
+			screen.gameObject.SetActive(true);
+			Assert.False(bar.gameObject.activeSelf);
 			new GameObject("Popup").transform.SetParent(m_canvas.transform);
 			screen.ShowXPBarOnTop();
 			Assert.Equal(m_canvas.transform.childCount - 1, bar.transform.GetSiblingIndex());
@@ -160,17 +163,43 @@ namespace Tests.XP
 			Assert.Equal(1, closed);
 		}
 
-		// J29: a reroll plays a reward ad half a second after the press and then shows another item.
+		// J29: a skipped equip ad grants nothing and leaves the buttons working: Later then keeps the
+		// prize.
+		[Fact]
+		public void SkippedEquipAdLeavesThePrizeToKeep()
+		{
+			GameSettingsManager.Instance.GetGameSettings().xpSystemSettings.watchVideoToEquip = true;
+			int closed = 0;
+			XPRewardScreen screen = OpenRewardScreen(() => closed++);
+			InventoryItem item = InventoryItemManager.Instance.GetInventoryItems().Find(i => i.name == Text(screen, "CupName"));
+
+			ADHelper.SetNextRewardedShow(ADHelper.RewardedShow.CloseWithoutReward);
+			Click(screen, "Buttons/Equip");
+			Host.Frames(3);
+			Host.RunFor(2.5f);
+			Assert.Equal(0, MutationHistoryManager.Instance.GetInventoryItemBalance(item.code));
+
+			Click(screen, "Buttons/Later");
+			Host.Frames(2);
+			Assert.Equal(1, MutationHistoryManager.Instance.GetInventoryItemBalance(item.code));
+			Assert.Equal(1, closed);
+		}
+
+		// J29: a reroll plays a reward ad half a second after the press and then shows another item;
+		// Later pressed before the ad opens is ignored.
 		[Fact]
 		public void RerollAfterARewardAdPicksAnotherItem()
 		{
-			XPRewardScreen screen = OpenRewardScreen(null);
+			int closed = 0;
+			XPRewardScreen screen = OpenRewardScreen(() => closed++);
 			string first = Text(screen, "CupName");
 			Assert.True(Find(screen, "Reroll").activeSelf);
 
 			Click(screen, "Reroll");
+			Click(screen, "Buttons/Later");
 			Host.RunFor(0.6f);
 			Host.Frames(3);
+			Assert.Equal(0, closed);
 			Assert.NotEqual(first, Text(screen, "CupName"));
 			Assert.False(Find(screen, "Reroll").activeSelf);
 		}

@@ -93,6 +93,11 @@ namespace Core.Ads
         /// </summary>
         private IEnumerator m_skippedWaitCoroutine;
 
+        /// <summary>
+        /// Pending banner retry, kept so a new failure replaces it.
+        /// </summary>
+        private IEnumerator m_waitLoadBannerCoroutine;
+
         public bool AdStarted => m_adStarted;
 
         /// <summary>
@@ -496,13 +501,14 @@ namespace Core.Ads
         }
 
         /// <summary>
-        /// Stopping a fresh iterator does not stop the running one, so each failure can add another
-        /// pending retry.
+        /// A failure replaces a retry that is still pending, so only one is ever waiting.
         /// </summary>
         void FailedLoadBanner()
         {
-            StopCoroutine(WaitLoadBanner());
-            StartCoroutine(WaitLoadBanner());
+            if (m_waitLoadBannerCoroutine != null)
+                StopCoroutine(m_waitLoadBannerCoroutine);
+            m_waitLoadBannerCoroutine = WaitLoadBanner();
+            StartCoroutine(m_waitLoadBannerCoroutine);
         }
 
         #endregion
@@ -558,10 +564,10 @@ namespace Core.Ads
         /// </summary>
         public void GiveFreeNoAdsTime(long timeToAdd)
         {
-            if (m_freeNoAdsEndTime > 0)
+            if (m_freeNoAdsEndTime > Date.GetEpochTimeMills())
                 m_freeNoAdsEndTime += timeToAdd;
             else
-                m_freeNoAdsEndTime = timeToAdd + m_freeNoAdsEndTime + Date.GetEpochTimeMills();
+                m_freeNoAdsEndTime = timeToAdd + Date.GetEpochTimeMills();
             // Reevaluates the banner so it is destroyed while the period runs.
             LoadBanner();
         }
@@ -580,8 +586,7 @@ namespace Core.Ads
         }
 
         /// <summary>
-        /// When an expired period is found, it resets to zero and reloads the banner, yet this call
-        /// still returns true; later calls return false.
+        /// When an expired period is found, it resets to zero and reloads the banner.
         /// </summary>
         public bool DoesUserHaveFreeAdTime()
         {
@@ -591,7 +596,7 @@ namespace Core.Ads
                 return true;
             m_freeNoAdsEndTime = 0;
             LoadBanner();
-            return true;
+            return false;
         }
 
         #endregion

@@ -37,7 +37,13 @@ namespace Core.AssetDownload
 			if(m_bundleLookup.ContainsKey(urlWithVersion))
 			{	//already fetched bundle - fetch object
 				Object asset = this.AssetFromAssetBundle((AssetBundle)m_bundleLookup[urlWithVersion], assetName);
-				successCallback(url, asset);
+				// The same null and type checks as a download.
+				GameObject assetAsGameObject = asset as GameObject;
+				DownloadedAsset downloadedAsset = assetAsGameObject != null ? assetAsGameObject.GetComponent<DownloadedAsset>() : null;
+				if(asset == null || (assetAsGameObject != null && (downloadedAsset == null || !downloadedAsset.IsAssetType(assetType))))
+					errorCallback(url);
+				else
+					successCallback(url, asset);
 			}
 			else
 			{	//Downlaod and cache bundle - fetch object within callback
@@ -64,15 +70,15 @@ namespace Core.AssetDownload
 
 			if (www.error != null)
 			{
+				www.Dispose();
 				errorCallback(bundleURL);
 			}
 			else
 			{
-				AssetBundle assetBundle = www.assetBundle;
 				// The bundle is cached even when the time limit is then exceeded, so a later fetch
-				// of the same url and version succeeds at once. Add throws if two downloads of the
-				// same key finish, so parallel fetches of one bundle must be avoided.
-				m_bundleLookup.Add(this.URLWithVersionNumber(bundleURL, version), assetBundle);
+				// of the same url and version succeeds at once.
+				AssetBundle assetBundle = this.KeepBundle(bundleURL, version, www.assetBundle);
+				www.Dispose();
 				
 				// A timeLimit of zero or less always reports an error, after still caching the
 				// bundle.
@@ -93,9 +99,9 @@ namespace Core.AssetDownload
 							else
 							{	//This is a gameobject asset
 								DownloadedAsset downloadedAsset = assetAsGameObject.GetComponent<DownloadedAsset>();
-								// A GameObject without a DownloadedAsset component has no type to
-								// compare against.
-								if(downloadedAsset.IsAssetType(assetType))
+								// A GameObject without a DownloadedAsset component has no type, so it
+								// is not of the type asked for.
+								if(downloadedAsset != null && downloadedAsset.IsAssetType(assetType))
 								{
 									successCallback(bundleURL, asset);
 								}
@@ -158,12 +164,13 @@ namespace Core.AssetDownload
 			
 			if (www.error != null)
 			{
+				www.Dispose();
 				errorCallback(bundleURL);
 			}
 			else
 			{
-				AssetBundle assetBundle = www.assetBundle;
-				m_bundleLookup.Add(this.URLWithVersionNumber(bundleURL, version), assetBundle);
+				AssetBundle assetBundle = this.KeepBundle(bundleURL, version, www.assetBundle);
+				www.Dispose();
 				
 				if(timeElapsed < timeLimit)
 				{
@@ -174,6 +181,18 @@ namespace Core.AssetDownload
 					errorCallback(bundleURL);
 				}
 			}
+		}
+
+		/// <summary>
+		/// Keeps the downloaded bundle under its url and version, unless a parallel fetch of the same
+		/// key kept one first; the kept bundle is returned.
+		/// </summary>
+		private AssetBundle KeepBundle(string bundleURL, int version, AssetBundle assetBundle)
+		{
+			string urlWithVersion = this.URLWithVersionNumber(bundleURL, version);
+			if(!m_bundleLookup.ContainsKey(urlWithVersion))
+				m_bundleLookup.Add(urlWithVersion, assetBundle);
+			return (AssetBundle)m_bundleLookup[urlWithVersion];
 		}
 
 		private string URLWithVersionNumber(string url, int version)

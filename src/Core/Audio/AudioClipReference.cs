@@ -18,6 +18,7 @@ namespace Core.Audio {
         /// </summary>
         public AudioClipReference (string s, int i) {
             name = s;
+            id = i;
             isMain = true;
         }
 

@@ -247,7 +247,7 @@ namespace Core.Audio {
         }
 
         /// <summary>
-        /// Default channel cycles through the one shot channels, otherwise it plays at the world origin
+        /// Default channel cycles through the one shot channels, otherwise it plays at the manager's position
         /// </summary>
         /// <param name="clipName">Clip name.</param>
         /// <param name="channel">Channel.</param>
@@ -258,7 +258,7 @@ namespace Core.Audio {
         }
 
         /// <summary>
-        /// Default channel cycles through the one shot channels, otherwise it plays at the world origin
+        /// Default channel cycles through the one shot channels, otherwise it plays at the manager's position
         /// </summary>
         /// <param name="clip">Clip.</param>
         /// <param name="channel">Channel.</param>
@@ -270,7 +270,7 @@ namespace Core.Audio {
             } else if (m_oneShotChannels != null && m_oneShotChannels.Count > 0) {
                 PlayOneShotChannel (clip, volume);
             } else {
-                PlayClipAtPoint (clip, transform.position);
+                PlayClipAtPoint (clip, transform.position, volume);
             }
         }
 
@@ -288,11 +288,11 @@ namespace Core.Audio {
             }
         }
 
-        public void PlayClipAtPoint (AudioClipReference clip, Vector3 position = new Vector3 ()) {
+        public void PlayClipAtPoint (AudioClipReference clip, Vector3 position = new Vector3 (), float volume = 1) {
             // References without an assigned clip are skipped. Unity's PlayClipAtPoint creates a
             // temporary source that is destroyed when the clip ends.
             if (clip.audioClip != null) {
-                AudioSource.PlayClipAtPoint (clip.audioClip, Vector3.zero);
+                AudioSource.PlayClipAtPoint (clip.audioClip, position, volume);
             }
         }
 
@@ -323,7 +323,7 @@ namespace Core.Audio {
                 var dataAsJson = File.ReadAllText (path);
                 Hashtable weeklyPerformance = JSON.JsonDecode (dataAsJson) as Hashtable;
                 // Once MUSIC_KEY is present, the other two keys are also read and cast to bool.
-                if (weeklyPerformance.ContainsKey (MUSIC_KEY)) {
+                if (weeklyPerformance != null && weeklyPerformance.ContainsKey (MUSIC_KEY)) {
                     m_musicEnabled = (bool) weeklyPerformance[MUSIC_KEY];
                     m_sfxEnabled = (bool) weeklyPerformance[SFX_KEY];
                     m_audioEnabled = (bool) weeklyPerformance[AUDIO_KEY];

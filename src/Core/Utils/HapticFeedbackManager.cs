@@ -31,6 +31,7 @@ namespace Core.Utils
 					if(m_isReleased)
 					{
 						InstantiateFeedbackGenerator(m_id);
+						m_isReleased = false;
 					}
 					if (!AdsManager.Instance.AdStarted)
 					{
@@ -61,6 +62,7 @@ namespace Core.Utils
 					if(m_isReleased)
 					{
 						InstantiateFeedbackGenerator(m_id);
+						m_isReleased = false;
 					}
 					PrepareFeedbackGenerator(m_id);
 					m_isPrepared = true;

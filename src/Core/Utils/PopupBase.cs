@@ -24,6 +24,9 @@ namespace Core.Utils
 		public static bool IsTherePopupActive() { return s_popupsActive > 0 || s_popupPending; }
 		public static int NumPopupsActive() { return s_popupsActive; }
 
+		// Open popups, oldest first; the back button closes the last one.
+		private static System.Collections.Generic.List<PopupBase> s_openPopups = new System.Collections.Generic.List<PopupBase>();
+
 		/// <summary>
 		/// Loads the popup prefab at path, puts a copy on the screen canvas, counts it active,
 		/// hands it the callback, subscribes it to the back button and plays its intro.
@@ -49,6 +52,7 @@ namespace Core.Utils
 
 			s_popupsActive++;
 			s_popupPending = false;
+			s_openPopups.Add( popup );
 			popup.m_callback = callback;
 
 			GeneralEvents.SystemBackPressed += popup.OnBackPressed;
@@ -69,6 +73,7 @@ namespace Core.Utils
 			// The count drops at once, so a popup still playing its outro no longer counts as
 			// active.
 			s_popupsActive--;
+			s_openPopups.Remove( this );
 
 			// Animate if there's an animator
 			UIAnimator animator = GetComponent<UIAnimator>();
@@ -96,7 +101,7 @@ namespace Core.Utils
 		protected virtual void OnBackPressed()
 		{
 			// Every open popup gets the back event, but only the last one closes.
-			if ( NumPopupsActive() == 1 )	// This Popup is the last one, so it's the first pressed
+			if ( s_openPopups[s_openPopups.Count - 1] == this )	// This Popup is the last one, so it's the first pressed
 			{
 				Close();
 			}

@@ -87,6 +87,8 @@ namespace Core.Utils
 			int frameCountTest = gm.slowDeviceCheckSettings.slowDeviceFrameCountTest;
 
 			int counter = 0;
+			// The smoothed delta starts from this frame's delta, not from zero or an earlier run.
+			s_deltaTime = Time.deltaTime;
 			while(counter < frameCountTest)
 			{
 				counter++;
@@ -94,7 +96,8 @@ namespace Core.Utils
 				s_deltaTime += (Time.deltaTime - s_deltaTime) * 0.1f;
 				float fps= 1.0f/s_deltaTime;
 
-				s_avgFPS = (s_avgFPS * counter + fps)/(counter + 1);
+				// The mean of this run's counter samples.
+				s_avgFPS = (s_avgFPS * (counter - 1) + fps)/counter;
 				yield return null;
 			}
 
