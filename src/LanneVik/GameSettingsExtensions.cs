@@ -8,12 +8,12 @@ namespace LanneVik
 	public static class GameSettingsExtensions
 	{
 		/// <summary>
-		/// Android ad settings win whenever they are present, on every platform. Otherwise
-		/// adSettings is returned.
+		/// On Android, the Android ad settings win whenever they are present. Otherwise adSettings is
+		/// returned.
 		/// </summary>
 		public static GameSettings.AdSettings GetAdSettings ( this GameSettings obj )
 		{
-			return obj.adSettingsAndroid == null ? obj.adSettings : obj.adSettingsAndroid;
+			return obj.adSettingsAndroid == null || Application.platform != RuntimePlatform.Android ? obj.adSettings : obj.adSettingsAndroid;
 		}
 	}
 }

@@ -117,11 +117,17 @@ namespace Tests
 			Assert.Equal(20, carSettings.slowDeviceCheckSettings.slowDeviceFrameThreshold);
 			Assert.Equal(100, carSettings.slowDeviceCheckSettings.slowDeviceFrameCountTest);
 
-			// Android ad settings come from their own key; a group's consumable flag is read.
+			// Android ad settings come from their own key and serve Android only; a group's consumable
+			// flag is read.
 			GameSettings settings = ServerObjectBase.Create<GameSettings>((Hashtable)JSON.JsonDecode(
 				"{\"adSettings\":{\"interstitialStartDelay\":1},\"adSettingsAndroid\":{\"interstitialStartDelay\":2}}"));
 			Assert.Equal(1L, settings.adSettings.interstitialStartDelay);
 			Assert.Equal(2L, settings.adSettingsAndroid.interstitialStartDelay);
+			Application.platform = RuntimePlatform.IPhonePlayer;
+			GameSettings.AdSettings onIPhone = settings.GetAdSettings();
+			Application.platform = RuntimePlatform.Android;
+			Assert.Same(settings.adSettings, onIPhone);
+			Assert.Same(settings.adSettingsAndroid, settings.GetAdSettings());
 			Assert.True(ServerObjectBase.Create<InventoryGroup>((Hashtable)JSON.JsonDecode("{\"name\":\"Hats\",\"consumable\":true}")).consumable);
 
 			// Every document's mappings name a field.
