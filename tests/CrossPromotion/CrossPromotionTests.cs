@@ -160,8 +160,8 @@ namespace Tests
 				Assert.Equal(1f, image.color.a);
 
 				WaitFor(() => player == null);
-				Host.Frame();
-				Assert.True(root.GetComponent<VideoPlayer>().isPlaying);
+				// The new player reads the video on a worker thread before it plays.
+				WaitFor(() => root.GetComponent<VideoPlayer>().isPlaying);
 
 				// A single play, then another on the same component: the second has its sound too.
 				GameObject single = new GameObject("Single");
