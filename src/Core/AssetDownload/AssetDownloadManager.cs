@@ -37,13 +37,10 @@ namespace Core.AssetDownload
 			if(m_bundleLookup.ContainsKey(urlWithVersion))
 			{	//already fetched bundle - fetch object
 				Object asset = this.AssetFromAssetBundle((AssetBundle)m_bundleLookup[urlWithVersion], assetName);
-				// The same null and type checks as a download.
-				GameObject assetAsGameObject = asset as GameObject;
-				DownloadedAsset downloadedAsset = assetAsGameObject != null ? assetAsGameObject.GetComponent<DownloadedAsset>() : null;
-				if(asset == null || (assetAsGameObject != null && (downloadedAsset == null || !downloadedAsset.IsAssetType(assetType))))
-					errorCallback(url);
-				else
+				if(this.IsAssetOfType(asset, assetType))
 					successCallback(url, asset);
+				else
+					errorCallback(url);
 			}
 			else
 			{	//Downlaod and cache bundle - fetch object within callback
@@ -85,39 +82,37 @@ namespace Core.AssetDownload
 				if(timeElapsed < timeLimit)
 				{
 					Object asset = this.AssetFromAssetBundle(assetBundle, assetName);
-					if(asset == null)
-						errorCallback(bundleURL);
+					if(this.IsAssetOfType(asset, assetType))
+						successCallback(bundleURL, asset);
 					else
-					{
-						//check the asset type (only possible for gameobjects)
-						GameObject assetAsGameObject = asset as GameObject;
-						{
-							if(assetAsGameObject == null)
-							{	//this is not a gameobject so no way of checking the asset type - return the asset regardless
-								successCallback(bundleURL, asset);
-							}
-							else
-							{	//This is a gameobject asset
-								DownloadedAsset downloadedAsset = assetAsGameObject.GetComponent<DownloadedAsset>();
-								// A GameObject without a DownloadedAsset component has no type, so it
-								// is not of the type asked for.
-								if(downloadedAsset != null && downloadedAsset.IsAssetType(assetType))
-								{
-									successCallback(bundleURL, asset);
-								}
-								else
-								{
-									errorCallback(bundleURL);
-								}
-							}
-						}
-					}
+						errorCallback(bundleURL);
 				}
 				else
 				{
 					errorCallback(bundleURL);
 				}
 			}
+		}
+
+		/// <summary>
+		/// The check a fetched asset passes before it is handed to the caller, cached or downloaded.
+		/// </summary>
+		private bool IsAssetOfType(Object asset, string assetType)
+		{
+			if(asset == null)
+				return false;
+
+			//check the asset type (only possible for gameobjects)
+			GameObject assetAsGameObject = asset as GameObject;
+			if(assetAsGameObject == null)
+			{	//this is not a gameobject so no way of checking the asset type - return the asset regardless
+				return true;
+			}
+
+			//This is a gameobject asset. Without a DownloadedAsset component it has no type, so it
+			//is not of the type asked for.
+			DownloadedAsset downloadedAsset = assetAsGameObject.GetComponent<DownloadedAsset>();
+			return downloadedAsset != null && downloadedAsset.IsAssetType(assetType);
 		}
 
 		private Object AssetFromAssetBundle(AssetBundle bundle, string assetName)
