@@ -168,11 +168,11 @@ namespace Core
 
 		protected virtual void InitUnversionedClass()
 		{
-			string fullyQualifiedClassName = "UnversionedClass";
+			string className = "UnversionedClass";
 			// A bare type name is only looked up in the calling assembly and mscorlib. If the type
 			// is absent, nothing is created. A type without a public parameterless constructor
 			// makes CreateInstance throw.
-			Type type = Type.GetType (fullyQualifiedClassName);
+			Type type = Type.GetType (className);
 
 			if (type != null)
 			{
@@ -383,15 +383,15 @@ namespace Core
             {
 				long endTime = Date.GetEpochTimeMills ();
 				// Milliseconds since launch or since the last resume.
-				long sessionlength = endTime - m_sessionLaunchedTime;
+				long sessionLength = endTime - m_sessionLaunchedTime;
 
 				// Sessions of 1000 ms or less send no event, but the flushes below still run. For
 				// example, a pause 800 ms after resuming only flushes.
-				if (sessionlength > 1000) {
+				if (sessionLength > 1000) {
 					List<Dispatcher.Param> eventParams = new List<Dispatcher.Param>(); 
 					eventParams.Add(new Dispatcher.Param("start_time", m_sessionLaunchedTime)); 
 					eventParams.Add(new Dispatcher.Param("end_time", endTime)); 
-					eventParams.Add(new Dispatcher.Param("session_length", sessionlength)); 
+					eventParams.Add(new Dispatcher.Param("session_length", sessionLength)); 
 					Dispatcher.SendEvent("session_length", eventParams.ToArray()); 
 				}
 

@@ -28,9 +28,9 @@ namespace Core.Audio {
         /// The first entry with a matching name wins when names repeat. No match returns an empty
         /// reference whose audioClip is null.
         /// </summary>
-        public AudioClipReference GetClipFromName (string s) {
+        public AudioClipReference GetClipFromName (string name) {
             for (int i = 0; i < audioClips.Count; i++) {
-                if (audioClips[i].name == s) {
+                if (audioClips[i].name == name) {
                     return audioClips[i];
                 }
             }

@@ -16,9 +16,9 @@ namespace Core.Audio {
         /// Named entries start as main. Their audioClip stays unassigned until it is set in the
         /// inspector.
         /// </summary>
-        public AudioClipReference (string s, int i) {
-            name = s;
-            id = i;
+        public AudioClipReference (string name, int index) {
+            this.name = name;
+            id = index;
             isMain = true;
         }
 

@@ -76,11 +76,11 @@ namespace Core.Audio {
         /// nothing at PREFAB_NAME, nothing is created.
         /// </summary>
         public static void Instantiate () {
-            AudioManager am = FindObjectOfType (typeof (AudioManager)) as AudioManager;
-            if (am == null) {
-                GameObject am_prefab = Resources.Load (PREFAB_NAME) as GameObject;
-                if (am_prefab != null) {
-                    Instantiate (am_prefab);
+            AudioManager audioManager = FindObjectOfType (typeof (AudioManager)) as AudioManager;
+            if (audioManager == null) {
+                GameObject prefab = Resources.Load (PREFAB_NAME) as GameObject;
+                if (prefab != null) {
+                    Instantiate (prefab);
                 }
             }
         }
@@ -173,14 +173,14 @@ namespace Core.Audio {
 
             // An empty path matches every group, including the master, so each group gets one
             // channel.
-            AudioMixerGroup[] mixers = m_audioMixer.FindMatchingGroups (string.Empty);
+            AudioMixerGroup[] groups = m_audioMixer.FindMatchingGroups (string.Empty);
 
-            for (int i = 0; i < mixers.Length; i++) {
-                string goName = string.Format ("{0} Channel ({1})", mixers[i].name, i);
+            for (int i = 0; i < groups.Length; i++) {
+                string goName = string.Format ("{0} Channel ({1})", groups[i].name, i);
                 var go = new GameObject (goName);
                 AudioChannel channel = go.AddComponent<AudioChannel> ();
                 channel.transform.SetParent (transform);
-                channel.Init (mixers[i]);
+                channel.Init (groups[i]);
                 m_channels.Add (channel);
             }
 
@@ -321,12 +321,12 @@ namespace Core.Audio {
             string path = Path.Combine (Application.persistentDataPath, SAVE_FILE);
             if (File.Exists (path)) {
                 var dataAsJson = File.ReadAllText (path);
-                Hashtable weeklyPerformance = JSON.JsonDecode (dataAsJson) as Hashtable;
+                Hashtable audioSettings = JSON.JsonDecode (dataAsJson) as Hashtable;
                 // Once MUSIC_KEY is present, the other two keys are also read and cast to bool.
-                if (weeklyPerformance != null && weeklyPerformance.ContainsKey (MUSIC_KEY)) {
-                    m_musicEnabled = (bool) weeklyPerformance[MUSIC_KEY];
-                    m_sfxEnabled = (bool) weeklyPerformance[SFX_KEY];
-                    m_audioEnabled = (bool) weeklyPerformance[AUDIO_KEY];
+                if (audioSettings != null && audioSettings.ContainsKey (MUSIC_KEY)) {
+                    m_musicEnabled = (bool) audioSettings[MUSIC_KEY];
+                    m_sfxEnabled = (bool) audioSettings[SFX_KEY];
+                    m_audioEnabled = (bool) audioSettings[AUDIO_KEY];
                     UpdateChannels ();
                 } else {
                     WriteAudioSettingsToFile ();
@@ -338,12 +338,12 @@ namespace Core.Audio {
         }
 
         public void SetChannelVolumeInTime (int channel, float volume, float time) {
-            var ac = GetAudioSourceForChannel (channel);
+            var source = GetAudioSourceForChannel (channel);
             // A time of zero or below sets the volume at once with no coroutine.
             if (time <= 0) {
-                ac.volume = volume;
+                source.volume = volume;
             } else {
-                StartCoroutine (SetVolumeInTime (ac, volume, time));
+                StartCoroutine (SetVolumeInTime (source, volume, time));
             }
         }
 
@@ -366,11 +366,11 @@ namespace Core.Audio {
 
         private void WriteAudioSettingsToFile () {
             string path = Path.Combine (Application.persistentDataPath, SAVE_FILE);
-            Hashtable weeklyPerformance = new Hashtable ();
-            weeklyPerformance.Add (MUSIC_KEY, m_musicEnabled);
-            weeklyPerformance.Add (SFX_KEY, m_sfxEnabled);
-            weeklyPerformance.Add (AUDIO_KEY, m_audioEnabled);
-            var dataAsJson = JSON.JsonEncode (weeklyPerformance);
+            Hashtable audioSettings = new Hashtable ();
+            audioSettings.Add (MUSIC_KEY, m_musicEnabled);
+            audioSettings.Add (SFX_KEY, m_sfxEnabled);
+            audioSettings.Add (AUDIO_KEY, m_audioEnabled);
+            var dataAsJson = JSON.JsonEncode (audioSettings);
             // Deleting first makes AppendText write into an empty file, so it holds only the new
             // JSON.
             if (File.Exists (path)) {

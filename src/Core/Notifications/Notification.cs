@@ -12,10 +12,10 @@ namespace Core.Notifications
         private const string LOCATION = "location";
         private const string ITEM = "item";
 
-        public Notification(string itm, string loc)
+        public Notification(string item, string location)
         {
-            item = itm;
-            location = loc;
+            this.item = item;
+            this.location = location;
         }
 
         public Notification(Hashtable table)

@@ -9,14 +9,14 @@ namespace Core.Notifications {
 	/// </summary>
 	public class NotificationEvents {
 
-		public delegate void UnseenMessagesDelegate(string location, int num);
+		public delegate void UnseenMessagesDelegate(string location, int count);
 		public static event UnseenMessagesDelegate SendUnseenMessages;
-		public static void SendUnseenMessagesEvent(string location, int num) {
+		public static void SendUnseenMessagesEvent(string location, int count) {
 			// Raising an event with no subscribers does nothing, not even the log line; the other
 			// senders follow the same rule.
 			if (SendUnseenMessages != null) {
-				Debugger.Log("Event Unseen Messages Sent " + location + ", " + num.ToString(), Debugger.Severity.MESSAGE, Debugger.LogID.NOTIFICATIONS);
-				SendUnseenMessages(location, num);
+				Debugger.Log("Event Unseen Messages Sent " + location + ", " + count.ToString(), Debugger.Severity.MESSAGE, Debugger.LogID.NOTIFICATIONS);
+				SendUnseenMessages(location, count);
 			}
 		}
 

@@ -24,13 +24,13 @@ namespace Core.Utils
         public static void PostImage(string url, Texture2D image)
         {
 #if UNITY_IOS && !UNITY_EDITOR
-	        var Tex1D = image.GetRawTextureData();
-            byte[] newtexture = new byte[Tex1D.Length];
-            Tex1D.CopyTo(newtexture, 0);
+	        var rawTextureData = image.GetRawTextureData();
+            byte[] imageBytes = new byte[rawTextureData.Length];
+            rawTextureData.CopyTo(imageBytes, 0);
 
             var filename = "IMG_" + System.DateTime.Now.ToString("ddMMyyyy") + "_" + System.DateTime.Now.ToString("HHmmss");
 
-          sharePostWithImage(url, newtexture, Tex1D.Length, filename);
+          sharePostWithImage(url, imageBytes, rawTextureData.Length, filename);
 #endif
         }
     }

@@ -60,7 +60,7 @@ namespace Core.Utils
 		/// Output
 		/// 
 
-		public static void Print ( string key, string print , int level = 0 )
+		public static void Print ( string key, string message , int level = 0 )
 		{
 			string log = "[PM]> ";
 
@@ -72,7 +72,7 @@ namespace Core.Utils
 				}
 			}
 
-			Debug.Log ( log + key + " - " + print );
+			Debug.Log ( log + key + " - " + message );
 		}
 
 		////////////////////////////////////////////////////////////////////////

@@ -36,12 +36,12 @@ namespace Core.Utils
             // threshold; otherwise the check runs again.
             if(s_deviceType != NOTCALCULATED)
             {
-            	GameSettings gm = GameSettingsManager.Instance.GetGameSettings();
-            	int threshold = gm.slowDeviceCheckSettings.slowDeviceFrameThreshold;
+            	GameSettings settings = GameSettingsManager.Instance.GetGameSettings();
+            	int threshold = settings.slowDeviceCheckSettings.slowDeviceFrameThreshold;
 
-            	int threshold_save = PlayerPrefs.GetInt(KEY_THRESHOLD, threshold);
+            	int savedThreshold = PlayerPrefs.GetInt(KEY_THRESHOLD, threshold);
 
-            	if(threshold_save != threshold)
+            	if(savedThreshold != threshold)
             		s_deviceType = NOTCALCULATED;
             }
 		}
@@ -76,15 +76,15 @@ namespace Core.Utils
 				// CALCULATING keeps IsCheckNeeded false, so later calls start no new run unless
 				// forced.
 				s_deviceType = CALCULATING;
-				CoroutineHelper.Instance.StartCoroutine(Update());
+				CoroutineHelper.Instance.StartCoroutine(MeasureFrameRate());
 			}
 		}
 
-		private static IEnumerator Update()
+		private static IEnumerator MeasureFrameRate()
 		{
-			GameSettings gm = GameSettingsManager.Instance.GetGameSettings();
-			int threshold = gm.slowDeviceCheckSettings.slowDeviceFrameThreshold;
-			int frameCountTest = gm.slowDeviceCheckSettings.slowDeviceFrameCountTest;
+			GameSettings settings = GameSettingsManager.Instance.GetGameSettings();
+			int threshold = settings.slowDeviceCheckSettings.slowDeviceFrameThreshold;
+			int frameCountTest = settings.slowDeviceCheckSettings.slowDeviceFrameCountTest;
 
 			int counter = 0;
 			// The smoothed delta starts from this frame's delta, not from zero or an earlier run.
