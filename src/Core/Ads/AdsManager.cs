@@ -434,7 +434,7 @@ namespace Core.Ads
         }
 
         /// <summary>
-        /// Restores the audio state saved at start and unpauses channel 1.
+        /// Restores the audio state saved at start and unpauses the music channel.
         /// </summary>
         public void OnAdFinished()
         {
@@ -442,7 +442,7 @@ namespace Core.Ads
             {
                 m_adStarted = false;
                 AudioManager.Instance.SetAudioEnable(m_wasAudioEnabled, false, false);
-                AudioManager.Instance.UnpauseChannel(1, 0f);
+                AudioManager.Instance.UnpauseChannel(AudioManager.CHANNEL_MUSIC, 0f);
             }
         }
         

@@ -238,7 +238,7 @@ namespace Core.Audio {
         /// <summary>
         /// Invalid indices are ignored silently.
         /// </summary>
-        public void Stop (int channel = 0) {
+        public void Stop (int channel = CHANNEL_MASTER) {
             if (m_channels != null) {
                 if (channel >= 0 && channel < m_channels.Count) {
                     m_channels[channel].Stop ();
@@ -262,7 +262,7 @@ namespace Core.Audio {
         /// </summary>
         /// <param name="clip">Clip.</param>
         /// <param name="channel">Channel.</param>
-        public void PlayOneShot (AudioClipReference clip, int channel = -1, float volume = 1) {
+        public void PlayOneShot (AudioClipReference clip, int channel = CHANNEL_ONESHOT, float volume = 1) {
             // The order of preference is an explicit valid channel, then the rotating one-shot
             // channels, then a temporary source.
             if (channel >= 0 && channel < m_channels.Count) {
@@ -296,7 +296,7 @@ namespace Core.Audio {
             }
         }
 
-        public AudioChannel GetChannel (int channel = 0) {
+        public AudioChannel GetChannel (int channel = CHANNEL_MASTER) {
             return m_channels[channel];
         }
 
@@ -381,11 +381,11 @@ namespace Core.Audio {
             writer.Close ();
         }
 
-        public void PauseChannel (int channel = 0, float time = 0) {
+        public void PauseChannel (int channel = CHANNEL_MASTER, float time = 0) {
             m_channels[channel].Pause (time);
         }
 
-        public void UnpauseChannel (int channel = 0, float time = 0) {
+        public void UnpauseChannel (int channel = CHANNEL_MASTER, float time = 0) {
             m_channels[channel].Unpause (time);
         }
         #endregion

@@ -79,7 +79,7 @@ namespace Core.Utils
 			UIAnimator animator = GetComponent<UIAnimator>();
 
 			// Close audio
-			MonoSingleton<AudioManager>.Instance.PlayOneShot( AUDIO_CLOSE, 2, 1f );
+			MonoSingleton<AudioManager>.Instance.PlayOneShot( AUDIO_CLOSE, AudioManager.CHANNEL_SFX, 1f );
 
 			if ( animator != null )
 			{
