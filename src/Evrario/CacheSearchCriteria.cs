@@ -3,8 +3,7 @@ using System;
 namespace Evrario
 {
     /// <summary>
-    /// Which kept objects a request depends on; requests carry it but the first commit's requests
-    /// set none.
+    /// Which kept objects a request depends on; requests carry it, but none sets one.
     /// </summary>
     [Serializable]
     public class CacheSearchCriteria

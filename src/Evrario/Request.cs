@@ -65,7 +65,7 @@ namespace Evrario
             utcOffset = MonoSingleton<Server>.Instance.GetUTCOffset();
             // With no authPlayerId (null or empty), the request is limited to cached data. This is
             // read once here, at creation, not when the request is sent.
-            onlyUseCache = string.IsNullOrEmpty(MonoSingleton<Server>.Instance.AuthDetails.authPlayerId) ? true : false;
+            onlyUseCache = string.IsNullOrEmpty(MonoSingleton<Server>.Instance.AuthDetails.authPlayerId);
         }
     }
 

@@ -242,10 +242,10 @@ namespace Evrario
 				return null;
 			}
 
-			Type nullable = Nullable.GetUnderlyingType(type);
-			if (nullable != null)
+			Type underlyingType = Nullable.GetUnderlyingType(type);
+			if (underlyingType != null)
 			{
-				type = nullable;
+				type = underlyingType;
 			}
 
 			try

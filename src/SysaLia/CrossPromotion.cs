@@ -25,9 +25,7 @@ namespace SysaLia
             // Args must be filled before queuing so they travel with the request.
             options.UpdateArgs(requestObject.requestData.args);
 
-            string requestGroupId = options.requestGroupId;
-
-            MonoSingleton<Server>.Instance.QueueRequest(requestObject, requestGroupId, errorCallback, successCallback, cacheCallback, options.cacheTimeOut);
+            MonoSingleton<Server>.Instance.QueueRequest(requestObject, options.requestGroupId, errorCallback, successCallback, cacheCallback, options.cacheTimeOut);
         }
     }
 }

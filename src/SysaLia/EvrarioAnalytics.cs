@@ -53,9 +53,7 @@ namespace SysaLia
 
             requestOptions.UpdateArgs(requestObject.requestData.args);
 
-            string requestGroupId = requestOptions.requestGroupId;
-
-            MonoSingleton<Server>.Instance.QueueRequest(requestObject, requestGroupId, errorCallback, successCallback, null, requestOptions.cacheTimeOut, null, -1);
+            MonoSingleton<Server>.Instance.QueueRequest(requestObject, requestOptions.requestGroupId, errorCallback, successCallback, null, requestOptions.cacheTimeOut, null, -1);
         }
     }
 }

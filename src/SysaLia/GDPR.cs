@@ -26,14 +26,14 @@ namespace SysaLia
             {
                 base.UpdateArgs(args);
 
-                Hashtable[] tmpConsent = new Hashtable[m_consentList.Length];
+                Hashtable[] consents = new Hashtable[m_consentList.Length];
 
                 for (int i = 0; i < m_consentList.Length; i++)
                 {
-                    tmpConsent[i] = m_consentList[i].GenerateHashTable(true);
+                    consents[i] = m_consentList[i].GenerateHashTable(true);
                 }
 
-                args.Add("consent_list", tmpConsent);
+                args.Add("consent_list", consents);
             }
         }
 

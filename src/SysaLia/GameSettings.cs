@@ -26,9 +26,7 @@ namespace SysaLia
             // Options add their keys to the request's own args before it is queued.
             options.UpdateArgs(requestObject.requestData.args);
 
-            string requestGroupId = options.requestGroupId;
-
-            MonoSingleton<Server>.Instance.QueueRequest(requestObject, requestGroupId, errorCallback, successCallback, cacheCallback, options.cacheTimeOut);
+            MonoSingleton<Server>.Instance.QueueRequest(requestObject, options.requestGroupId, errorCallback, successCallback, cacheCallback, options.cacheTimeOut);
         }
     }
 }

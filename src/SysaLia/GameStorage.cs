@@ -57,9 +57,7 @@ namespace SysaLia
 
             requestOptions.UpdateArgs(requestObject.requestData.args);
 
-            string requestGroupId = requestOptions.requestGroupId;
-
-            MonoSingleton<Server>.Instance.QueueRequest(requestObject, requestGroupId, errorCallback, successCallback, null, requestOptions.cacheTimeOut, null, -1);
+            MonoSingleton<Server>.Instance.QueueRequest(requestObject, requestOptions.requestGroupId, errorCallback, successCallback, null, requestOptions.cacheTimeOut, null, -1);
         }
 
         /// <summary>
@@ -68,11 +66,11 @@ namespace SysaLia
         /// </summary>
         public static void ClearLegacyPlayerGameStorage(Action<Hashtable> errorCallback, Action<ResponseObjectHandler> successCallback)
         {
-            var tmpHash = new Hashtable();
-            tmpHash.Add(LECACY_DATA_CLEARED, true);
+            var storedData = new Hashtable();
+            storedData.Add(LECACY_DATA_CLEARED, true);
 
             // The null bucket name is never read here, because this request sets no action.
-            StorageSaveOptions requestOptions = new StorageSaveOptions(tmpHash, null);
+            StorageSaveOptions requestOptions = new StorageSaveOptions(storedData, null);
 
             Request requestObject = new Request()
             {
@@ -83,9 +81,7 @@ namespace SysaLia
 
             requestOptions.UpdateArgs(requestObject.requestData.args);
 
-            string requestGroupId = requestOptions.requestGroupId;
-
-            MonoSingleton<Server>.Instance.QueueRequest(requestObject, requestGroupId, errorCallback, successCallback, null, requestOptions.cacheTimeOut, null, -1);
+            MonoSingleton<Server>.Instance.QueueRequest(requestObject, requestOptions.requestGroupId, errorCallback, successCallback, null, requestOptions.cacheTimeOut, null, -1);
         }
 
         /// <summary>
@@ -123,9 +119,7 @@ namespace SysaLia
 
             requestOptions.UpdateArgs(requestObject.requestData.args);
 
-            string requestGroupId = requestOptions.requestGroupId;
-
-            MonoSingleton<Server>.Instance.QueueRequest(requestObject, requestGroupId, errorCallback, successCallback, null, requestOptions.cacheTimeOut, null, -1);
+            MonoSingleton<Server>.Instance.QueueRequest(requestObject, requestOptions.requestGroupId, errorCallback, successCallback, null, requestOptions.cacheTimeOut, null, -1);
         }
 
         /// <summary>
@@ -142,9 +136,7 @@ namespace SysaLia
 
             requestOptions.UpdateArgs(requestObject.requestData.args);
 
-            string requestGroupId = requestOptions.requestGroupId;
-
-            MonoSingleton<Server>.Instance.QueueRequest(requestObject, requestGroupId, errorCallback, successCallback, null, requestOptions.cacheTimeOut, null, -1);
+            MonoSingleton<Server>.Instance.QueueRequest(requestObject, requestOptions.requestGroupId, errorCallback, successCallback, null, requestOptions.cacheTimeOut, null, -1);
         }
     }
 }

@@ -14,11 +14,11 @@ namespace SysaLia
         /// </summary>
         public class GetLeaderboard : BaseOptions
         {
-               string[] m_code;
+               string[] m_codes;
 
            public GetLeaderboard(string[] codes)
             {
-                   m_code = codes;
+                   m_codes = codes;
             }
 
             /// <summary>
@@ -26,14 +26,14 @@ namespace SysaLia
             /// </summary>
             public GetLeaderboard()
             {
-                  m_code = new string[0];
+                  m_codes = new string[0];
             }
 
             public override void UpdateArgs(Hashtable args)
             {
                 base.UpdateArgs(args);
 
-                args.Add("code", m_code);
+                args.Add("code", m_codes);
             }
         }
 
@@ -44,12 +44,12 @@ namespace SysaLia
         public class PostLeaderboard : BaseOptions
         {
             int m_score;
-            string[] m_code;
+            string[] m_codes;
 
             public PostLeaderboard(int score, string[] codes)
             {
                 m_score = score;
-                m_code = codes;
+                m_codes = codes;
             }
 
             public override void UpdateArgs(Hashtable args)
@@ -57,7 +57,7 @@ namespace SysaLia
                 base.UpdateArgs(args);
 
                 args.Add("score", m_score);
-                args.Add("code", m_code);
+                args.Add("code", m_codes);
             }
         }
 
@@ -75,9 +75,7 @@ namespace SysaLia
 
             options.UpdateArgs(requestObject.requestData.args);
 
-            string requestGroupId = options.requestGroupId;
-
-            MonoSingleton<Server>.Instance.QueueRequest(requestObject, requestGroupId, errorCallback, successCallback, cacheCallback, options.cacheTimeOut);
+            MonoSingleton<Server>.Instance.QueueRequest(requestObject, options.requestGroupId, errorCallback, successCallback, cacheCallback, options.cacheTimeOut);
         }
 
         /// <summary>
@@ -93,9 +91,7 @@ namespace SysaLia
 
             options.UpdateArgs(requestObject.requestData.args);
 
-            string requestGroupId = options.requestGroupId;
-
-            MonoSingleton<Server>.Instance.QueueRequest(requestObject, requestGroupId, errorCallback, successCallback, cacheCallback, options.cacheTimeOut);
+            MonoSingleton<Server>.Instance.QueueRequest(requestObject, options.requestGroupId, errorCallback, successCallback, cacheCallback, options.cacheTimeOut);
         }
     }
 }

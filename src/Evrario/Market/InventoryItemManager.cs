@@ -18,7 +18,7 @@ namespace Evrario.Market
         #region Private Variables
 
         /// <summary>
-        /// 540000 milliseconds is nine minutes, if the unit is milliseconds.
+        /// Nine minutes, in milliseconds.
         /// </summary>
         private const int INVENTORY_REQUEST_CACHE_TIME = 540000;
         private InventoryServer m_inventoryServer;
@@ -226,13 +226,13 @@ namespace Evrario.Market
             {
                 InventoryCategory category = m_inventoryCategories[categoryCode];
 
-                foreach (InventoryItem inventoryObject in m_inventoryItems)
+                foreach (InventoryItem inventoryItemObject in m_inventoryItems)
                 {
                     // Items are matched to the category by objectID, while the lookup key is the
                     // category code.
-                    if (inventoryObject.categoryID == category.objectID)
+                    if (inventoryItemObject.categoryID == category.objectID)
                     {
-                        items.Add(inventoryObject);
+                        items.Add(inventoryItemObject);
                     }
                 }
 
@@ -269,11 +269,11 @@ namespace Evrario.Market
                 }
 
                 //We then get the items that match this rarity
-                foreach (InventoryItem inventoryObject in m_inventoryItems)
+                foreach (InventoryItem inventoryItemObject in m_inventoryItems)
                 {
-                    if (inventoryObject.itemRarityID == rarityObj.objectID)
+                    if (inventoryItemObject.itemRarityID == rarityObj.objectID)
                     {
-                        items.Add(inventoryObject);
+                        items.Add(inventoryItemObject);
                     }
                 }
 
@@ -350,8 +350,7 @@ namespace Evrario.Market
         public Product GetProductFromInventoryItem(InventoryItem invItem, bool showInShop)
         {
             // A null purchaseRules array throws in the foreach.
-            PurchaseRule[] rulesObject = invItem.purchaseRules;
-            foreach (PurchaseRule rule in rulesObject)
+            foreach (PurchaseRule rule in invItem.purchaseRules)
             {
                 //We pulled out the product code, and to get the product which purchases this
                 //  object, we do product manager's get product from product code.
@@ -580,14 +579,14 @@ namespace Evrario.Market
             m_inventoryItemsByCode = new Dictionary<string, InventoryItem>();
             for (int i = 0; i < inventoryitems.Count; i++)
             {
-                InventoryItem inventoryObject = inventoryitems[i];
+                InventoryItem inventoryItemObject = inventoryitems[i];
 
-                if (inventoryObject != null)
+                if (inventoryItemObject != null)
                 {
-                    m_inventoryItems.Add(inventoryObject);
+                    m_inventoryItems.Add(inventoryItemObject);
                     // Dictionary.Add throws on a duplicate code, leaving the catalogue half built
                     // and the fetched event unsent.
-                    m_inventoryItemsByCode.Add(inventoryObject.code, inventoryObject);
+                    m_inventoryItemsByCode.Add(inventoryItemObject.code, inventoryItemObject);
                 }
             }
 

@@ -94,9 +94,9 @@ namespace Evrario.Market
             
         }
 
-        private void GetServerProducts(int time)
+        private void GetServerProducts(int cacheTime)
         {
-            m_productServer.GetProducts(time);
+            m_productServer.GetProducts(cacheTime);
         }
 
         private void TryFetchProducts(ResponseObjectHandler objHandler)
@@ -456,11 +456,11 @@ namespace Evrario.Market
                     SubscriptionRecord record = objHandler.GetHitFromIndex<SubscriptionRecord>(0);
                     if (record != null && record.subscriptions != null && record.subscriptions.Length > 0)
                     {
-                        foreach (SubscriptionRecord.Subscription t in record.subscriptions)
+                        foreach (SubscriptionRecord.Subscription subscription in record.subscriptions)
                         {
-                            RemoveProductDataFromRestore(t.productCode);
+                            RemoveProductDataFromRestore(subscription.productCode);
                             Product product = m_evrarioProducts.Find((item) => {
-                                return item.code == t.productCode;
+                                return item.code == subscription.productCode;
                             });
                             // if the product is final state then get rid of it after a successful purchase
                             MonoSingleton<InventoryItemManager>.Instance.RemoveProductSideEffectsFromPlayerInventory(product);
@@ -527,10 +527,10 @@ namespace Evrario.Market
             m_productCategories.Clear();
             for (int i = 0; i < results.Count; i++)
             {
-                ProductCategory c = results[i];
-                if (c != null)
+                ProductCategory category = results[i];
+                if (category != null)
                 {
-                    m_productCategories.Add(c.objectID, c);
+                    m_productCategories.Add(category.objectID, category);
                 }
             }
         }
