@@ -37,14 +37,14 @@ public class Category : BaseBehaviour
             InventoryItemAccessor accessor = MonoSingleton<InventoryItemThemeManager>.Instance.GetItemInformation(items[i]);
             if (accessor)
             {
-                bool watch_video_to_equip = MonoSingleton<GameSettingsManager>.Instance.GetGameSettings().xpSystemSettings.watchVideoToEquip;
+                bool watchVideoToEquip = MonoSingleton<GameSettingsManager>.Instance.GetGameSettings().xpSystemSettings.watchVideoToEquip;
 
-                GameObject obj = Instantiate(m_itemCellGO, m_grid.transform);
-                InventoryItemCell c = obj.GetComponent<InventoryItemCell>();
-                c.Config(items[i], m_parentScroll, m_scrollview, watch_video_to_equip);
+                GameObject cellObject = Instantiate(m_itemCellGO, m_grid.transform);
+                InventoryItemCell cell = cellObject.GetComponent<InventoryItemCell>();
+                cell.Config(items[i], m_parentScroll, m_scrollview, watchVideoToEquip);
                 xSize += (m_grid.cellSize.x + m_grid.spacing.x);
 
-                m_cells.Add(c);
+                m_cells.Add(cell);
             }
         }
         // Cells add a spacing after each one, so the last is removed. Three 100-wide cells with 10

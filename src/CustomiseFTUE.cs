@@ -11,25 +11,25 @@ public class CustomiseFTUE : MonoBehaviour
     /// Both objects must already be laid out, since the copy and the hand take the original's
     /// current position and size.
     /// </summary>
-    public void Init(GameObject buttonObject, GameObject m_ftueObject)
+    public void Init(GameObject buttonObject, GameObject ftueObject)
     {
         RectTransform rootButtonTransform = buttonObject.GetComponent<RectTransform>();
 
         // Copies the button under the tutorial holder without keeping its world position; the next
         // steps place it over the original.
-        GameObject FTUEButton = GameObject.Instantiate(buttonObject, m_buttonHolder.transform, false);
-        RectTransform destinationButtonTransform = FTUEButton.GetComponent<RectTransform>();
+        GameObject ftueButton = GameObject.Instantiate(buttonObject, m_buttonHolder.transform, false);
+        RectTransform destinationButtonTransform = ftueButton.GetComponent<RectTransform>();
 
         // set location to match root button
         destinationButtonTransform.position = rootButtonTransform.position;
 
         // set button size to match
-        Vector2 buttonSize = destinationButtonTransform.sizeDelta = rootButtonTransform.rect.size;
+        destinationButtonTransform.sizeDelta = rootButtonTransform.rect.size;
 
         // remove onclick and set up
-        CustomiseButton customiseButton = FTUEButton.GetComponent<CustomiseButton>();
+        CustomiseButton customiseButton = ftueButton.GetComponent<CustomiseButton>();
         // The copy is given the tutorial object to drive; the original button stays as it was.
-        customiseButton.SetFTUEObject(m_ftueObject);
+        customiseButton.SetFTUEObject(ftueObject);
 
         // move hand to match
         m_hand.position = rootButtonTransform.position;

@@ -11,7 +11,7 @@ public class CustomiseMonoCategoryCell : TableViewCell
     [SerializeField]
     private Transform m_container;
 
-    private InventoryItemCellBase[] m_levelCells;
+    private InventoryItemCellBase[] m_itemCells;
 
     // FTUE scroll item fix
     private GameObject[] m_dummy;
@@ -24,13 +24,13 @@ public class CustomiseMonoCategoryCell : TableViewCell
     /// </summary>
     public void Init(int firstIndex, int nCells, List<InventoryItem> inventoryItems)
     {
-        if (m_levelCells == null)
+        if (m_itemCells == null)
         {
-            m_levelCells = new InventoryItemCellBase[nCells];
+            m_itemCells = new InventoryItemCellBase[nCells];
             m_dummy = new GameObject[nCells];
             for (int i = 0; i < nCells; i++)
             {
-                m_levelCells[i] = Instantiate(m_cellModel, m_container);
+                m_itemCells[i] = Instantiate(m_cellModel, m_container);
                 // Each slot gets one cell and one placeholder, and exactly one of the two is
                 // active at a time.
                 m_dummy[i] = new GameObject();
@@ -40,8 +40,7 @@ public class CustomiseMonoCategoryCell : TableViewCell
             }
         }
 
-        // video to unlock
-        bool videoToUnlock = Core.Utils.MonoSingleton<Evrario.GameSettingsManager>.Instance.GetGameSettings().xpSystemSettings.watchVideoToEquip;
+        bool watchVideoToEquip = Core.Utils.MonoSingleton<Evrario.GameSettingsManager>.Instance.GetGameSettings().xpSystemSettings.watchVideoToEquip;
 
         for (int i = 0; i < nCells; ++i)
         {
@@ -50,13 +49,13 @@ public class CustomiseMonoCategoryCell : TableViewCell
             // short last row keeps its layout.
             if (index < inventoryItems.Count)
             {
-                m_levelCells[i].gameObject.SetActive(true);
+                m_itemCells[i].gameObject.SetActive(true);
                 m_dummy[i].SetActive(false);
-                m_levelCells[i].Config(inventoryItems[index], videoToUnlock);
+                m_itemCells[i].Config(inventoryItems[index], watchVideoToEquip);
             }
             else
             {
-                m_levelCells[i].gameObject.SetActive(false);
+                m_itemCells[i].gameObject.SetActive(false);
                 m_dummy[i].SetActive(true);
             }
         }
