@@ -55,7 +55,7 @@ public class CrossPromotionBanner : BaseBehaviour
             m_crossPromotion.Initialize(s_bannerLocation);
             // A single play with no rotation or fade. If PlayAd cannot show anything, both
             // PlayedCallback and FailCallback run.
-            m_crossPromotion.PlayAd(new Action(PlayedCallback), new Action(FailCallback), continuedPlay: false);
+            m_crossPromotion.PlayAd(PlayedCallback, FailCallback, continuedPlay: false);
         }
         else
         {

@@ -9,7 +9,7 @@ public class TimeScaleIndependentAnimation : TimeScaleIndependentUpdate
     private Action m_currentCompletionHandler;
     private float m_elapsedTime;
     private bool m_playing;
-    private Animator m_animation;
+    private Animator m_animator;
     private float m_animationLength;
     private string m_animationName;
     private bool m_loop;
@@ -25,9 +25,9 @@ public class TimeScaleIndependentAnimation : TimeScaleIndependentUpdate
         m_currentCompletionHandler = completionHandler;
         m_elapsedTime = 0;
         m_animationName = animationName;
-        if (m_animation == null)
-            m_animation = GetComponent<Animator>();
-        m_animation.Play(m_animationName, 0, 0);
+        if (m_animator == null)
+            m_animator = GetComponent<Animator>();
+        m_animator.Play(m_animationName, 0, 0);
         // Stops an earlier pending read so it cannot start playback with the previous clip's
         // length.
         if (m_coroutine != null)
@@ -40,9 +40,9 @@ public class TimeScaleIndependentAnimation : TimeScaleIndependentUpdate
     private IEnumerator OneFrameDelayedAction()
     {
         yield return new WaitForEndOfFrame();
-        var _animatorStateInfo = m_animation.GetCurrentAnimatorStateInfo(0);
-        m_animationLength = _animatorStateInfo.length;
-        m_loop = _animatorStateInfo.loop;
+        var stateInfo = m_animator.GetCurrentAnimatorStateInfo(0);
+        m_animationLength = stateInfo.length;
+        m_loop = stateInfo.loop;
         m_playing = true;
         m_coroutine = null;
     }
@@ -70,6 +70,6 @@ public class TimeScaleIndependentAnimation : TimeScaleIndependentUpdate
         }
         // Sets the clip's position from the elapsed time each frame instead of relying on the
         // animator's own timing.
-        m_animation.Play(m_animationName, -1, normalizedTime);
+        m_animator.Play(m_animationName, -1, normalizedTime);
     }
 }

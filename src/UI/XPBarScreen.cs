@@ -11,11 +11,11 @@ namespace UI
         [SerializeField]
         private XPBar m_XPBar;
 
-        protected XPBar m_XPBarGO;
+        protected XPBar m_XPBarInstance;
         private bool   m_xpBarIsHidden;
 
         /// <summary>
-        /// The bar exists only when the XP system is on and a prefab is set. Otherwise m_XPBarGO
+        /// The bar exists only when the XP system is on and a prefab is set. Otherwise m_XPBarInstance
         /// stays null and the other methods do nothing. It is parented to the shared canvas rather
         /// than this screen, so this screen destroys and toggles it itself.
         /// </summary>
@@ -31,8 +31,8 @@ namespace UI
                 var canvas = MonoSingleton<ScreenManager>.Instance.GetCanvas();
                 if (m_XPBar != null)
                 {
-                    m_XPBarGO = Instantiate(m_XPBar, canvas.transform);
-                    m_XPBarGO.gameObject.SetActive(!m_xpBarIsHidden);
+                    m_XPBarInstance = Instantiate(m_XPBar, canvas.transform);
+                    m_XPBarInstance.gameObject.SetActive(!m_xpBarIsHidden);
                 }
             }
         }
@@ -42,9 +42,9 @@ namespace UI
             base.OnDestroy();
 
             // Unity's null check also catches a bar that has already been destroyed.
-            if (m_XPBarGO != null && m_XPBarGO.gameObject != null)
+            if (m_XPBarInstance != null && m_XPBarInstance.gameObject != null)
             {
-                Destroy(m_XPBarGO.gameObject);
+                Destroy(m_XPBarInstance.gameObject);
             }
         }
 
@@ -52,9 +52,9 @@ namespace UI
         {
             base.OnDisable();
 
-            if (m_XPBarGO != null)
+            if (m_XPBarInstance != null)
             {
-                m_XPBarGO.gameObject.SetActive(false);
+                m_XPBarInstance.gameObject.SetActive(false);
             }
         }
 
@@ -62,18 +62,18 @@ namespace UI
         {
             base.OnEnable();
 
-            if (m_XPBarGO != null)
+            if (m_XPBarInstance != null)
             {
-                m_XPBarGO.gameObject.SetActive(!m_xpBarIsHidden);
-                m_XPBarGO.SetValues();
+                m_XPBarInstance.gameObject.SetActive(!m_xpBarIsHidden);
+                m_XPBarInstance.SetValues();
             }
         }
 
         public void HideXPBar(bool isHidden)
         {
-            if (m_XPBarGO != null)
+            if (m_XPBarInstance != null)
             {
-                m_XPBarGO.gameObject.SetActive(!isHidden);
+                m_XPBarInstance.gameObject.SetActive(!isHidden);
             }
 
             // The flag is stored so that Start still applies it if the bar is created later.
@@ -82,13 +82,13 @@ namespace UI
 
         public void ShowXPBarOnTop()
         {
-            if (m_XPBarGO != null)
+            if (m_XPBarInstance != null)
             {
-                var parent = m_XPBarGO.gameObject.transform.parent;
+                var parent = m_XPBarInstance.gameObject.transform.parent;
                 // An index past the end places the bar last, so it draws over its siblings.
-                m_XPBarGO.gameObject.transform.SetSiblingIndex(parent.childCount + 1);
+                m_XPBarInstance.gameObject.transform.SetSiblingIndex(parent.childCount + 1);
 
-                m_XPBarGO.SetInitBar();
+                m_XPBarInstance.SetInitBar();
             }
         }
 
