@@ -20,10 +20,6 @@ using UnityEngine.Video;
 /// </summary>
 public class CrossPromotion : RequestBaseBehaviour
 {
-    /// <summary>
-    /// Marks dependent objects by the state they take while the promotion is shown; Hide gives each
-    /// the opposite state.
-    /// </summary>
     private const string AUDIO_SFX_CONFIRM = "AUDIO_SFX_CONFIRM";
     private const float FADE_TIME = 0.5f;
 
@@ -439,10 +435,10 @@ public class CrossPromotion : RequestBaseBehaviour
 
         // Fade length in frames, e.g. 0.5 / 0.02 = 25. At frame 10 of 300, min(10, 290) = 10 gives
         // an alpha of 0.4.
-        float normtimeMax = FADE_TIME / Time.fixedDeltaTime;
-        if (frameRemaining < normtimeMax)
+        float fadeFrames = FADE_TIME / Time.fixedDeltaTime;
+        if (frameRemaining < fadeFrames)
         {
-            float fadeRatio = Mathf.Clamp(frameRemaining / normtimeMax, 0, 1.0f);
+            float fadeRatio = Mathf.Clamp(frameRemaining / fadeFrames, 0, 1.0f);
             m_image.color = new Color(1, 1, 1, fadeRatio);
         }
         else

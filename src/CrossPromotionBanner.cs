@@ -116,8 +116,7 @@ public class CrossPromotionBanner : BaseBehaviour
     {
         bool internetIsReachable = (Application.internetReachability != NetworkReachability.NotReachable);
 
-        var userHasEntitlements = false;
-        userHasEntitlements = MonoSingleton<ProductManager>.Instance.HasPurchasedNoAds() || MonoSingleton<AdsManager>.Instance.DoesUserHaveFreeAdTime();
+        var userHasEntitlements = MonoSingleton<ProductManager>.Instance.HasPurchasedNoAds() || MonoSingleton<AdsManager>.Instance.DoesUserHaveFreeAdTime();
 
         if (!internetIsReachable || userHasEntitlements)
         {

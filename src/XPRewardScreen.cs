@@ -20,7 +20,7 @@ using Core.Ads;
 using WantedServerObject;
 
 /// <summary>
-/// Prize screen. m_isUnlockAnimPlaying locks input: every handler ignores presses while it is true,
+/// Prize screen. m_isInputLocked locks input: every handler ignores presses while it is true,
 /// and animation callbacks or ad results clear it.
 /// </summary>
 public class XPRewardScreen : UI.Screen
@@ -83,7 +83,7 @@ public class XPRewardScreen : UI.Screen
 
     private bool m_rerolled = false;
     private bool m_didEquip = false;
-    private bool m_isUnlockAnimPlaying = false;
+    private bool m_isInputLocked = false;
     private bool m_hasOpened = false;
 	private bool m_wasEquipLaterShown = false;
 
@@ -114,7 +114,7 @@ public class XPRewardScreen : UI.Screen
         m_closeCallback = closeScreenCallBack;
         m_shouldShowReollButton = showRerollButton;
 
-        MonoSingleton<AudioManager>.Instance.PlayOneShot(GIFT_BOX_FALLS, (int)AudioManager.AudioChannel.AUX, 1f);
+        MonoSingleton<AudioManager>.Instance.PlayOneShot(GIFT_BOX_FALLS, AudioManager.AudioChannel.AUX, 1f);
         UIEvents.SendXPRewardOpened();
 
         // A null item lets XPManager pick the prize.
@@ -136,7 +136,7 @@ public class XPRewardScreen : UI.Screen
         // Input stays locked until IntroAnimFinished runs at the end of the reveal.
         m_uiAnimator.PlayAnimation(ANIM_XPREWARDSEQUENCEREVEAL[(int)m_boxColour], IntroAnimFinished);
 
-        m_isUnlockAnimPlaying = true;
+        m_isInputLocked = true;
     }
 
     public virtual void SetBoxColour(BoxColours boxColour)
@@ -230,14 +230,14 @@ public class XPRewardScreen : UI.Screen
         }
 
         // Only one reroll per screen. Clearing m_hasOpened lets the new box be tapped open again.
-        if (!m_rerolled && !m_isUnlockAnimPlaying)
+        if (!m_rerolled && !m_isInputLocked)
         {
-            MonoSingleton<AudioManager>.Instance.PlayOneShot(AUDIO_REROLL_PRESSED, (int)AudioManager.AudioChannel.AUX, 1f);
+            MonoSingleton<AudioManager>.Instance.PlayOneShot(AUDIO_REROLL_PRESSED, AudioManager.AudioChannel.AUX, 1f);
 
             m_rerolled = true;
             m_hasOpened = false;
             // Input stays locked until the ad's result in OnAdFinished.
-            m_isUnlockAnimPlaying = true;
+            m_isInputLocked = true;
 
             // The ad opens DELAY_AFTER_REROLL_BUTTON_PRESSED (0.5 s) after the press.
             Invoke(ShowRerollAd, DELAY_AFTER_REROLL_BUTTON_PRESSED);
@@ -265,13 +265,13 @@ public class XPRewardScreen : UI.Screen
 
             ConfigPopUp(true);
             // The lock is cleared here because the replayed reveal has no completion callback.
-            m_isUnlockAnimPlaying = false;
+            m_isInputLocked = false;
             m_uiAnimator.PlayAnimation(ANIM_XPREWARDSEQUENCEREVEAL[(int)m_boxColour], null);
         }
         else
         {
             m_rerolled = false;
-            m_isUnlockAnimPlaying = false;
+            m_isInputLocked = false;
         }
 
         // The button is hidden whatever the ad result.
@@ -294,9 +294,7 @@ public class XPRewardScreen : UI.Screen
         // unused and a connection.
         if (itemsLeftToUnlock > 1 && !m_rerolled && Application.internetReachability != NetworkReachability.NotReachable)
         {
-            bool isRewardAdAvailable = false;
-            
-            isRewardAdAvailable = MonoSingleton<AdsManager>.Instance.CanShowUserRequestedAd(REWARD_REROLL);
+            bool isRewardAdAvailable = MonoSingleton<AdsManager>.Instance.CanShowUserRequestedAd(REWARD_REROLL);
             m_rerollButton.SetActive(isRewardAdAvailable);
             return isRewardAdAvailable;
         }
@@ -366,12 +364,12 @@ public class XPRewardScreen : UI.Screen
     /// </summary>
     public void OnUnlockItemPressed()
     {
-        if(!m_isUnlockAnimPlaying && !m_hasOpened)
+        if(!m_isInputLocked && !m_hasOpened)
         {
-            MonoSingleton<AudioManager>.Instance.PlayOneShot(GIFT_BOX_SQUEEZE, (int)AudioManager.AudioChannel.AUX, 1f);
+            MonoSingleton<AudioManager>.Instance.PlayOneShot(GIFT_BOX_SQUEEZE, AudioManager.AudioChannel.AUX, 1f);
 
             m_hasOpened = true;
-            m_isUnlockAnimPlaying = true;
+            m_isInputLocked = true;
 
             m_uiAnimator.PlayAnimation(ANIM_REWARDOPEN[(int)m_boxColour], RewardOpenLoop);
 
@@ -427,9 +425,9 @@ public class XPRewardScreen : UI.Screen
 
     public void OnNoThanksPressed()
     {
-        if(!m_isUnlockAnimPlaying)
+        if(!m_isInputLocked)
         {
-            MonoSingleton<AudioManager>.Instance.PlayOneShot(AUDIO_NO_THANKS, (int)AudioManager.AudioChannel.AUX, 1f);
+            MonoSingleton<AudioManager>.Instance.PlayOneShot(AUDIO_NO_THANKS, AudioManager.AudioChannel.AUX, 1f);
             
             m_rerollButton.SetActive(false);
             m_noThanksButton.SetActive(false);
@@ -448,10 +446,10 @@ public class XPRewardScreen : UI.Screen
     /// </summary>
     public void OnClosePressed()
     {
-        if(!m_isUnlockAnimPlaying)
+        if(!m_isInputLocked)
         {
-            m_isUnlockAnimPlaying = true;
-            MonoSingleton<AudioManager>.Instance.PlayOneShot(AUDIO_BACK, (int)AudioManager.AudioChannel.AUX, 1f);
+            m_isInputLocked = true;
+            MonoSingleton<AudioManager>.Instance.PlayOneShot(AUDIO_BACK, AudioManager.AudioChannel.AUX, 1f);
 
             m_didEquip = false;
             SendRewardAnalytics(m_itemInfo.clientID, m_didEquip, m_wasEquipLaterShown);
@@ -492,14 +490,13 @@ public class XPRewardScreen : UI.Screen
 
     public void OnEquipPressed()
     {
-        if (m_isUnlockAnimPlaying)
+        if (m_isInputLocked)
             return;
 
-        m_isUnlockAnimPlaying = true;
-        MonoSingleton<AudioManager>.Instance.PlayOneShot(AUDIO_EQUIP_PRESSED, (int)AudioManager.AudioChannel.AUX, 1f);
+        m_isInputLocked = true;
+        MonoSingleton<AudioManager>.Instance.PlayOneShot(AUDIO_EQUIP_PRESSED, AudioManager.AudioChannel.AUX, 1f);
 
-        bool hasPurchasedNoAds = false;
-        hasPurchasedNoAds = MonoSingleton<ProductManager>.Instance.HasPurchasedNoAds();
+        bool hasPurchasedNoAds = MonoSingleton<ProductManager>.Instance.HasPurchasedNoAds();
 
         bool isConnectedToInternet = Application.internetReachability != NetworkReachability.NotReachable;
 
@@ -532,7 +529,7 @@ public class XPRewardScreen : UI.Screen
         // A skipped ad neither equips nor grants the item; the buttons take presses again.
         if (result == AdsManager.VideoResult.Skipped)
         {
-            m_isUnlockAnimPlaying = false;
+            m_isInputLocked = false;
         }
         else if (result == AdsManager.VideoResult.Finished)
         {
@@ -570,7 +567,7 @@ public class XPRewardScreen : UI.Screen
     /// </summary>
     public void RewardOpenLoop()
     {
-        m_isUnlockAnimPlaying = false;
+        m_isInputLocked = false;
     }
 
     /// <summary>
@@ -579,6 +576,6 @@ public class XPRewardScreen : UI.Screen
     public void IntroAnimFinished()
     {
         m_uiAnimator.PlayAnimation(ANIM_XPBOXATTRACTLOOP[(int)m_boxColour]);
-        m_isUnlockAnimPlaying = false;
+        m_isInputLocked = false;
     }
 }
