@@ -114,14 +114,14 @@ public class IMGUIDebug : BaseBehaviour
         {
             // Example: with 16382 per chunk, 40000 characters give chunks of 16382, 16382 and
             // 7236.
-            int indexCount = m_max;
+            int chunkLength = m_max;
 
-            if (i + indexCount > content.Length)
+            if (i + chunkLength > content.Length)
             {
-                indexCount = content.Length - i;
+                chunkLength = content.Length - i;
             }
 
-            GUILayout.TextArea(content.Substring(i, indexCount));
+            GUILayout.TextArea(content.Substring(i, chunkLength));
         }
 
         GUILayout.EndScrollView();

@@ -11,9 +11,9 @@ namespace Quests
     {
         float m_time;
 
-        public ActionDelay(string id, SubQuest parentSubQuest, float timer) : base(id, parentSubQuest)
+        public ActionDelay(string id, SubQuest parentSubQuest, float delay) : base(id, parentSubQuest)
         {
-            m_time = timer;
+            m_time = delay;
         }
 
         IEnumerator Delay(float delay)

@@ -8,9 +8,9 @@ namespace Quests
 		string m_questName;
         bool m_completed;
 
-        public ConditionQuestCompleted(string id, SubQuest parentSubQuest, string tutorial, bool completed) : base(id, parentSubQuest)
+        public ConditionQuestCompleted(string id, SubQuest parentSubQuest, string questName, bool completed) : base(id, parentSubQuest)
 		{
-			m_questName = tutorial;
+			m_questName = questName;
             m_completed = completed;
         }
 

@@ -21,21 +21,21 @@ namespace Quests
         /// <returns></returns>
         public bool CheckEvent(string questEvent, object metaData = null)
 		{
-			bool condition = true;
+			bool allCompleted = true;
 			//checks if all the objectives in this and have been completed
 			for (int i = 0; i < m_objectives.Count; i++)
 			{
-				QuestObjective o = m_objectives[i];
+				QuestObjective objective = m_objectives[i];
 				// Once an objective reports done it stays latched and is not asked again, so
 				// objectives can finish on different events.
 				if(!m_completed[i])
-					m_completed[i] = o.CheckEvent(questEvent, metaData);
+					m_completed[i] = objective.CheckEvent(questEvent, metaData);
 
 				// There is no early exit, so every unfinished objective still sees the event. With
 				// no objectives the result is true.
-				condition = condition && (m_completed[i]);
+				allCompleted = allCompleted && (m_completed[i]);
 			}
-			return condition;
+			return allCompleted;
 		}
 
         protected override void Save()

@@ -21,10 +21,10 @@ namespace Quests
 			//checks if any of the objectives in this or has been completed
 			for (int i = 0; i < m_objectives.Count; i++)
 			{
-				QuestObjective o = m_objectives[i];
+				QuestObjective objective = m_objectives[i];
                 // Returns on the first match, so later objectives miss this event. Nothing is
                 // latched, and an empty list gives false.
-                if (o.CheckEvent(questEvent, metaData))
+                if (objective.CheckEvent(questEvent, metaData))
                     return true;
 			}
 			return false;

@@ -131,9 +131,9 @@ namespace UI
             }
         }
 
-        private void LoadAssetSuccessDisplay(String url, UnityEngine.Object ob)
+        private void LoadAssetSuccessDisplay(String url, UnityEngine.Object asset)
         {
-            GameObject postcardObject = (GameObject)ob;
+            GameObject postcardObject = (GameObject)asset;
 
             // only use this file once, so mark it off here
             ClearRequestPending(url);
@@ -158,7 +158,7 @@ namespace UI
         /// A prefetched card isn't marked shown. A later matching call fetches it again and
         /// displays it.
         /// </summary>
-        private void LoadAssetSuccessDoNothing(String url, UnityEngine.Object ob)
+        private void LoadAssetSuccessDoNothing(String url, UnityEngine.Object asset)
         {
             ClearRequestPending(url);
         }
@@ -179,9 +179,9 @@ namespace UI
 
         private void ShowPostcard(String url, GameObject postcardObject, Transform parent)
         {
-            GameObject ob = Instantiate(postcardObject, parent: parent);
+            GameObject postcardInstance = Instantiate(postcardObject, parent: parent);
 
-            Postcard postcard = ob.GetComponent<Postcard>();
+            Postcard postcard = postcardInstance.GetComponent<Postcard>();
             postcard.Init(url, PostcardClosed);
         }
 

@@ -23,7 +23,7 @@ namespace UI
 
             // This moves y into canvas space, where 0 is the screen centre. x stays 0, so the cut
             // is always centred horizontally.
-            var clampMinVector = new Vector2(0, pointOfInterest.y - currentCanvasResolution.y * 0.5f);
+            var canvasPoint = new Vector2(0, pointOfInterest.y - currentCanvasResolution.y * 0.5f);
 
             // Example: a 1080x1920 canvas with aspectRatio 1 gives a height of 1080 and limits of
             // ±420. A y of 0.9 maps to 768 and is clamped to 420, so the origin becomes (-540,
@@ -32,7 +32,7 @@ namespace UI
             float clampMin = -halfHeightOfCutArea;
             float clampMax = halfHeightOfCutArea;
 
-            var clampedPosition = new Vector2 {x = clampMinVector.x, y = Mathf.Clamp(clampMinVector.y, clampMin, clampMax)};
+            var clampedPosition = new Vector2 {x = canvasPoint.x, y = Mathf.Clamp(canvasPoint.y, clampMin, clampMax)};
             TakeCanvasSnapshot(
                 new Vector2 {x = clampedPosition.x - widthToUse / 2, y = clampedPosition.y - heightToUse / 2},
                 widthToUse, heightToUse, callback);
