@@ -266,8 +266,8 @@ public class CrossPromotion : RequestBaseBehaviour
         }
         else
         {
-            GameSettings gameSettingsHolder = MonoSingleton<GameSettingsManager>.Instance.GetGameSettings();
-            GameSettings.CrossPromotionSettings cpSettings = gameSettingsHolder.crossPromotionSettings;
+            GameSettings gameSettings = MonoSingleton<GameSettingsManager>.Instance.GetGameSettings();
+            GameSettings.CrossPromotionSettings cpSettings = gameSettings.crossPromotionSettings;
             StartCoroutine(WaitTime(cpSettings.ambientImageBackupDisplayTime));
         }
     }

@@ -52,7 +52,7 @@ public class CrossPromotionCache
 
     void CleanOutDates()
     {
-        CalculateExpireDate();
+        CalculateExpireTime();
         bool save = false;
         // Iterates backwards so removing an entry does not skip the next one. DeleteFromDisk runs
         // before Remove because it finds the file path through the list entry.
@@ -75,10 +75,10 @@ public class CrossPromotionCache
         }
     }
 
-    void CalculateExpireDate()
+    void CalculateExpireTime()
     {
-        GameSettings gameSettingsHolder = MonoSingleton<GameSettingsManager>.Instance.GetGameSettings();
-        GameSettings.CrossPromotionSettings cpSettings = gameSettingsHolder.crossPromotionSettings;
+        GameSettings gameSettings = MonoSingleton<GameSettingsManager>.Instance.GetGameSettings();
+        GameSettings.CrossPromotionSettings cpSettings = gameSettings.crossPromotionSettings;
         // The setting is in milliseconds. Anything under three days is raised to three days.
         m_expireTimeSeconds = cpSettings.videoCacheExpireTime / 1000L;
 

@@ -151,7 +151,7 @@ namespace UI.Popups
                 // The m_text entries are destroyed only when the player agrees.
                 for (int i = 0; i < m_text.Count; i++)
                 {
-                    Destroy(m_text[i].gameObject);
+                    Destroy(m_text[i]);
                 }
 
                 string revokeConsentPromptKey;
