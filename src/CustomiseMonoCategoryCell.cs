@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using LanneVik;
-using Prinovio;
+using Tacticsoft;
 using UnityEngine;
 using UnityEngine.UI;
 

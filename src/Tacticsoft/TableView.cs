@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace Prinovio
+namespace Tacticsoft
 {
 	/// <summary>
 	/// A scrolling list whose cells come from its ITableViewDataSource.

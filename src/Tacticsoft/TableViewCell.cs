@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace Prinovio
+namespace Tacticsoft
 {
     /**
      * This is the base class that you should subclass and attach to your

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace Prinovio
+namespace Tacticsoft
 {
     public interface ITableViewDataSource
     {
