@@ -41,10 +41,10 @@ public class CrossPromotion : RequestBaseBehaviour
         public bool show;
         public GameObject gameObject;
 
-        public VisualDependency(bool s, GameObject g)
+        public VisualDependency(bool show, GameObject gameObject)
         {
-            show = s;
-            gameObject = g;
+            this.show = show;
+            this.gameObject = gameObject;
         }
     }
 
