@@ -15,9 +15,9 @@ namespace UI
         private bool   m_xpBarIsHidden;
 
         /// <summary>
-        /// The bar exists only when the XP system is on and a prefab is set. Otherwise m_XPBarInstance
-        /// stays null and the other methods do nothing. It is parented to the shared canvas rather
-        /// than this screen, so this screen destroys and toggles it itself.
+        /// The bar exists only when the XP system is on and a prefab is set. Otherwise
+        /// m_XPBarInstance stays null and the other methods do nothing. It is parented to the shared
+        /// canvas rather than this screen, so this screen destroys and toggles it itself.
         /// </summary>
         protected override void Start()
         {
